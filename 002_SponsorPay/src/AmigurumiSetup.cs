@@ -1,0 +1,48 @@
+using com.CYNORIX.GameManagerFramework.DataManagerBigGame;
+using UnityEngine;
+
+public class AmigurumiSetup : KnitSetup
+{
+
+    private void Start()
+    {
+        // Keeps the needle prefab in step with the tool page the player scrolls to; OnDestroy
+        // unsubscribes.
+        horizontalScroll.OnPageChange += OnVisibleToolChange;
+    }
+
+    protected override void OnDestroy()
+    {
+        horizontalScroll.OnPageChange -= OnVisibleToolChange;
+        base.OnDestroy();
+    }
+
+    public override void InitializeActionZone()
+    {
+        base.InitializeActionZone(); // mantem código original
+        AOPageSetup _visibleToolData = horizontalScroll.GetVisibleAOPageSetup();
+        ActionObject _patternAO = GetPatternAOOnInit();
+        GameObject _commonData = (object)_visibleToolData.commonToolData as GameObject;
+        ActionObject _fabricAO = GetFabricAOOnInit();
+        // Fabric, pattern and the visible page's needle are all set before actionZone.Initialize
+        // is called.
+        actionZone.fabricOnInit = _fabricAO;
+        actionZone.patternOnInit = _patternAO;
+        ((object)actionZone as AmigurumiActionZone).prefabAmigurumiNeedle = _commonData; // coloca o tipo de agulha inicial
+        actionZone.Initialize();
+    }
+
+    /// <summary>
+    /// A null page keeps the previous needle prefab.
+    /// </summary>
+    private void OnVisibleToolChange(AOPageSetup page)
+    {
+        // if there is visible tool data available...
+        if (page != null)
+        {
+            /* updates the knitting tool */
+            ((object)actionZone as AmigurumiActionZone).prefabAmigurumiNeedle = (object)page.commonToolData as GameObject;
+        }
+    }
+
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// Matches PurchaseDefs through DRESSUP_WARDROBES, which is 9. Value 10 is SCENE_HOME here but
+/// SUPER_ALL there.
+/// </summary>
+public enum PurchasePopupDefs
+{
+	
+	NONE,
+	SCENE_DRESSUP,
+	SCENE_SEWING_MACHINE,
+	SCENE_CROSS_STITCH,
+	SCENE_AMIGURUMI,
+	SCENE_KNITTING_NEEDLES,
+	SCENE_ESCAPARATE,
+	SCENE_CUSTOMERS,
+	DRESSUP_GIRLS,
+	DRESSUP_WARDROBES,
+	SCENE_HOME,
+	REWARDED_VIDEO
+}

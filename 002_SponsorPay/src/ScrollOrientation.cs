@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// HORIZONTAL is zero; values line up with ScrollDir and ScrollMode.
+/// </summary>
+public enum ScrollOrientation
+{
+	HORIZONTAL,
+	VERTICAL
+}

@@ -1,0 +1,6 @@
+namespace SponsorPay {
+  /// <summary>
+  /// Carries only a message string, with no error code.
+  /// </summary>
+  public delegate void BrandEngageRequestErrorReceivedHandler (string message);
+}

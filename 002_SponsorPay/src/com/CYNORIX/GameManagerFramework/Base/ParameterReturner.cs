@@ -1,0 +1,8 @@
+namespace com.CYNORIX.GameManagerFramework.Base
+{
+	///
+	/// Generics
+	/// 
+	
+	public delegate E ParameterReturner<E>();
+}
