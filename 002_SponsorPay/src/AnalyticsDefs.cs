@@ -10,7 +10,8 @@ public enum ABType
 public enum DeployMode
 {
     DEVELOPMENT,
-    PRODUCTION
+    PRODUCTION,
+    TEST
 }
 
 public enum Device
@@ -21,7 +22,8 @@ public enum Device
 public enum AdsMode
 {
     ON_TIME,
-    ON_EVENTS
+    ON_EVENTS,
+    ALWAYS
 }
 
 public enum AnalyticsEndSceneResultType

@@ -1,10 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// Both members sit on one line; SCENE is zero and ITEMS is one.
+/// SCENE is zero and ITEMS is one.
 /// </summary>
 public enum LockTargetModeEnum {
 
 
-	SCENE,ITEMS
+	SCENE,ITEMS,
+	FULLSCREEN,
+	MAIN_MENU
 }

@@ -14,7 +14,7 @@ public enum GAItemType
     GUIDED_GAME,
     DRESS_UP,
     ALL,
-
+    UNKNOWNTYPE
 }
 /*
  NONE : 0 STORE : 1 AD: 2 OFFER : 3  STAR : 4 BTN : 5 VIDEO : 6
@@ -28,7 +28,8 @@ public enum GANavigationType
     STAR,
     BTN,
     VIDEO,
-    CrossPopUp
+    CrossPopUp,
+    NAVIGATION
 }
 
 /*

@@ -1,0 +1,44 @@
+using UnityEngine;
+
+namespace com.CYNORIX.GameManagerFramework.Base
+{
+	/// <summary>
+	/// The one instance of T in the game: found in the loaded objects or created on first use, kept
+	/// across level loads. Initialize runs once, when the instance is first handed out.
+	/// </summary>
+	public class SingletonGameObject<T> : CustomBase where T : MonoBehaviour
+	{
+		private static T _instance;
+		private bool _singletonInitialized;
+
+		public static bool exists
+		{
+			get { return _instance != null; }
+		}
+
+		public static T Instance
+		{
+			get
+			{
+				if (_instance == null)
+				{
+					_instance = FindObjectOfType<T>();
+					if (_instance == null)
+					{
+						_instance = new GameObject(typeof(T).Name).AddComponent<T>();
+					}
+					DontDestroyOnLoad(_instance.gameObject);
+					SingletonGameObject<T> singleton = _instance as SingletonGameObject<T>;
+					if (singleton != null && !singleton._singletonInitialized)
+					{
+						singleton._singletonInitialized = true;
+						singleton.Initialize();
+					}
+				}
+				return _instance;
+			}
+		}
+
+		public virtual void Initialize() {}
+	}
+}
