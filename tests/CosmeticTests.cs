@@ -110,6 +110,29 @@ public class CosmeticTests : GameTest
 	}
 
 	[Fact]
+	public void LaunchersLoadTheSceneOfTheirButton()
+	{
+		Host.RegisterScene("ToolsLauncher", () =>
+		{
+			ToolsLauncherScene launcher = new GameObject("Launcher").AddComponent<ToolsLauncherScene>();
+			Button button = new GameObject("CrossStitch").AddComponent<Button>();
+			button.onClick.AddListener(launcher.GoToCrossStitch);
+		});
+		Host.RegisterScene("CrossStitch", () =>
+		{
+			TestEscaparateCustomersLauncher launcher = new GameObject("Launcher").AddComponent<TestEscaparateCustomersLauncher>();
+			new GameObject("Customers").AddComponent<Button>().onClick.AddListener(launcher.GoToCustomers);
+		});
+		Application.LoadLevel("ToolsLauncher");
+		Host.Step(1f / 30f, 3);
+		Host.Click(GameObject.Find("CrossStitch"));
+		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "CrossStitch", 1f));
+		Host.Step(1f / 30f, 3);
+		Host.Click(GameObject.Find("Customers"));
+		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "Customers", 1f));
+	}
+
+	[Fact]
 	public void ConsoleLogsInItsColourAndTimersMeasureGameTime()
 	{
 		Console.Log("ready", COLOR.ORANGE);
