@@ -750,23 +750,24 @@ public class AudioManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The channel being left is stopped immediately and its clip cleared.
+    /// The channel being entered is stopped and its clip cleared; the channel being left keeps
+    /// fading out.
     /// </summary>
     protected void SwapBackgroundChannels()
     {
         if (backgroundAudioSource == backgroundAudioSourceA)
         {
             backgroundAudioSource = backgroundAudioSourceB;
-            if (backgroundAudioSourceA.isPlaying)
-                backgroundAudioSourceA.Stop();
-            backgroundAudioSourceA.clip = null;
+            if (backgroundAudioSourceB.isPlaying)
+                backgroundAudioSourceB.Stop();
+            backgroundAudioSourceB.clip = null;
         }
         else
         {
             backgroundAudioSource = backgroundAudioSourceA;
-            if (backgroundAudioSourceB.isPlaying)
-                backgroundAudioSourceB.Stop();
-            backgroundAudioSourceB.clip = null;
+            if (backgroundAudioSourceA.isPlaying)
+                backgroundAudioSourceA.Stop();
+            backgroundAudioSourceA.clip = null;
         }
     }
 	#endregion

@@ -8,6 +8,7 @@ public class MKBScene : Scene
 {
 	public float endSceneTime = 3f;
 	public Transform canvasEndScenePlaceholder;
+	public AudioManagerPerScene audioManagerPerScene;
 
 	public string sceneName
 	{
@@ -35,6 +36,42 @@ public class MKBScene : Scene
 	}
 
 	protected virtual void SetupAudioGoHome() {}
+
+	/// <summary>
+	/// An Inspector value wins; otherwise the scene's own AudioManagerPerScene is looked up, first
+	/// under the scene object, then anywhere. Null when the scene has none.
+	/// </summary>
+	public AudioManagerPerScene GetAudioManagerPerScene()
+	{
+		if (audioManagerPerScene == null)
+		{
+			audioManagerPerScene = GetComponentInChildren<AudioManagerPerScene>();
+			if (audioManagerPerScene == null)
+			{
+				audioManagerPerScene = FindObjectOfType<AudioManagerPerScene>();
+			}
+		}
+		return audioManagerPerScene;
+	}
+
+	// Unknown ids and scenes without an AudioManagerPerScene play nothing.
+	public void PlayAudio(string audioId)
+	{
+		AudioManagerPerScene audio = GetAudioManagerPerScene();
+		if (audio != null)
+		{
+			audio.PlayAudio(audioId);
+		}
+	}
+
+	public void StopAudio(string audioId)
+	{
+		AudioManagerPerScene audio = GetAudioManagerPerScene();
+		if (audio != null)
+		{
+			audio.StopAudio(audioId);
+		}
+	}
 
 	protected virtual void SetupPotentialPurchase() {}
 }

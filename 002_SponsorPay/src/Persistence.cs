@@ -83,19 +83,19 @@ public class Persistence : ScenePlugSingleton<Persistence>
 
         set
         {
-            // Listeners are notified before the value is saved, so a handler that reads
-            // musicVolume still sees the old value. Setting an equal value saves without
-            // notifying.
-            if (musicVolume != value)
+            // Listeners are notified after the value is saved, so a handler that reads
+            // musicVolume sees the new value. Setting an equal value saves without notifying.
+            bool changed = musicVolume != value;
+            // PlayerPrefs.Save is not called here, so the value is written to disk only when Unity
+            // flushes prefs.
+            PlayerPrefs.SetFloat(appId + "." + musicVolumeKey, value);
+            if (changed)
             {
                 if (OnMusicVolumeChange != null)
                 {
                     OnMusicVolumeChange(value);
                 }
             }
-            // PlayerPrefs.Save is not called here, so the value is written to disk only when Unity
-            // flushes prefs.
-            PlayerPrefs.SetFloat(appId + "." + musicVolumeKey, value);
           
         }
     }
@@ -116,14 +116,15 @@ public class Persistence : ScenePlugSingleton<Persistence>
 
         set
         {
-            if (sfxVolume != value)
+            bool changed = sfxVolume != value;
+            PlayerPrefs.SetFloat(appId + "." + sfxVolumeKey, value);
+            if (changed)
             {
                 if (OnSFXVolumeChange != null)
                 {
                     OnSFXVolumeChange(value);
                 }
             }
-            PlayerPrefs.SetFloat(appId + "." + sfxVolumeKey, value);
 
         }
     }
