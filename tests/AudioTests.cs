@@ -19,7 +19,7 @@ public class AudioTests : GameTest
 	}
 
 	// Resources/AudioManager: two music channels, a voices channel and an SFX group of two sources.
-	static void RegisterAudioManager()
+	internal static void RegisterAudioManager()
 	{
 		GameObject go = new GameObject("AudioManager");
 		go.SetActive(false);

@@ -133,6 +133,24 @@ public class CosmeticTests : GameTest
 	}
 
 	[Fact]
+	public void AudioTestSceneLoadsItsNextSceneAfterItsDelayWhenItsKeyIsPressed()
+	{
+		AudioTests.RegisterAudioManager();
+		Host.RegisterScene("Scene01", () =>
+		{
+			Scene01 scene = new GameObject("Scene01").AddComponent<Scene01>();
+			scene.key = KeyCode.Return;
+			scene.scene = "Scene02";
+		});
+		Application.LoadLevel("Scene01");
+		Host.Step(1f / 30f, 5);
+		Input.HostPressKey(KeyCode.Return);
+		Host.Step(1f / 30f, 30);
+		Assert.Equal("Scene01", Application.loadedLevelName);
+		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "Scene02", 1.5f));
+	}
+
+	[Fact]
 	public void ConsoleLogsInItsColourAndTimersMeasureGameTime()
 	{
 		Console.Log("ready", COLOR.ORANGE);
