@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.CYNORIX.GameManagerFramework.Analytics;
 using UnityEngine.UI;
 
 /// <summary>

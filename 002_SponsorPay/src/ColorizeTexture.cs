@@ -185,7 +185,7 @@ public class ColorizeTexture : MonoBehaviour {
 	/// L'=0.5, C=1, X=0, m=0, so pure red.
 	/// </summary>
 	private Color generateHSLColor(float H, float S, float L){
-		Color hslColor = Color.white;
+		Color hslColor = Color.black;
 
 		float C;
 		float X;

@@ -101,10 +101,11 @@ public static class FileDownloader {
 				//Read local file
 				if (readFromLocalIfError) {
 					// The fallback also runs when the server answered with an empty body and no
-					// error. If it reads nothing, response becomes empty and the check below
-					// catches it.
+					// error. A local copy counts as a success; if it reads nothing, response
+					// becomes empty and the check below catches it.
 					response = ReadFileLocal(fileName);
 					readedFromServer = false;
+					error = false;
 				}					
 			}
 			
@@ -213,6 +214,7 @@ public static class FileDownloader {
 				if (readFromLocalIfError) {
 					texture = ReadTextureLocal(fileName);
 					readedFromServer = false;
+					error = false;
 				}					
 			}
 			

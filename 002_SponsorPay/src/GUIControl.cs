@@ -1,4 +1,4 @@
-using com.CYNORIX.GameManagerFramework.Analytics;
+using UnityEngine.EventSystems;
 using com.CYNORIX.GameManagerFramework.Base;
 using com.RALVETO.Debug;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.CYNORIX.GameManagerFramework.Component.Audio;
 
 /// <summary>
 /// Animated lock overlay. Unlocking plays the animation and then hides the overlay object.

@@ -8,11 +8,55 @@ public class MKBScene : Scene
 {
 	public float endSceneTime = 3f;
 	public Transform canvasEndScenePlaceholder;
+	// The store pop-up the menu's Shop button opens in this scene.
+	public PurchasePopupDefs scenePopUp;
+	public SceneHelpManager sceneHelpManager;
 	public AudioManagerPerScene audioManagerPerScene;
 
 	public string sceneName
 	{
 		get { return Application.loadedLevelName; }
+	}
+
+	/// <summary>
+	/// Remembers this scene for Home, which restores its scroll to the station last visited.
+	/// </summary>
+	public override void Init()
+	{
+		base.Init();
+		if (sceneName != ScenesDefinitions.MENU_HOME)
+		{
+			PersistenceManager.HOME_LAST_SCENE = sceneName;
+		}
+	}
+
+	// The chain of steps: a scene either starts in currentState as set up (the knit scenes call
+	// currentState.InitState() in Init) or enters initState through ChangeSceneState.
+	public SceneStateBase initState;
+	public SceneStateBase currentState;
+
+	/// <summary>
+	/// How many states the scene has finished and left.
+	/// </summary>
+	public int stateCount { get; private set; }
+
+	/// <summary>
+	/// Finishes the current state, if any, then makes s current and starts it.
+	/// </summary>
+	public virtual void ChangeSceneState(SceneStateBase s)
+	{
+		if (currentState != null)
+		{
+			currentState.FinishState();
+			stateCount++;
+		}
+		currentState = s;
+		if (currentState != null)
+		{
+			// The states that cast gameData (the shop window's and the customers') get the scene.
+			currentState.gameData = this;
+			currentState.InitState();
+		}
 	}
 
 	public virtual void ActivateAll()
@@ -36,6 +80,11 @@ public class MKBScene : Scene
 	}
 
 	protected virtual void SetupAudioGoHome() {}
+
+	public SceneHelpManager GetSceneHelpManager()
+	{
+		return sceneHelpManager;
+	}
 
 	/// <summary>
 	/// An Inspector value wins; otherwise the scene's own AudioManagerPerScene is looked up, first

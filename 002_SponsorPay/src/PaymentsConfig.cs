@@ -1,4 +1,3 @@
-using com.CYNORIX.GameManagerFramework.IO.Configuration.Configurator;
 using UnityEngine;
 using System.Collections.Generic;
 using LitJson;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.CYNORIX.GameManagerFramework.IO.Configuration.Configurator;
 using LitJson;
 
 public class PaymentsConfigAsset : ScriptableObject

@@ -332,6 +332,8 @@ public class PaymentsManager : SingletonGameObject<PaymentsManager>
         if (_purchasingLock)
         {
             TransactionFailed(productId, "Payment manager busy");
+            // The purchase in flight still holds the lock.
+            _purchasingLock = true;
             return;
         }
 

@@ -7,7 +7,8 @@ using UnityEngine;
 public static class PersistenceManager
 {
 	public static readonly string HOME_FIRST_EXEC = "HOME_FIRST_EXEC";
-	public static readonly string HOME_LAST_SCENE = "HOME_LAST_SCENE";
+	// Not a key: the name of the last scene other than Home that was started (MKBScene.Init).
+	public static string HOME_LAST_SCENE;
 
 	private static readonly Dictionary<string, bool> _execValues = new Dictionary<string, bool>();
 

@@ -2,8 +2,6 @@ using UnityEngine;
 using com.CYNORIX.GameManagerFramework.Base;
 using CYNORIX.Miscellaneous;
 
-using com.CYNORIX.Agegate.Core;
-
 public class Popup_AgeGate_Controller : MonoBehaviour
 {
 	AgegateController agegateController;

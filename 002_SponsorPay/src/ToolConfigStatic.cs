@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using ActionObjectDefinitions;
+using static ActionObjectDefinitions;
 
 /// <summary>
 /// Fixed per-tool data: purchase ids, action type, sprites, material and swap scale.

@@ -1,4 +1,4 @@
-// Stand-in for the GAdsLib banner/interstitial library and the DisableSystemUI immersive-mode snippet: no fill, calls recorded and logged.
+// Stand-in for the GAdsLib banner/interstitial library and the DisableSystemUI immersive-mode snippet: banners and interstitials are "shown" by recording and logging the calls.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -17,26 +17,38 @@ public static class GAdsLibManager
     // TEST-ONLY reading: the calls made, in order (e.g. "StartServingAds:Bottom:Android").
     public static readonly List<string> Calls = new List<string>();
 
+    // An interstitial asked for with CacheInterstitial is ready until it is shown.
+    private static bool s_Cached;
+
+    // TEST-ONLY: forgets the calls and the cached interstitial.
+    public static void TestReset()
+    {
+        Calls.Clear();
+        s_Cached = false;
+    }
+
     public static void LoadAndroidAdsConfig(string url)
     {
         Record("LoadAndroidAdsConfig:" + url);
     }
 
-    // No fill: an interstitial is never cached.
     public static bool IsInterstitialCached()
     {
-        Record("IsInterstitialCached:false");
-        return false;
+        Record("IsInterstitialCached:" + (s_Cached ? "true" : "false"));
+        return s_Cached;
     }
 
     public static void CacheInterstitial()
     {
         Record("CacheInterstitial");
+        s_Cached = true;
     }
 
+    // The interstitial is "shown" by recording it; it is used up.
     public static void ShowCachedInterstitial()
     {
         Record("ShowCachedInterstitial");
+        s_Cached = false;
     }
 
     public static void StartServingAds(AdPosition position, AdSize size)

@@ -29,6 +29,7 @@ namespace UnityEngine
         public Component[] GetComponents(Type type) { return m_GameObject.GetComponentsOfType(type); }
         public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
 
         public void BroadcastMessage(string methodName, SendMessageOptions options)

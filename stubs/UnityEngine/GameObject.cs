@@ -236,9 +236,16 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        void CollectInChildren<T>(List<T> found, bool firstOnly)
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
-            if (!ActiveChain) return;
+            List<T> found = new List<T>();
+            CollectInChildren(found, false, includeInactive);
+            return found.ToArray();
+        }
+
+        void CollectInChildren<T>(List<T> found, bool firstOnly, bool includeInactive = false)
+        {
+            if (!includeInactive && !ActiveChain) return;
             foreach (Component c in m_Components)
             {
                 if (c is T t)
@@ -249,7 +256,7 @@ namespace UnityEngine
             }
             foreach (Transform child in m_Transform.m_Children)
             {
-                child.m_GameObject.CollectInChildren(found, firstOnly);
+                child.m_GameObject.CollectInChildren(found, firstOnly, includeInactive);
                 if (firstOnly && found.Count > 0) return;
             }
         }

@@ -43,6 +43,7 @@ namespace UnityEngine
             Exceptions.Clear();
             LoadedScenes.Clear();
             OpenedUrls.Clear();
+            AndroidJavaObject.TestInstalledPackages.Clear();
             QuitRequested = false;
         }
 

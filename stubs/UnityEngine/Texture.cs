@@ -270,6 +270,30 @@ namespace UnityEngine
 			}
 		}
 
+		public byte[] EncodeToJPG()
+		{
+			return EncodeToJPG(75);
+		}
+
+		public byte[] EncodeToJPG(int quality)
+		{
+			byte[] d = new byte[w * h * 3];
+			for (int y = 0; y < h; y++)
+				for (int x = 0; x < w; x++)
+				{
+					Color32 c = pixels[y * w + x];
+					int k = ((h - 1 - y) * w + x) * 3;
+					d[k] = c.r;
+					d[k + 1] = c.g;
+					d[k + 2] = c.b;
+				}
+			using (MemoryStream ms = new MemoryStream())
+			{
+				new ImageWriter().WriteJpg(d, w, h, StbImageWriteSharp.ColorComponents.RedGreenBlue, ms, quality);
+				return ms.ToArray();
+			}
+		}
+
 		private void CheckBlock(int x, int y, int blockWidth, int blockHeight)
 		{
 			if (x < 0 || y < 0 || blockWidth < 0 || blockHeight < 0 || x + blockWidth > w || y + blockHeight > h)

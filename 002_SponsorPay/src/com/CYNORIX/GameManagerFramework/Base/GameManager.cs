@@ -24,6 +24,8 @@ namespace com.CYNORIX.GameManagerFramework.Base
 		public bool showLoading;
 
 		private bool _paused;
+		// Counts the loads, so that the start of a level a newer load replaced is dropped.
+		private int _loads;
 
 		public bool Paused
 		{
@@ -33,15 +35,16 @@ namespace com.CYNORIX.GameManagerFramework.Base
 		public override void Initialize()
 		{
 			// The level the game starts in was loaded by the engine, not through LoadLevel.
-			StartCoroutine(InitLevel());
+			StartCoroutine(InitLevel(_loads));
 		}
 
 		public void LoadLevel(string sceneName)
 		{
-			StartCoroutine(LoadLevelCoroutine(sceneName));
+			_loads++;
+			StartCoroutine(LoadLevelCoroutine(sceneName, _loads));
 		}
 
-		private IEnumerator LoadLevelCoroutine(string sceneName)
+		private IEnumerator LoadLevelCoroutine(string sceneName, int load)
 		{
 			isLoading = true;
 			yield return StartCoroutine(BeforeUnloadLevelCoroutine.Run());
@@ -49,16 +52,24 @@ namespace com.CYNORIX.GameManagerFramework.Base
 			Application.LoadLevel(sceneName);
 			while (Application.loadedLevelName != sceneName)
 			{
+				if (load != _loads)
+				{
+					yield break;
+				}
 				yield return null;
 			}
-			yield return StartCoroutine(InitLevel());
+			yield return StartCoroutine(InitLevel(load));
 		}
 
-		private IEnumerator InitLevel()
+		private IEnumerator InitLevel(int load)
 		{
 			isLoading = true;
 			// Lets every object of the new level wake and start first.
 			yield return null;
+			if (load != _loads)
+			{
+				yield break;
+			}
 			currentScene = FindObjectOfType<BaseScene>();
 			if (currentScene != null)
 			{
