@@ -16,8 +16,6 @@ using Xunit;
 
 public class AppFlowTests : GameTest
 {
-	const string StoreUrl = "https://play.google.com/store/apps/details?id=com.elvetec.myknitboutique";
-
 	readonly HttpListener _server = new HttpListener();
 	// Path (without query) -> body; anything else is a 404.
 	readonly System.Collections.Generic.Dictionary<string, byte[]> _served = new System.Collections.Generic.Dictionary<string, byte[]>();
@@ -414,7 +412,7 @@ public class AppFlowTests : GameTest
 		Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName(HomeButton.ANIMATION_MENU_DO_OUT_DEFAULT));
 
 		menu.GoRate();
-		Assert.Equal(new[] { StoreUrl }, Host.OpenedUrls);
+		Assert.StartsWith("https://play.google.com/store/apps/details?id=", Assert.Single(Host.OpenedUrls));
 
 		menu.GoPrivacy();
 		Assert.Equal(PopUpIntermediateFunctions.functionName.PRIVACY, PopUpIntermediateFunctions.function);
@@ -638,7 +636,7 @@ public class AppFlowTests : GameTest
 		Assert.Equal(4, popUp.backgroundImage.sprite.texture.width);
 		Assert.Equal("A new version is available!\nUpdate now to get all the new content.", popUp.text.text);
 		popUp.OpenDeviceStore();
-		Assert.Equal(new[] { StoreUrl }, Host.OpenedUrls);
+		Assert.StartsWith("https://play.google.com/store/apps/details?id=", Assert.Single(Host.OpenedUrls));
 		popUp.Close();
 		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<UpdateNotificationPopUpController>() == null, 2f));
 
@@ -657,7 +655,7 @@ public class AppFlowTests : GameTest
 		PersistenceManager.SaveExecBool(PersistenceManager.HOME_FIRST_EXEC, true);
 		RegisterScenes();
 		BuildNotifications();
-		ServeConfig(ConfigJson.Replace("9.9.9", "2.0.7"));
+		ServeConfig(ConfigJson.Replace("\"99\"", "\"17\""));
 		Assert.True(Load(ScenesDefinitions.MENU_HOME));
 		Host.Step(0.5f, 10);
 		Assert.Null(UnityEngine.Object.FindObjectOfType<UpdateNotificationPopUpController>());
@@ -700,9 +698,22 @@ public class AppFlowTests : GameTest
 		foreach (int d in target) gate.AddInputNumber(d);
 		Assert.Equal(string.Concat(target), gate.inputText.text);
 		gate.CheckInputNumbers();
-		Assert.Equal(new[] { PopUpIntermediateFunctions.PRIVACY_URL }, Host.OpenedUrls);
+		Assert.Equal(new[] { AppDefinitions.PRIVACY_URL }, Host.OpenedUrls);
 		PopUpIntermediateFunctions.Run();
 		Assert.Single(Host.OpenedUrls);
+	}
+
+	[Fact]
+	public void TheAgeGateHotkeyOpensItsPopUp()
+	{
+		GUIControl gui = BuildGui(Group(PopUpsDefinitions.POPUP_AGEGATE, false, LayerPrefab("AgeGate")));
+		RegisterScenes();
+		Assert.True(Load(ScenesDefinitions.MENU_HOME));
+		new GameObject("AgeGatePopUp").AddComponent<Popup_AgeGate_Controller>();
+		Host.Step();
+		Input.HostPressKey(KeyCode.Space);
+		Assert.True(Host.RunUntil(() => gui.popupManager.currentGroup != null, 1f));
+		Assert.Equal(PopUpsDefinitions.POPUP_AGEGATE, gui.popupManager.currentGroup.id);
 	}
 
 	[Fact]

@@ -15,7 +15,14 @@ public abstract class GameTest : IDisposable
 	protected GameTest()
 	{
 		Environment.SetEnvironmentVariable("STANDIN_PERSISTENT_DATA", dataPath);
+		Environment.SetEnvironmentVariable("STANDIN_HTTP_SERVER", null);
 		Host.Reset();
+		// The SDK stand-ins keep what a test's own calls set: each test starts unpaid and unfilled.
+		IAP.TestReset();
+		SponsorPayManager.TestSetFill(false);
+		GAdsLibManager.TestReset();
+		com.adjust.sdk.Adjust.Sent.Clear();
+		GameAnalyticsSDK.GameAnalytics.Sent.Clear();
 	}
 
 	public virtual void Dispose()

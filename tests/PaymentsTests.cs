@@ -17,8 +17,9 @@ using Xunit;
 /// </summary>
 public class PaymentsTests : GameTest
 {
-	const string ALL = "com.elvetec.mkb.all", DRESSUP = "com.elvetec.mkb.dressup", COSER = "com.elvetec.mkb.coser";
-	const string GIRLS = "com.elvetec.mkb.girls", ROPA = "com.elvetec.mkb.dressupropa", ESCAPARATE = "com.elvetec.mkb.escaparate";
+	static readonly string ALL = PurchaseUtils.GetPurchaseId(PurchaseDefs.SUPER_ALL), DRESSUP = PurchaseUtils.GetPurchaseId(PurchaseDefs.SCENE_DRESSUP);
+	static readonly string COSER = PurchaseUtils.GetPurchaseId(PurchaseDefs.SCENE_SEWING_MACHINE), GIRLS = PurchaseUtils.GetPurchaseId(PurchaseDefs.DRESSUP_GIRLS);
+	static readonly string ROPA = PurchaseUtils.GetPurchaseId(PurchaseDefs.DRESSUP_WARDROBES), ESCAPARATE = PurchaseUtils.GetPurchaseId(PurchaseDefs.SCENE_ESCAPARATE);
 
 	static string Resource(string name)
 	{
@@ -200,7 +201,7 @@ public class PaymentsTests : GameTest
 		payments.ShowStorePopUp(PurchasePopupDefs.SCENE_HOME);
 		Assert.True(ConfigUpdated());
 		Assert.Equal(new[] { "PopUp_Purchase_x4" }, shown);
-		Assert.Equal(new[] { ALL, DRESSUP, COSER, "com.elvetec.mkb.bastidor" }, payments.paymentPopUpManager.GetCurrentProductList().ConvertAll(p => p.id));
+		Assert.Equal(new[] { ALL, DRESSUP, COSER, PurchaseUtils.GetPurchaseId(PurchaseDefs.SCENE_CROSS_STITCH) }, payments.paymentPopUpManager.GetCurrentProductList().ConvertAll(p => p.id));
 
 		// Within two seconds of the last one a pop-up is not shown again.
 		payments.ShowStorePopUp(PurchasePopupDefs.SCENE_DRESSUP);

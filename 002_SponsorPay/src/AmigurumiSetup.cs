@@ -1,4 +1,3 @@
-using com.CYNORIX.GameManagerFramework.DataManagerBigGame;
 using UnityEngine;
 
 public class AmigurumiSetup : KnitSetup

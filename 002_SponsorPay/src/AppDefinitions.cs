@@ -16,4 +16,6 @@ public static class AppDefinitions
 
 	public const string GAME_CONFIG_JSON_URL = "http://localhost/config/game_config.json";
 	public const string PAYMENTS_JSON_URL = "http://localhost/config/payments_config.json";
+	// The privacy policy the age gate leads to.
+	public const string PRIVACY_URL = "http://localhost/privacy.html";
 }

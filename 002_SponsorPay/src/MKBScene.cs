@@ -28,6 +28,11 @@ public class MKBScene : Scene
 		{
 			PersistenceManager.HOME_LAST_SCENE = sceneName;
 		}
+		// The ads schedule starts over with each scene.
+		if (SingletonGameObject<AdsManager>.exists)
+		{
+			SingletonGameObject<AdsManager>.Instance.OnSceneStart(sceneName);
+		}
 	}
 
 	// The chain of steps: a scene either starts in currentState as set up (the knit scenes call

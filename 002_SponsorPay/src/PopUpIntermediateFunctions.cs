@@ -13,9 +13,6 @@ namespace CYNORIX.Miscellaneous
 			PRIVACY
 		}
 
-		// The game's store page, which carries its privacy policy.
-		public const string PRIVACY_URL = "https://play.google.com/store/apps/details?id=com.elvetec.myknitboutique";
-
 		public static functionName function = functionName.NONE;
 
 		/// <summary>
@@ -28,7 +25,7 @@ namespace CYNORIX.Miscellaneous
 			switch (pending)
 			{
 				case functionName.PRIVACY:
-					Application.OpenURL(PRIVACY_URL);
+					Application.OpenURL(AppDefinitions.PRIVACY_URL);
 					break;
 			}
 		}

@@ -28,14 +28,27 @@ namespace com.CYNORIX.GameManagerFramework.Base
 						_instance = new GameObject(typeof(T).Name).AddComponent<T>();
 					}
 					DontDestroyOnLoad(_instance.gameObject);
-					SingletonGameObject<T> singleton = _instance as SingletonGameObject<T>;
-					if (singleton != null && !singleton._singletonInitialized)
-					{
-						singleton._singletonInitialized = true;
-						singleton.Initialize();
-					}
+				}
+				SingletonGameObject<T> singleton = _instance as SingletonGameObject<T>;
+				if (singleton != null && !singleton._singletonInitialized)
+				{
+					singleton._singletonInitialized = true;
+					singleton.Initialize();
 				}
 				return _instance;
+			}
+		}
+
+		/// <summary>
+		/// An instance placed in a level is the one instance from the moment it wakes.
+		/// </summary>
+		protected override void Awake()
+		{
+			base.Awake();
+			if (_instance == null)
+			{
+				_instance = this as T;
+				DontDestroyOnLoad(gameObject);
 			}
 		}
 
