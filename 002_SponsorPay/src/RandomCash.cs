@@ -87,10 +87,9 @@ public class RandomCash : MonoBehaviour
         // The slot now holds the prefab, not the placeholder, so later neighbour checks compare
         // prefabs.
         placeHolders[index] = cashprefab;
-        // parent comes from the prefab asset's transform, not from the placeholder the copy was
-        // put under.
-        o.GetComponent<ActionObject>().parent = placeHolders[index].transform;
-        o.GetComponent<ActionObject>().parentWhenScrolling = placeHolders[index].transform;
+        // The copy returns to, and is dragged under, the placeholder it was put under.
+        o.GetComponent<ActionObject>().parent = placeholder.transform;
+        o.GetComponent<ActionObject>().parentWhenScrolling = placeholder.transform;
 
     }
     /// <summary>
