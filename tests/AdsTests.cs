@@ -166,9 +166,14 @@ public class AdsTests : GameTest
 	public void SceneStartShowsTheInterstitialAfterItsWaitAndBannersUntilAdsAreBought()
 	{
 		AdsManager ads = AdsWithServedConfig("{'adsMode':1,'activateBanners':true,'scenesWithIntersital':['SewingMachine'],'timeBetweenAds':60,'timeBeforeFirstAd':20,'scenesTimeBeforeFirstAd':{'SewingMachine':5}}");
-		LoadScene("SewingMachine");
-
-		ads.OnSceneStart("SewingMachine");
+		// The scene start reaches the ads through the scene's Init.
+		Host.RegisterScene("SewingMachine", () => new GameObject("Scene").AddComponent<MKBScene>());
+		Action start = () =>
+		{
+			SingletonGameObject<GameManager>.Instance.LoadLevel("SewingMachine");
+			Assert.True(Host.RunUntil(() => SingletonGameObject<GameManager>.Instance.currentScene != null, 1f, 0.01f));
+		};
+		start();
 		Assert.Contains("StartServingAds:Bottom:Android", GAdsLibManager.Calls);
 		Host.Step(0.1f, 48);
 		Assert.Equal(0, Shown());
@@ -180,7 +185,7 @@ public class AdsTests : GameTest
 		Assert.True(Host.RunUntil(() => PaymentsManager.Instance.AreAdsPurchased(), 2f));
 		Assert.Equal("StopServingAds", GAdsLibManager.Calls[GAdsLibManager.Calls.Count - 1]);
 		GAdsLibManager.Calls.Clear();
-		ads.OnSceneStart("SewingMachine");
+		start();
 		Host.Step(1f, 30);
 		Assert.DoesNotContain("StartServingAds:Bottom:Android", GAdsLibManager.Calls);
 		Assert.Equal(0, Shown());

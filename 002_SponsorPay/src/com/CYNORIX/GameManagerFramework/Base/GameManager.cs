@@ -26,6 +26,7 @@ namespace com.CYNORIX.GameManagerFramework.Base
 		private bool _paused;
 		// Counts the loads, so that the start of a level a newer load replaced is dropped.
 		private int _loads;
+		private bool _levelLoaded;
 
 		public bool Paused
 		{
@@ -49,8 +50,9 @@ namespace com.CYNORIX.GameManagerFramework.Base
 			isLoading = true;
 			yield return StartCoroutine(BeforeUnloadLevelCoroutine.Run());
 			currentScene = null;
+			_levelLoaded = false;
 			Application.LoadLevel(sceneName);
-			while (Application.loadedLevelName != sceneName)
+			while (!_levelLoaded)
 			{
 				if (load != _loads)
 				{
@@ -82,6 +84,11 @@ namespace com.CYNORIX.GameManagerFramework.Base
 			}
 			isLoading = false;
 			showLoading = false;
+		}
+
+		private void OnLevelWasLoaded(int level)
+		{
+			_levelLoaded = true;
 		}
 
 		protected void OnApplicationPause(bool paused)
