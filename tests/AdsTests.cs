@@ -1,9 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using com.CYNORIX.GameManagerFramework.Base;
 using UnityEngine;
 using UnityEngine.UI;
@@ -14,67 +10,25 @@ public class AdsTests : GameTest
 	const string AdsPath = "/ads/adsConfiguration_v2_test.json";
 	const string HomeCollectionPath = "/HomeCollection/MKB/homeCollection_v2.json";
 
-	readonly HttpListener _server = new HttpListener();
-	// Path (without query) -> body; anything else is a 404.
-	readonly Dictionary<string, byte[]> _served = new Dictionary<string, byte[]>();
+	readonly TestServer _server;
 
 	public AdsTests()
 	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		string url = "http://127.0.0.1:" + port + "/";
-		_server.Prefixes.Add(url);
-		_server.Start();
-		System.Threading.Tasks.Task.Run(Serve);
-		Environment.SetEnvironmentVariable("STANDIN_HTTP_SERVER", url.TrimEnd('/'));
-		GAdsLibManager.TestReset();
-		IAP.TestReset();
+		_server = StartServer();
 		Serve("/config/payments_config.json", Bundled("paymentsConfig.json"));
 		BuildAnalytics();
-	}
-
-	public override void Dispose()
-	{
-		base.Dispose();
-		Environment.SetEnvironmentVariable("STANDIN_HTTP_SERVER", null);
-		_server.Close();
-		SponsorPayManager.TestSetFill(false);
-		GAdsLibManager.TestReset();
-		IAP.TestReset();
-	}
-
-	async System.Threading.Tasks.Task Serve()
-	{
-		while (_server.IsListening)
-		{
-			HttpListenerContext c;
-			try { c = await _server.GetContextAsync(); } catch { return; }
-			byte[] body;
-			lock (_served) _served.TryGetValue(c.Request.Url.AbsolutePath, out body);
-			c.Response.StatusCode = body == null ? 404 : 200;
-			if (body != null) c.Response.OutputStream.Write(body, 0, body.Length);
-			c.Response.Close();
-		}
 	}
 
 	// JSON written with ' for ".
 	void Serve(string path, string json)
 	{
-		lock (_served) _served[path] = Encoding.UTF8.GetBytes(json.Replace('\'', '"'));
+		_server.Serve(path, json.Replace('\'', '"'));
 	}
 
 	// A served PNG of the given width (and height 2).
 	void ServeImage(string path, int width)
 	{
-		byte[] png = new Texture2D(width, 2).EncodeToPNG();
-		lock (_served) _served[path] = png;
-	}
-
-	static string Bundled(string file)
-	{
-		return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "002_SponsorPay/Resources", file));
+		_server.Serve(path, new Texture2D(width, 2).EncodeToPNG());
 	}
 
 	static GameObject Child(GameObject parent, string name)
@@ -92,18 +46,6 @@ public class AdsTests : GameTest
 		Assert.Equal(name, Application.loadedLevelName);
 	}
 
-	// The analytics entry point, here with no trackers (their events are the config tests' part).
-	static void BuildAnalytics()
-	{
-		GameObject go = new GameObject("AnalyticsManager");
-		go.SetActive(false);
-		AnalyticsManager analytics = go.AddComponent<AnalyticsManager>();
-		analytics.adjustPrefab = Host.MakePrefab(new GameObject("Adjust"));
-		analytics.gameAnalyticsPrefab = Host.MakePrefab(new GameObject("GameAnalytics"));
-		go.SetActive(true);
-		Assert.Same(analytics, AnalyticsManager.GetInstance());
-	}
-
 	// A new run of the game on the same device.
 	static void Restart()
 	{
@@ -112,22 +54,6 @@ public class AdsTests : GameTest
 	}
 
 	// ---- ads ----
-
-	// The payments manager with its bundled config; the billing stand-in reports what the test bought.
-	static PaymentsManager BuildPayments()
-	{
-		PaymentsConfigAsset config = ScriptableObject.CreateInstance<PaymentsConfigAsset>();
-		config.localConfig = new TextAsset(Bundled("paymentsConfig.json"));
-		GameObject go = new GameObject("PaymentsManager");
-		go.SetActive(false);
-		PaymentsManager payments = go.AddComponent<PaymentsManager>();
-		payments.localConfig = config;
-		payments.currentVersionConfig = ScriptableObject.CreateInstance<PaymentsVersionDataConfigAsset>();
-		payments.currentVersionConfig.defaultConfig = config.localConfig;
-		go.SetActive(true);
-		Assert.Same(payments, PaymentsManager.Instance);
-		return payments;
-	}
 
 	// The ads manager with the bundled config, the video network and the internet check, started.
 	static AdsManager BuildAds()

@@ -1,12 +1,6 @@
 using System;
-using System.Collections;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Text;
-using System.Threading;
 using com.CYNORIX.GameManagerFramework.Base;
 using CYNORIX.Miscellaneous;
 using UnityEngine;
@@ -16,49 +10,14 @@ using Xunit;
 
 public class AppFlowTests : GameTest
 {
-	readonly HttpListener _server = new HttpListener();
-	// Path (without query) -> body; anything else is a 404.
-	readonly System.Collections.Generic.Dictionary<string, byte[]> _served = new System.Collections.Generic.Dictionary<string, byte[]>();
+	readonly TestServer _server;
 
 	public AppFlowTests()
 	{
-		// Each test is a new run: the statics of the last one (exec values, a quit) are gone.
-		((IDictionary)typeof(PersistenceManager).GetField("_execValues", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-		typeof(AudioManager).GetField("isQuit", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		PersistenceManager.HOME_LAST_SCENE = null;
 		PopUpIntermediateFunctions.function = PopUpIntermediateFunctions.functionName.NONE;
-		Host.RegisterResource("Localization", new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "002_SponsorPay/Resources/Localization.json"))));
-
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		string url = "http://127.0.0.1:" + port + "/";
-		_server.Prefixes.Add(url);
-		_server.Start();
-		new Thread(Serve) { IsBackground = true }.Start();
-		Environment.SetEnvironmentVariable("STANDIN_HTTP_SERVER", url.TrimEnd('/'));
-	}
-
-	public override void Dispose()
-	{
-		base.Dispose();
-		Environment.SetEnvironmentVariable("STANDIN_HTTP_SERVER", null);
-		_server.Close();
-	}
-
-	void Serve()
-	{
-		while (_server.IsListening)
-		{
-			HttpListenerContext c;
-			try { c = _server.GetContext(); } catch { return; }
-			byte[] body;
-			lock (_served) _served.TryGetValue(c.Request.Url.AbsolutePath, out body);
-			c.Response.StatusCode = body == null ? 404 : 200;
-			if (body != null) c.Response.OutputStream.Write(body, 0, body.Length);
-			c.Response.Close();
-		}
+		Host.RegisterResource("Localization", new TextAsset(Bundled("Localization.json")));
+		_server = StartServer();
 	}
 
 	// ---- the scene's objects ----
@@ -157,7 +116,7 @@ public class AppFlowTests : GameTest
 		UnityEngine.Object.DontDestroyOnLoad(audio);
 
 		HomeCollectionConfigAsset config = ScriptableObject.CreateInstance<HomeCollectionConfigAsset>();
-		config.localConfig = new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "002_SponsorPay/Resources/HomeCollectionConfig.json")));
+		config.localConfig = new TextAsset(Bundled("HomeCollectionConfig.json"));
 		config.ImportFromLocalConfig();
 		GameObject hc = new GameObject("HomeCollectionManager");
 		hc.SetActive(false);
@@ -165,12 +124,7 @@ public class AppFlowTests : GameTest
 		hc.SetActive(true);
 		Assert.NotNull(HomeCollectionManager.Instance);
 
-		GameObject analytics = new GameObject("AnalyticsManager");
-		analytics.SetActive(false);
-		AnalyticsManager tracker = analytics.AddComponent<AnalyticsManager>();
-		tracker.adjustPrefab = Host.MakePrefab(new GameObject("Adjust"));
-		tracker.gameAnalyticsPrefab = Host.MakePrefab(new GameObject("GameAnalytics"));
-		analytics.SetActive(true);
+		BuildAnalytics();
 
 		GameObject root = new GameObject("GUI");
 		root.SetActive(false);
@@ -388,13 +342,7 @@ public class AppFlowTests : GameTest
 		GUIControl gui = BuildGui(Group(PopUpsDefinitions.POPUP_AGEGATE, false, LayerPrefab("AgeGate")),
 			Group(PopUpsDefinitions.POPUP_PURCHASE_X1, false, store), Group(PopUpsDefinitions.POPUP_PURCHASE_X2, false, store),
 			Group(PopUpsDefinitions.POPUP_PURCHASE_X3, false, store), Group(PopUpsDefinitions.POPUP_PURCHASE_X4, false, store));
-		PaymentsManager payments = new GameObject("PaymentsManager").AddComponent<PaymentsManager>();
-		payments.localConfig = ScriptableObject.CreateInstance<PaymentsConfigAsset>();
-		payments.localConfig.localConfig = new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "002_SponsorPay/Resources/paymentsConfig.json")));
-		payments.currentVersionConfig = ScriptableObject.CreateInstance<PaymentsVersionDataConfigAsset>();
-		payments.currentVersionConfig.defaultConfig = payments.localConfig.localConfig;
-		payments.paymentPopUpManager = payments.gameObject.AddComponent<PaymentPopUpManager>();
-		Assert.Same(payments, PaymentsManager.Instance);
+		PaymentsManager payments = BuildPayments();
 		PersistenceManager.SaveExecBool(PersistenceManager.HOME_FIRST_EXEC, true);
 		RegisterScenes();
 		Assert.True(Load(ScenesDefinitions.SCENE_AMIGURUMI));
@@ -580,7 +528,7 @@ public class AppFlowTests : GameTest
 
 	void ServeConfig(string json)
 	{
-		lock (_served) _served[new Uri(AppDefinitions.GAME_CONFIG_JSON_URL).AbsolutePath] = Encoding.UTF8.GetBytes(json);
+		_server.Serve(new Uri(AppDefinitions.GAME_CONFIG_JSON_URL).AbsolutePath, json);
 	}
 
 	// The game-config host's JSON: the update notification on Home after 2 s, once per scene and session.
@@ -592,7 +540,7 @@ public class AppFlowTests : GameTest
 	UpdateNotificationController BuildNotifications()
 	{
 		Texture2D image = new Texture2D(4, 2);
-		lock (_served) _served["/update.png"] = image.EncodeToPNG();
+		_server.Serve("/update.png", image.EncodeToPNG());
 		ServeConfig(ConfigJson);
 		GameObject go = new GameObject("Notifications");
 		go.SetActive(false);

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using com.adjust.sdk;
 using com.CYNORIX.GameManagerFramework.Base;
 using GameAnalyticsSDK;
@@ -13,69 +10,7 @@ using Object = UnityEngine.Object;
 
 public class ConfigTests : GameTest
 {
-	// Serves the files the test puts in Files (404 otherwise) on 127.0.0.1 and records each path and query.
-	sealed class TestServer : IDisposable
-	{
-		readonly HttpListener listener = new HttpListener();
-		public readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
-		public readonly List<string> Requests = new List<string>();
-
-		public TestServer()
-		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			string address = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-			probe.Stop();
-			listener.Prefixes.Add(address);
-			listener.Start();
-			Environment.SetEnvironmentVariable("STANDIN_HTTP_SERVER", address);
-			new Thread(Serve) { IsBackground = true }.Start();
-		}
-
-		void Serve()
-		{
-			while (true)
-			{
-				HttpListenerContext context;
-				try { context = listener.GetContext(); }
-				catch (Exception) { return; }
-				byte[] body;
-				lock (Files)
-				{
-					Requests.Add(context.Request.Url.PathAndQuery);
-					Files.TryGetValue(context.Request.Url.AbsolutePath, out body);
-				}
-				context.Response.StatusCode = body == null ? 404 : 200;
-				if (body != null) context.Response.OutputStream.Write(body, 0, body.Length);
-				context.Response.Close();
-			}
-		}
-
-		public void Serve(string path, string text)
-		{
-			lock (Files) Files[path] = System.Text.Encoding.UTF8.GetBytes(text);
-		}
-
-		// The variable keeps pointing here, so requests now fail to connect.
-		public void Dispose()
-		{
-			listener.Close();
-		}
-	}
-
 	const string ConfigPath = "/config/game_config.json";
-
-	public ConfigTests()
-	{
-		Adjust.Sent.Clear();
-		GameAnalytics.Sent.Clear();
-	}
-
-	public override void Dispose()
-	{
-		base.Dispose();
-		Environment.SetEnvironmentVariable("STANDIN_HTTP_SERVER", null);
-	}
 
 	static string Config(string androidVersion)
 	{
@@ -88,7 +23,7 @@ public class ConfigTests : GameTest
 		go.SetActive(false);
 		GameConfigManager manager = go.AddComponent<GameConfigManager>();
 		manager.localConfig = ScriptableObject.CreateInstance<GameConfigAsset>();
-		manager.localConfig.localConfig = new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "002_SponsorPay", "Resources", "game_config.json")));
+		manager.localConfig.localConfig = new TextAsset(Bundled("game_config.json"));
 		manager.parseOnStart = true;
 		manager.OnGetConfigFromServer += () => raised();
 		go.SetActive(true);
@@ -105,7 +40,7 @@ public class ConfigTests : GameTest
 	[Fact]
 	public void TheConfigIsDownloadedWithANoCacheQueryImportedCachedAndAnnounced()
 	{
-		using (TestServer server = new TestServer())
+		using (TestServer server = StartServer())
 		{
 			server.Serve(ConfigPath, Config("30"));
 			int raised = 0;
@@ -127,14 +62,14 @@ public class ConfigTests : GameTest
 	{
 		Directory.CreateDirectory(dataPath);
 		File.WriteAllText(Path.Combine(dataPath, "game_config.json"), Config("25"));
-		new TestServer().Dispose();
+		StartServer().Dispose();
 		int raised = 0;
 		GameConfigManager manager = BuildConfigManager(() => raised++);
 
 		Assert.True(Host.RunUntil(() => raised == 1, 1f));
 		Assert.Equal("25", manager.localConfig.config.lastAndroidBundleVersion);
 
-		using (TestServer server = new TestServer())
+		using (TestServer server = StartServer())
 		{
 			server.Serve(ConfigPath, Config("31"));
 			Host.ApplicationPause(false);
@@ -152,7 +87,7 @@ public class ConfigTests : GameTest
 	[Fact]
 	public void AnImageArrivesWithItsPixelsAndAMissingOneIsAnError()
 	{
-		using (TestServer server = new TestServer())
+		using (TestServer server = StartServer())
 		{
 			Color32 red = new Color32(255, 0, 0, 255), green = new Color32(0, 255, 0, 128);
 			lock (server.Files) server.Files["/img/car.png"] = Png(red, green);
@@ -174,7 +109,7 @@ public class ConfigTests : GameTest
 	[Fact]
 	public void AVersionedImageIsSavedAsPngAndReusedUntilItsVersionChanges()
 	{
-		using (TestServer server = new TestServer())
+		using (TestServer server = StartServer())
 		{
 			Color32 red = new Color32(255, 0, 0, 255), blue = new Color32(0, 0, 255, 255);
 			lock (server.Files) server.Files["/img/promo.png"] = Png(red);

@@ -178,12 +178,7 @@ public class DressUpTests : GameTest
 		WardrobeConfigStatic summer = Wardrobe("Summer", top, Garment("Skirt", PuppetZone.FALDA_CADERA, PuppetZone.PANTALON_CADERA));
 		WardrobeConfigStatic winter = Wardrobe("Winter", r.trousers, top);
 
-		GameObject analytics = new GameObject("AnalyticsManager");
-		analytics.SetActive(false);
-		AnalyticsManager tracker = analytics.AddComponent<AnalyticsManager>();
-		tracker.adjustPrefab = Host.MakePrefab(new GameObject("Adjust"));
-		tracker.gameAnalyticsPrefab = Host.MakePrefab(new GameObject("GameAnalytics"));
-		analytics.SetActive(true);
+		BuildAnalytics();
 
 		DressUpScene scene = new GameObject("DressUp").AddComponent<DressUpScene>();
 		Transform root = scene.transform;

@@ -1,5 +1,12 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -12,6 +19,8 @@ public abstract class GameTest : IDisposable
 {
 	protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 
+	readonly List<TestServer> servers = new List<TestServer>();
+
 	protected GameTest()
 	{
 		Environment.SetEnvironmentVariable("STANDIN_PERSISTENT_DATA", dataPath);
@@ -23,10 +32,147 @@ public abstract class GameTest : IDisposable
 		GAdsLibManager.TestReset();
 		com.adjust.sdk.Adjust.Sent.Clear();
 		GameAnalyticsSDK.GameAnalytics.Sent.Clear();
+		// Each test is a new run: the statics of the last one (exec values, a quit, the user data caches) are gone.
+		const BindingFlags Static = BindingFlags.NonPublic | BindingFlags.Static;
+		((IDictionary)typeof(PersistenceManager).GetField("_execValues", Static).GetValue(null)).Clear();
+		typeof(AudioManager).GetField("isQuit", Static).SetValue(null, false);
+		foreach (Type t in new[] { typeof(UserDataController), typeof(VideoSessionDataController) })
+		{
+			t.GetField("_loaded", Static).SetValue(null, false);
+		}
+		typeof(UserDataController).GetField("_userData", Static).SetValue(null, null);
+		typeof(VideoSessionDataController).GetField("videoSessionData", Static).SetValue(null, new Dictionary<string, int>());
 	}
 
 	public virtual void Dispose()
 	{
 		Host.Reset();
+		foreach (TestServer server in servers) server.Dispose();
+		Environment.SetEnvironmentVariable("STANDIN_HTTP_SERVER", null);
+	}
+
+	/// <summary>The text of a bundled data file in 002_SponsorPay/Resources.</summary>
+	protected static string Bundled(string file)
+	{
+		return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "002_SponsorPay", "Resources", file));
+	}
+
+	/// <summary>The analytics entry point with empty Adjust and GameAnalytics prefabs (no trackers).</summary>
+	protected static AnalyticsManager BuildAnalytics()
+	{
+		GameObject go = new GameObject("AnalyticsManager");
+		go.SetActive(false);
+		AnalyticsManager analytics = go.AddComponent<AnalyticsManager>();
+		analytics.adjustPrefab = Host.MakePrefab(new GameObject("Adjust"));
+		analytics.gameAnalyticsPrefab = Host.MakePrefab(new GameObject("GameAnalytics"));
+		go.SetActive(true);
+		Assert.Same(analytics, AnalyticsManager.GetInstance());
+		return analytics;
+	}
+
+	/// <summary>The payments manager with the bundled paymentsConfig.json and its store pop-up manager.</summary>
+	protected static PaymentsManager BuildPayments()
+	{
+		PaymentsConfigAsset config = ScriptableObject.CreateInstance<PaymentsConfigAsset>();
+		config.localConfig = new TextAsset(Bundled("paymentsConfig.json"));
+		GameObject go = new GameObject("PaymentsManager");
+		go.SetActive(false);
+		PaymentsManager payments = go.AddComponent<PaymentsManager>();
+		payments.localConfig = config;
+		payments.currentVersionConfig = ScriptableObject.CreateInstance<PaymentsVersionDataConfigAsset>();
+		payments.currentVersionConfig.defaultConfig = config.localConfig;
+		payments.paymentPopUpManager = go.AddComponent<PaymentPopUpManager>();
+		go.SetActive(true);
+		Assert.Same(payments, PaymentsManager.Instance);
+		return payments;
+	}
+
+	/// <summary>A camera that maps screen pixels 1:1 onto world units.</summary>
+	protected static void PixelCamera()
+	{
+		GameObject go = new GameObject("Camera");
+		go.tag = "MainCamera";
+		Camera camera = go.AddComponent<Camera>();
+		camera.orthographic = true;
+		camera.orthographicSize = 384;
+		go.transform.position = new Vector3(512, 384, -10);
+	}
+
+	/// <summary>A 2x2 sprite pivoted at its centre.</summary>
+	protected static Sprite NewSprite()
+	{
+		return Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
+	}
+
+	/// <summary>Starts a local HTTP server that STANDIN_HTTP_SERVER points at; it is closed in Dispose.</summary>
+	protected TestServer StartServer()
+	{
+		TestServer server = new TestServer();
+		servers.Add(server);
+		return server;
+	}
+
+	/// <summary>
+	/// Serves Files (path without query -> body; anything else is a 404) on a free 127.0.0.1 port and records each path and query.
+	/// </summary>
+	protected sealed class TestServer : IDisposable
+	{
+		readonly HttpListener listener = new HttpListener();
+		public readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
+		public readonly List<string> Requests = new List<string>();
+		public readonly string Url;
+
+		internal TestServer()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+			probe.Stop();
+			listener.Prefixes.Add(Url);
+			listener.Start();
+			Environment.SetEnvironmentVariable("STANDIN_HTTP_SERVER", Url);
+			new Thread(Listen) { IsBackground = true }.Start();
+		}
+
+		void Listen()
+		{
+			while (true)
+			{
+				HttpListenerContext context;
+				try { context = listener.GetContext(); }
+				catch (Exception) { return; }
+				byte[] body;
+				lock (Files)
+				{
+					Requests.Add(context.Request.Url.PathAndQuery);
+					Files.TryGetValue(context.Request.Url.AbsolutePath, out body);
+				}
+				context.Response.StatusCode = body == null ? 404 : 200;
+				if (body != null) context.Response.OutputStream.Write(body, 0, body.Length);
+				context.Response.Close();
+			}
+		}
+
+		/// <summary>Serves body at path; null makes it a 404 again.</summary>
+		public void Serve(string path, byte[] body)
+		{
+			lock (Files)
+			{
+				if (body == null) Files.Remove(path);
+				else Files[path] = body;
+			}
+		}
+
+		/// <summary>Serves text (UTF-8) at path.</summary>
+		public void Serve(string path, string text)
+		{
+			Serve(path, Encoding.UTF8.GetBytes(text));
+		}
+
+		// The variable keeps pointing here, so requests now fail to connect.
+		public void Dispose()
+		{
+			listener.Close();
+		}
 	}
 }

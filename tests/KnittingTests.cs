@@ -267,7 +267,7 @@ public class KnitSceneTests : GameTest
 		return ao;
 	}
 
-	static void BuildAnalytics()
+	static void BuildGAAnalytics()
 	{
 		GameObject ga = Prefab("GAPrefab", go =>
 		{
@@ -465,7 +465,7 @@ public class KnitSceneTests : GameTest
 			setupGo.SetActive(true);
 		});
 		GameAnalytics.Sent.Clear();
-		BuildAnalytics();
+		BuildGAAnalytics();
 		GameManager manager = SingletonGameObject<GameManager>.Instance;
 		Host.Step();
 		manager.LoadLevel(sceneName);

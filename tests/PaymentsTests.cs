@@ -1,9 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
 using System.Text;
 using com.CYNORIX.GameManagerFramework.Base;
 using UnityEngine;
@@ -21,16 +17,11 @@ public class PaymentsTests : GameTest
 	static readonly string COSER = PurchaseUtils.GetPurchaseId(PurchaseDefs.SCENE_SEWING_MACHINE), GIRLS = PurchaseUtils.GetPurchaseId(PurchaseDefs.DRESSUP_GIRLS);
 	static readonly string ROPA = PurchaseUtils.GetPurchaseId(PurchaseDefs.DRESSUP_WARDROBES), ESCAPARATE = PurchaseUtils.GetPurchaseId(PurchaseDefs.SCENE_ESCAPARATE);
 
-	static string Resource(string name)
-	{
-		return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "002_SponsorPay", "Resources", name));
-	}
+	static readonly string BundledConfig = Bundled("paymentsConfig.json");
 
-	static readonly string BundledConfig = Resource("paymentsConfig.json");
-
+	readonly TestServer server;
 	// What the server answers for the payments config; empty is a 404.
-	string served = BundledConfig;
-	readonly HttpListener server = new HttpListener();
+	string served { set { server.Serve(new Uri(AppDefinitions.PAYMENTS_JSON_URL).AbsolutePath, value == string.Empty ? null : Encoding.UTF8.GetBytes(value)); } }
 	readonly List<string> shown = new List<string>();
 	string lastConfigError;
 
@@ -42,71 +33,27 @@ public class PaymentsTests : GameTest
 
 	public PaymentsTests()
 	{
-		IAP.TestReset();
-		SponsorPayManager.TestSetFill(false);
 		PopupIntermediateData.id = null;
-		foreach (Type t in new[] { typeof(UserDataController), typeof(VideoSessionDataController) })
-		{
-			t.GetField("_loaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		}
-		typeof(UserDataController).GetField("_userData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(VideoSessionDataController).GetField("videoSessionData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new Dictionary<string, int>());
-
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-		probe.Stop();
-		server.Prefixes.Add(url);
-		server.Start();
-		server.BeginGetContext(Serve, null);
-		Environment.SetEnvironmentVariable("STANDIN_HTTP_SERVER", url);
+		server = StartServer();
+		served = BundledConfig;
+		server.Serve("/", "online");
 		PersistenceManager.SaveInt("AB_TYPE", 0);
-	}
-
-	public override void Dispose()
-	{
-		base.Dispose();
-		Environment.SetEnvironmentVariable("STANDIN_HTTP_SERVER", null);
-		server.Close();
-	}
-
-	void Serve(IAsyncResult result)
-	{
-		HttpListenerContext context;
-		try { context = server.EndGetContext(result); server.BeginGetContext(Serve, null); }
-		catch (Exception) { return; }
-		string path = context.Request.Url.AbsolutePath;
-		string body = path.EndsWith("payments_config.json") ? served : path == "/" ? "online" : string.Empty;
-		byte[] bytes = Encoding.UTF8.GetBytes(body);
-		context.Response.StatusCode = bytes.Length > 0 ? 200 : 404;
-		context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-		context.Response.Close();
 	}
 
 	// The managers the way the Splash scene holds them: payments with its bundled config, ads,
 	// and the GUI with a pop-up manager that records what it is asked to show.
 	PaymentsManager Managers()
 	{
-		PaymentsManager payments = new GameObject("PaymentsManager").AddComponent<PaymentsManager>();
-		payments.localConfig = ScriptableObject.CreateInstance<PaymentsConfigAsset>();
-		payments.localConfig.localConfig = new TextAsset(BundledConfig);
-		payments.currentVersionConfig = ScriptableObject.CreateInstance<PaymentsVersionDataConfigAsset>();
-		payments.currentVersionConfig.defaultConfig = payments.localConfig.localConfig;
-		payments.paymentPopUpManager = payments.gameObject.AddComponent<PaymentPopUpManager>();
+		PaymentsManager payments = BuildPayments();
 		payments.OnUpdateConfigFinished += error => lastConfigError = error;
 
 		AdsManager ads = new GameObject("AdsManager").AddComponent<AdsManager>();
 		ads.localConfig = ScriptableObject.CreateInstance<AdsConfigAsset>();
-		ads.localConfig.localConfig = new TextAsset(Resource("AdsConfig.json"));
+		ads.localConfig.localConfig = new TextAsset(Bundled("AdsConfig.json"));
 		ads.sponsorPayManager = ads.gameObject.AddComponent<SponsorPayManager>();
 		ads.internetChecker = ads.gameObject.AddComponent<InternetChecker>();
 
-		GameObject analytics = new GameObject("AnalyticsManager");
-		analytics.SetActive(false);
-		AnalyticsManager tracker = analytics.AddComponent<AnalyticsManager>();
-		tracker.adjustPrefab = Host.MakePrefab(new GameObject("Adjust"));
-		tracker.gameAnalyticsPrefab = Host.MakePrefab(new GameObject("GameAnalytics"));
-		analytics.SetActive(true);
+		BuildAnalytics();
 
 		GUIControl gui = new GameObject("GUI").AddComponent<GUIControl>();
 		RecordingPopUps popups = new GameObject("PopUps").AddComponent<RecordingPopUps>();
@@ -115,7 +62,6 @@ public class PaymentsTests : GameTest
 		gui.popupManager = popups;
 		Assert.Same(gui, GUIControl.Instance);
 		Assert.Same(ads, AdsManager.Instance);
-		Assert.Same(payments, PaymentsManager.Instance);
 		return payments;
 	}
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using com.CYNORIX.GameManagerFramework.Base;
 using GameAnalyticsSDK;
@@ -28,16 +27,9 @@ public class ShopTests : GameTest
 		BuildServices();
 	}
 
-	public override void Dispose()
-	{
-		base.Dispose();
-		Environment.SetEnvironmentVariable("STANDIN_HTTP_SERVER", null);
-	}
-
 	// Analytics reporting to GameAnalytics, and the payments and ads managers with their bundled configs.
 	static void BuildServices()
 	{
-		GameAnalytics.Sent.Clear();
 		GameObject gaPrefab = new GameObject("GameAnalytics");
 		gaPrefab.SetActive(false);
 		GAManager ga = gaPrefab.AddComponent<GAManager>();
@@ -62,16 +54,7 @@ public class ShopTests : GameTest
 		analytics.activateGA = true;
 		go.SetActive(true);
 
-		PaymentsConfigAsset payConfig = ScriptableObject.CreateInstance<PaymentsConfigAsset>();
-		payConfig.localConfig = new TextAsset(Bundled("paymentsConfig.json"));
-		GameObject payGo = new GameObject("PaymentsManager");
-		payGo.SetActive(false);
-		PaymentsManager payments = payGo.AddComponent<PaymentsManager>();
-		payments.localConfig = payConfig;
-		payments.currentVersionConfig = ScriptableObject.CreateInstance<PaymentsVersionDataConfigAsset>();
-		payments.currentVersionConfig.defaultConfig = payConfig.localConfig;
-		payGo.SetActive(true);
-		Assert.Same(payments, PaymentsManager.Instance);
+		BuildPayments();
 
 		AdsConfigAsset config = ScriptableObject.CreateInstance<AdsConfigAsset>();
 		config.localConfig = new TextAsset(Bundled("AdsConfig.json"));
@@ -86,23 +69,7 @@ public class ShopTests : GameTest
 		Assert.Same(ads, AdsManager.Instance);
 	}
 
-	static string Bundled(string file)
-	{
-		return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "002_SponsorPay/Resources", file));
-	}
-
 	// ---- building blocks ----
-
-	// A camera that maps screen pixels 1:1 onto world units.
-	static void PixelCamera()
-	{
-		GameObject go = new GameObject("Camera");
-		go.tag = "MainCamera";
-		Camera camera = go.AddComponent<Camera>();
-		camera.orthographic = true;
-		camera.orthographicSize = 384;
-		go.transform.position = new Vector3(512, 384, -10);
-	}
 
 	static GameObject Go(string name, Transform parent, float x = 0, float y = 0, bool active = true)
 	{
@@ -119,11 +86,6 @@ public class ShopTests : GameTest
 	static T With<T>(GameObject go) where T : Component
 	{
 		return go.AddComponent<T>();
-	}
-
-	static Sprite NewSprite()
-	{
-		return Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
 	}
 
 	static Image NewImage(GameObject go)

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -47,11 +46,6 @@ public class ToolsTests : GameTest
 		return scroll;
 	}
 
-	static Sprite NewSprite()
-	{
-		return Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
-	}
-
 	static ToolConfigStatic Tool(string id, ActionObjectDefinitions.ActionObjectType type)
 	{
 		ToolConfigStatic config = ScriptableObject.CreateInstance<ToolConfigStatic>();
@@ -63,17 +57,6 @@ public class ToolsTests : GameTest
 	}
 
 	// ---- J20: drag and tap ----
-
-	// A camera that maps screen pixels 1:1 onto world units.
-	static void PixelCamera()
-	{
-		GameObject go = new GameObject("Camera");
-		go.tag = "MainCamera";
-		Camera camera = go.AddComponent<Camera>();
-		camera.orthographic = true;
-		camera.orthographicSize = 384;
-		go.transform.position = new Vector3(512, 384, -10);
-	}
 
 	static RecordingZone Zone(Vector3 position, params ActionObjectDefinitions.ActionObjectType[] allowed)
 	{
@@ -386,15 +369,7 @@ public class ToolsTests : GameTest
 	TaskManager Tasks(List<TaskConfig> configs, int taskSize)
 	{
 		Environment.SetEnvironmentVariable("STANDIN_HTTP_SERVER", "http://127.0.0.1:9/");
-		GameObject paymentsGo = new GameObject("PaymentsManager");
-		paymentsGo.SetActive(false);
-		PaymentsManager payments = paymentsGo.AddComponent<PaymentsManager>();
-		payments.localConfig = ScriptableObject.CreateInstance<PaymentsConfigAsset>();
-		payments.localConfig.localConfig = new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "002_SponsorPay", "Resources", "paymentsConfig.json")));
-		payments.currentVersionConfig = ScriptableObject.CreateInstance<PaymentsVersionDataConfigAsset>();
-		payments.currentVersionConfig.defaultConfig = payments.localConfig.localConfig;
-		payments.paymentPopUpManager = paymentsGo.AddComponent<PaymentPopUpManager>();
-		paymentsGo.SetActive(true);
+		BuildPayments();
 		GUIControl gui = new GameObject("GUI").AddComponent<GUIControl>();
 		gui.popupManager = new GameObject("PopUps").AddComponent<RecordingPopUps>();
 
@@ -426,12 +401,6 @@ public class ToolsTests : GameTest
 	static int ToBuy(Task task)
 	{
 		return task.taskItems.Count(t => t.id.StartsWith("buy"));
-	}
-
-	public override void Dispose()
-	{
-		Environment.SetEnvironmentVariable("STANDIN_HTTP_SERVER", null);
-		base.Dispose();
 	}
 
 	[Fact]
