@@ -1,3 +1,4 @@
+// Stand-in for Unity's EventSystems: the event data, the handler interfaces, EventSystem and BaseRaycaster.
 namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour

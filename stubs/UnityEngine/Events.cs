@@ -1,3 +1,4 @@
+// Stand-in for Unity's UnityEvent and UnityAction.
 using System;
 using System.Collections.Generic;
 

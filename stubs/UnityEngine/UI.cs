@@ -1,3 +1,4 @@
+// Stand-in for Unity's UI components (Graphic, Image, Text, Button, Toggle, Slider, ScrollRect): state and events, nothing is drawn.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
