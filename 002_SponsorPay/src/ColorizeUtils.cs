@@ -55,7 +55,7 @@ public static class ColorizeUtils
 		{
 			return null;
 		}
-		Material current = GetMaterial(gameObject);
+		Material current = image != null ? image.material : renderer.sharedMaterial;
 		Material newMaterial = new Material(material);
 		if (current != null && current.mainTexture != null)
 		{

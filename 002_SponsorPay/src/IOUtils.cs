@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text;
 using UnityEngine;
 
 /// <summary>
@@ -34,10 +35,15 @@ public static class IOUtils
 		}
 	}
 
+	public static void WriteFile(string path, string text)
+	{
+		WriteFile(path, Encoding.UTF8.GetBytes(text ?? string.Empty));
+	}
+
 	/// <summary>
 	/// Creates the folder if needed and replaces the file.
 	/// </summary>
-	public static void WriteFile(string path, string text)
+	public static void WriteFile(string path, byte[] data)
 	{
 		try
 		{
@@ -46,7 +52,7 @@ public static class IOUtils
 			{
 				Directory.CreateDirectory(folder);
 			}
-			File.WriteAllText(path, text);
+			File.WriteAllBytes(path, data);
 		}
 		catch (Exception e)
 		{

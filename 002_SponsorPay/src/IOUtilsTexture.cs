@@ -40,19 +40,6 @@ public static class IOUtilsTexture
 		{
 			return;
 		}
-		byte[] data = encoding == TextureEncoding.JPG ? texture.EncodeToJPG() : texture.EncodeToPNG();
-		try
-		{
-			string folder = Path.GetDirectoryName(path);
-			if (!string.IsNullOrEmpty(folder))
-			{
-				Directory.CreateDirectory(folder);
-			}
-			File.WriteAllBytes(path, data);
-		}
-		catch (Exception e)
-		{
-			Debug.LogWarning(string.Format("[IOUtilsTexture] Can't write {0}: {1}", path, e.Message));
-		}
+		IOUtils.WriteFile(path, encoding == TextureEncoding.JPG ? texture.EncodeToJPG() : texture.EncodeToPNG());
 	}
 }
