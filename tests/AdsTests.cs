@@ -134,7 +134,7 @@ public class AdsTests : GameTest
 	[Fact]
 	public void TimerModeShowsAnAdEveryIntervalButNoSoonerThanTheScenesWaitAndNotInOtherScenesOrTheMainMenuLock()
 	{
-		AdsManager ads = AdsWithServedConfig("{'adsMode':2,'scenesWithIntersital':['Amigurumi'],'timeBetweenAds':30,'timeBeforeFirstAd':10}");
+		AdsManager ads = AdsWithServedConfig("{'adsMode':0,'scenesWithIntersital':['Amigurumi'],'timeBetweenAds':30,'timeBeforeFirstAd':10}");
 		LoadScene("Amigurumi");
 		ads.OnSceneStart("Amigurumi");
 		Host.Step(1f, 29);

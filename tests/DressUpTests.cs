@@ -460,14 +460,19 @@ public class DressUpTests : GameTest
 		return image;
 	}
 
-	// The prototype's body (five Images) and a wardrobe object whose textures are in Resources.
+	// The prototype's body (five Images) at screen (512, 500) and, at (512, 100), a wardrobe
+	// object whose textures are in Resources.
 	static WardrobeActionZone BuildWardrobe(out WardrobeActionObject garment)
 	{
 		foreach (string part in Parts)
 		{
 			Host.RegisterResource("Wardrobe/" + part, new Texture2D(4, 4));
 		}
-		WardrobeActionZone zone = new GameObject("Body").AddComponent<WardrobeActionZone>();
+		PixelCamera();
+		GameObject body = new GameObject("Body");
+		body.transform.position = new Vector3(512f, 500f, 0f);
+		body.AddComponent<BoxCollider2D>().size = new Vector2(200f, 200f);
+		WardrobeActionZone zone = body.AddComponent<WardrobeActionZone>();
 		zone.gameObject.AddComponent<TextureAsyncLoader>();
 		zone.allowedActionObjectTypes.Add(ActionObjectDefinitions.ActionObjectType.WARDROBE);
 		zone.left = Part(zone.transform, "Left");
@@ -477,6 +482,7 @@ public class DressUpTests : GameTest
 		zone.legs = Part(zone.transform, "Legs");
 
 		GameObject go = new GameObject("Garment");
+		go.transform.position = new Vector3(512f, 100f, 0f);
 		go.SetActive(false);
 		go.AddComponent<Image>().sprite = NewSprite("Icon");
 		go.AddComponent<Colorize>().colorConfiguration = new ColorConfiguration { h = 120f, s = 100f, l = 0f, contrast = 0.5f };
@@ -488,9 +494,20 @@ public class DressUpTests : GameTest
 		garment.chestFileName = "Wardrobe/chest";
 		garment.bellyFileName = "Wardrobe/belly";
 		garment.legsFileName = "Wardrobe/legs";
+		garment.dragAllowDirection = DragDefinitions.MovementDirection.VERTICAL;
 		go.SetActive(true);
 		Host.Step();
 		return zone;
+	}
+
+	static void DragGarment(WardrobeActionObject garment, Vector2 to)
+	{
+		Vector2 from = new Vector2(512f, 100f);
+		Host.PointerDown(garment.gameObject, from);
+		Input.HostSetMouse(to, true);
+		Host.Drag(garment.gameObject, from, to, 4);
+		Host.Step();
+		Host.PointerUp(garment.gameObject, to);
 	}
 
 	[Fact]
@@ -498,10 +515,7 @@ public class DressUpTests : GameTest
 	{
 		WardrobeActionObject garment;
 		WardrobeActionZone zone = BuildWardrobe(out garment);
-		Host.PointerDown(garment.gameObject, Vector2.zero);
-		Host.Drag(garment.gameObject, Vector2.zero, new Vector2(50f, 0f));
-		zone.ManageReleasedActionObject(garment);
-		Host.PointerUp(garment.gameObject, new Vector2(50f, 0f));
+		DragGarment(garment, new Vector2(512f, 500f));
 		Host.Step(1f / 30f, 10);
 
 		Image[] parts = { zone.left, zone.right, zone.chest, zone.belly, zone.legs };
@@ -521,10 +535,10 @@ public class DressUpTests : GameTest
 	{
 		WardrobeActionObject garment;
 		WardrobeActionZone zone = BuildWardrobe(out garment);
-		Host.PointerDown(garment.gameObject, Vector2.zero);
-		Host.Drag(garment.gameObject, Vector2.zero, new Vector2(50f, 0f));
+		Host.PointerDown(garment.gameObject, new Vector2(512f, 100f));
+		Host.Drag(garment.gameObject, new Vector2(512f, 100f), new Vector2(512f, 750f));
 		Assert.Equal(TextureAsyncLoader.LoaderState.RUNNING, garment.textureLoader.state);
-		Host.PointerUp(garment.gameObject, new Vector2(50f, 0f));
+		Host.PointerUp(garment.gameObject, new Vector2(512f, 750f));
 		Host.Step(1f / 30f, 10);
 
 		Assert.NotEqual(TextureAsyncLoader.LoaderState.RUNNING, garment.textureLoader.state);

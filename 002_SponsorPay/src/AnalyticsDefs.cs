@@ -23,7 +23,7 @@ public enum AdsMode
 {
     ON_TIME,
     ON_EVENTS,
-    ALWAYS
+    ALWAYS = ON_TIME
 }
 
 public enum AnalyticsEndSceneResultType

@@ -106,6 +106,7 @@ public class AppLockManager : LockManager {
             SingletonGameObject<AdsManager>.Instance.OnVideoAdSkipped -= HandleVideoSkipped;
             SingletonGameObject<AdsManager>.Instance.OnVideoNoInternetConexion -= HandleVideoError;
             SingletonGameObject<AdsManager>.Instance.OnVideoAdsNotAvailable -= HandleVideoNotAvailable;
+            SingletonGameObject<AdsManager>.Instance.SetDefaultLockInfo();
         }
     }
     
@@ -292,6 +293,8 @@ public class AppLockManager : LockManager {
             this._updateMainLock = false;            
             this._isMainLockPotentialActive = false;
         }
+        
+        SingletonGameObject<AdsManager>.Instance.SetLockInfo(this.currentLockConfig.lockMode, this.currentLockConfig.lockTargetMode);
         
         if(this.currentLockConfig.lockMode == LockModeEnum.PURCHASE_LOCK){
             this.SetupLockConfigPurchaseMode();

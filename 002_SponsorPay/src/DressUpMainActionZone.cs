@@ -36,7 +36,7 @@ public class DressUpMainActionZone : ActionZone
 
 	private GameObject currentPuppet;
 
-	private TALRATROScene 			_scene;
+	private MKBScene 			_scene;
 
 	public float				takePhotoDelayTime		= 1f;
 
@@ -60,7 +60,7 @@ public class DressUpMainActionZone : ActionZone
 	{
 		if(_scene == null)
 		{
-			_scene = (TALRATROScene)SingletonGameObject<GameManager>.Instance.currentScene;
+			_scene = (MKBScene)SingletonGameObject<GameManager>.Instance.currentScene;
 		}
 	}
 

@@ -102,9 +102,9 @@ public class GUIControl : ScenePlugSingleton<GUIControl>
     {
         if (SingletonGameObject<GameManager>.exists)
         {
-            // The cast yields null for scenes that are not TALRATROScene, and in that case the
+            // The cast yields null for scenes that are not MKBScene, and in that case the
             // scene listener is left untouched.
-            TALRATROScene talratroScene = SingletonGameObject<GameManager>.Instance.currentScene as TALRATROScene;
+            MKBScene talratroScene = SingletonGameObject<GameManager>.Instance.currentScene as MKBScene;
 
             if (talratroScene != null && talratroScene.sceneCamera != null)
             {

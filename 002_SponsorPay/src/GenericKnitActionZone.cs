@@ -70,13 +70,17 @@ public class GenericKnitActionZone : ActionZone, IDragHandler, IEndDragHandler
 
 	/// <summary>
 	/// Back to knitting after decorating: the decoration is undone and the current pattern is
-	/// knitted again from the start with the current fabric, on the tool the subclass rebuilt.
+	/// knitted again from the start with the fabric chosen before (its scroll slot may hold a
+	/// decoration by now), on the tool the subclass rebuilt.
 	/// </summary>
 	public virtual void Reset()
 	{
 		enableKnit = true;
 		DisableDecoration();
-		SetFabric(currentFabric);
+		if (currentFabric != null)
+		{
+			ApplyFabricMaterial();
+		}
 		SetPattern(currentPattern);
 	}
 
@@ -294,6 +298,11 @@ public class GenericKnitActionZone : ActionZone, IDragHandler, IEndDragHandler
 			Destroy(currentFabricMaterial);
 		}
 		currentFabricMaterial = ColorizeUtils.GetMaterialFromActionObject(fabricObject);
+		ApplyFabricMaterial();
+	}
+
+	private void ApplyFabricMaterial()
+	{
 		DestroyColorizedMaterials();
 		for (int i = 0; i < objectsToColorize.Count; i++)
 		{

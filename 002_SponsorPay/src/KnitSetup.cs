@@ -191,7 +191,7 @@ public class KnitSetup : MonoBehaviour {
 	}
 
 	private void PlayInitSounds(){
-		TALRATROScene scene = _scene as TALRATROScene;
+		MKBScene scene = _scene as MKBScene;
 		if(scene != null){
 			scene.PlayAudio("Scene_Init");
 			scene.PlayAudio("Scene_Generic");
@@ -199,7 +199,7 @@ public class KnitSetup : MonoBehaviour {
 	}
 
 	private void StopSounds(){
-		TALRATROScene scene = _scene as TALRATROScene;
+		MKBScene scene = _scene as MKBScene;
 		if(scene != null){
 			scene.StopAudio("Scene_Generic");
 		}

@@ -6,6 +6,17 @@ public class Popup_AgeGate_Controller : MonoBehaviour
 {
 	AgegateController agegateController;
 
+	// The gate is on the pop-up this controller is on.
+	void Start()
+	{
+		agegateController = GetComponentInChildren<AgegateController>();
+		if (agegateController != null)
+		{
+			agegateController.OnAgegatePass += OnAgegatePass;
+			agegateController.OnAgegateError += OnAgegateError;
+		}
+	}
+
 	void OnDestroy()
 	{
 		if (agegateController != null)
@@ -41,6 +52,8 @@ public class Popup_AgeGate_Controller : MonoBehaviour
 	void OnAgegatePass()
 	{
 		Debug.Log ( "[PopupAgegateController] Pass");
+		PopUpIntermediateFunctions.Run();
+		SingletonGameObject<GUIControl>.Instance.PopupManagerCloseCurrentPopup();
 	}
 
 	void OnAgegateError()

@@ -1,5 +1,5 @@
 /// <summary>
-/// The scene variant of the dress-up and knit scenes.
+/// The dress-up scene's base: an MKBScene under the name DressUpScene derives from.
 /// </summary>
 public class TALRATROScene : MKBScene
 {

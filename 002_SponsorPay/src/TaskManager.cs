@@ -43,6 +43,7 @@ public class TaskManager : ScenePlug
         base.OnSceneInit(scene);
         if ( autoStart )
         {
+            GenerateTask();
         }
         
     }

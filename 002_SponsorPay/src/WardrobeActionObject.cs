@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-public class WardrobeActionObject : ActionObject {
+public class WardrobeActionObject : ActionObjectDrag {
 	public string leftFileName;
 	public string rightFileName;
 	public string chestFileName;

@@ -39,16 +39,21 @@ namespace com.CYNORIX.GameManagerFramework.Base
 			}
 		}
 
-		/// <summary>
-		/// An instance placed in a level is the one instance from the moment it wakes.
-		/// </summary>
 		protected override void Awake()
 		{
 			base.Awake();
+			Place(this as T);
+		}
+
+		/// <summary>
+		/// An instance placed in a level is the one instance from the moment it wakes.
+		/// </summary>
+		internal static void Place(T placed)
+		{
 			if (_instance == null)
 			{
-				_instance = this as T;
-				DontDestroyOnLoad(gameObject);
+				_instance = placed;
+				DontDestroyOnLoad(placed.gameObject);
 			}
 		}
 
