@@ -31,13 +31,6 @@ public class AdsTests : GameTest
 		_server.Serve(path, new Texture2D(width, 2).EncodeToPNG());
 	}
 
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go;
-	}
-
 	static void LoadScene(string name)
 	{
 		Host.RegisterScene(name, () => { });

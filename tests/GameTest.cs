@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -102,6 +103,71 @@ public abstract class GameTest : IDisposable
 	protected static Sprite NewSprite()
 	{
 		return Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
+	}
+
+	protected static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null) go.transform.SetParent(parent.transform, false);
+		return go;
+	}
+
+	protected static void SetField(object target, string name, object value)
+	{
+		target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+	}
+
+	protected static AnimationClip Clip(string name, float seconds)
+	{
+		AnimationClip clip = new AnimationClip();
+		clip.name = name;
+		clip.SetLength(seconds);
+		return clip;
+	}
+
+	/// <summary>A pop-up layer prefab: CanvasGroup, Animation with 0.5 s in/out clips, and an optional extra component.</summary>
+	protected static PopUpLayer LayerPrefab(string name, Type extra = null)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		go.AddComponent<RectTransform>();
+		go.AddComponent<CanvasGroup>();
+		go.AddComponent<Animation>();
+		PopUpLayer layer = go.AddComponent<PopUpLayer>();
+		SetField(layer, "doInClip", Clip(name + "_in", 0.5f));
+		SetField(layer, "doOutClip", Clip(name + "_out", 0.5f));
+		if (extra != null)
+		{
+			Component c = go.AddComponent(extra);
+			FieldInfo text = extra.GetField("mensaje");
+			if (text != null) text.SetValue(c, Child(go, "Text").AddComponent<Text>());
+		}
+		Host.MakePrefab(go);
+		return layer;
+	}
+
+	protected static PopUpGroupAsset Group(string id, bool exclusive, params PopUpLayer[] layers)
+	{
+		PopUpGroupAsset group = ScriptableObject.CreateInstance<PopUpGroupAsset>();
+		group.id = id;
+		group.exclusive = exclusive;
+		foreach (PopUpLayer l in layers) group.prefab.Add(new PopUpGroupData { popupPrefab = l, below = PopUpBlock.DISABLED });
+		return group;
+	}
+
+	protected static PopUpsManager Popups(GameObject parent, params PopUpGroupAsset[] groups)
+	{
+		GameObject go = Child(parent, "PopUps");
+		go.SetActive(false);
+		PopUpsManager manager = go.AddComponent<PopUpsManager>();
+		GameObject main = Child(go, "MainLayer");
+		main.AddComponent<CanvasGroup>();
+		manager.mainLayer = main.AddComponent<PopUpLayer>();
+		manager.mainLayer.manager = manager;
+		manager.placeholder = Child(go, "Placeholder").AddComponent<RectTransform>();
+		manager.popUps.AddRange(groups);
+		go.SetActive(true);
+		return manager;
 	}
 
 	/// <summary>Starts a local HTTP server that STANDIN_HTTP_SERVER points at; it is closed in Dispose.</summary>
