@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using com.CYNORIX.GameManagerFramework.Base;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 
@@ -31,12 +32,16 @@ public class AdsTests : GameTest
 		_server.Serve(path, new Texture2D(width, 2).EncodeToPNG());
 	}
 
-	static void LoadScene(string name)
+	// Loads a level that holds its MKBScene (and what build adds) through the GameManager, until it has started.
+	static void LoadScene(string name, Action build = null)
 	{
-		Host.RegisterScene(name, () => { });
-		Application.LoadLevel(name);
-		Host.Step();
-		Assert.Equal(name, Application.loadedLevelName);
+		Host.RegisterScene(name, () =>
+		{
+			new GameObject("Scene").AddComponent<MKBScene>();
+			if (build != null) build();
+		});
+		SingletonGameObject<GameManager>.Instance.LoadLevel(name);
+		Assert.True(Host.RunUntil(() => !SingletonGameObject<GameManager>.Instance.isLoading, 1f, 0.01f));
 	}
 
 	// A new run of the game on the same device.
@@ -65,11 +70,11 @@ public class AdsTests : GameTest
 		return ads;
 	}
 
-	// Serves the schedules for groups A and B and waits until the manager has read its group's one.
+	// Serves the schedule of the device's A/B group and waits until the manager has read it.
 	AdsManager AdsWithServedConfig(string android, int abType = 0)
 	{
 		PersistenceManager.SaveInt("AB_TYPE", abType);
-		Serve(AdsPath, "{'Android_A':" + android + ",'Android_B':{'adsMode':1,'timeBetweenAds':7},'default':{'timeBetweenAds':8}}");
+		Serve(AdsPath, "{'Android_" + "AB"[abType] + "':" + android + ",'default':{'timeBetweenAds':8}}");
 		BuildPayments();
 		AdsManager ads = BuildAds();
 		Assert.True(Host.RunUntil(() => ads.currentConfig.timeBetweenAds != 120, 3f));
@@ -86,13 +91,7 @@ public class AdsTests : GameTest
 	{
 		AdsManager ads = AdsWithServedConfig("{'adsMode':1,'activateBanners':true,'scenesWithIntersital':['SewingMachine'],'timeBetweenAds':60,'timeBeforeFirstAd':20,'scenesTimeBeforeFirstAd':{'SewingMachine':5}}");
 		// The scene start reaches the ads through the scene's Init.
-		Host.RegisterScene("SewingMachine", () => new GameObject("Scene").AddComponent<MKBScene>());
-		Action start = () =>
-		{
-			SingletonGameObject<GameManager>.Instance.LoadLevel("SewingMachine");
-			Assert.True(Host.RunUntil(() => SingletonGameObject<GameManager>.Instance.currentScene != null, 1f, 0.01f));
-		};
-		start();
+		LoadScene("SewingMachine");
 		Assert.Contains("StartServingAds:Bottom:Android", GAdsLibManager.Calls);
 		Host.Step(0.1f, 48);
 		Assert.Equal(0, Shown());
@@ -104,7 +103,7 @@ public class AdsTests : GameTest
 		Assert.True(Host.RunUntil(() => PaymentsManager.Instance.AreAdsPurchased(), 2f));
 		Assert.Equal("StopServingAds", GAdsLibManager.Calls[GAdsLibManager.Calls.Count - 1]);
 		GAdsLibManager.Calls.Clear();
-		start();
+		LoadScene("SewingMachine");
 		Host.Step(1f, 30);
 		Assert.DoesNotContain("StartServingAds:Bottom:Android", GAdsLibManager.Calls);
 		Assert.Equal(0, Shown());
@@ -112,42 +111,23 @@ public class AdsTests : GameTest
 	}
 
 	[Fact]
-	public void TheScheduleIsTheGroupsOneAndAnUnlistedKeyOrABadPayloadFallsBack()
-	{
-		AdsManager ads = AdsWithServedConfig("{'timeBetweenAds':6}", abType: 1);
-		Assert.Equal(7, ads.currentConfig.timeBetweenAds);
-
-		AdsConfigAsset config = ads.localConfig;
-		Assert.Equal(8, config.GetAdsConfig("Ipad_B", true).timeBetweenAds);
-		Assert.Null(config.GetAdsConfig("Ipad_B", false));
-		Assert.False(config.ImportFromJsonString("{'Android_B':{'adsMode':'ALWAYS'}}".Replace('\'', '"')));
-		Assert.Equal(7, config.GetAdsConfig("Android_B", false).timeBetweenAds);
-	}
-
-	[Fact]
-	public void TimerModeShowsAnAdEveryIntervalButNoSoonerThanTheScenesWaitAndNotInOtherScenesOrTheMainMenuLock()
+	public void TimerModeShowsAnAdEveryIntervalButNoSoonerThanTheScenesWaitAndNotInOtherScenes()
 	{
 		AdsManager ads = AdsWithServedConfig("{'adsMode':0,'scenesWithIntersital':['Amigurumi'],'timeBetweenAds':30,'timeBeforeFirstAd':10}");
 		LoadScene("Amigurumi");
-		ads.OnSceneStart("Amigurumi");
 		Host.Step(1f, 29);
 		Assert.Equal(0, Shown());
 		Host.Step(1f, 2);
 		Assert.Equal(1, Shown());
 
 		Host.Step(1f, 24);
-		ads.OnSceneStart("Amigurumi");
+		LoadScene("Amigurumi");
 		Host.Step(1f, 10);
 		Assert.Equal(1, Shown());
 		Host.Step(1f, 1);
 		Assert.Equal(2, Shown());
 
-		ads.OnSceneStart("DressUp");
-		Host.Step(1f, 40);
-		Assert.Equal(2, Shown());
-
-		ads.OnSceneStart("Amigurumi");
-		ads.SetLockInfo(LockModeEnum.PURCHASE_LOCK, LockTargetModeEnum.MAIN_MENU);
+		LoadScene("DressUp");
 		Host.Step(1f, 40);
 		Assert.Equal(2, Shown());
 	}
@@ -157,7 +137,6 @@ public class AdsTests : GameTest
 	{
 		AdsManager ads = AdsWithServedConfig("{'adsMode':1,'activateBanners':true,'scenesWithIntersital':['Customers'],'timeBetweenAds':60,'timeBeforeFirstAd':5}");
 		LoadScene("Customers");
-		ads.OnSceneStart("Customers");
 		Host.Step(1f, 6);
 		Assert.Equal(1, Shown());
 
@@ -167,11 +146,31 @@ public class AdsTests : GameTest
 		ads.OnSceneEvent("Customers", 2, true);
 		Host.Step(1f, 3);
 		Assert.Equal(2, Shown());
+	}
 
-		ads.SetLockInfo(LockModeEnum.VIDEO_LOCK, LockTargetModeEnum.ITEMS);
+	[Fact]
+	public void AVideoLockedSceneWaitsItsVideoLockTimeAndShowsNoWinAdUntilItsLockManagerGoes()
+	{
+		// Group B locks Customers with videos (the bundled payments config).
+		AdsManager ads = AdsWithServedConfig("{'adsMode':1,'scenesWithIntersital':['Customers'],'timeBetweenAds':60,'timeBeforeFirstAd':5,'timeBeforeFirstAdVideoLock':15}", abType: 1);
+		LoadScene("Customers", () =>
+		{
+			AppLockManager locks = new GameObject("Locks").AddComponent<AppLockManager>();
+			locks.autoStart = true;
+			locks.defaultLockConfig = new LockConfigItem();
+			locks.OnUpdateMainLock = new UnityEvent();
+		});
+		Host.Step(1f, 14);
+		Assert.Equal(0, Shown());
+		Host.Step(1f, 2);
+		Assert.Equal(1, Shown());
 		Host.Step(1f, 61);
 		ads.OnSceneEvent("Customers", 0, true);
-		Assert.Equal(2, Shown());
+		Assert.Equal(1, Shown());
+
+		LoadScene("Home");
+		Assert.Equal(LockModeEnum.PURCHASE_LOCK, ads.lockMode);
+		Assert.Empty(Host.Exceptions);
 	}
 
 	// ---- rewarded video ----

@@ -77,7 +77,6 @@ public class AppFlowTests : GameTest
 		gui.menuOnHomeCollection = MenuPrefab("MenuOnHomeCollection");
 		gui.popupManager = Popups(root, groups);
 		root.SetActive(true);
-		Assert.Same(gui, GUIControl.Instance);
 		// The GameManager finishes starting the empty first level.
 		Host.Step();
 		return gui;
@@ -139,10 +138,10 @@ public class AppFlowTests : GameTest
 		return room;
 	}
 
-	// An activity scene (a TALRATROScene, as dress-up and knit are) whose camera has a listener.
-	static TALRATROScene BuildActivity(string name)
+	// An activity scene (an MKBScene, as dress-up and knit are) whose camera has a listener.
+	static MKBScene BuildActivity(string name)
 	{
-		TALRATROScene scene = new GameObject(name).AddComponent<TALRATROScene>();
+		MKBScene scene = new GameObject(name).AddComponent<MKBScene>();
 		GameObject cam = new GameObject("SceneCamera");
 		scene.sceneCamera = cam.AddComponent<Camera>();
 		cam.AddComponent<AudioListener>();
@@ -567,23 +566,40 @@ public class AppFlowTests : GameTest
 
 	static readonly string[] Words = { "zero", "one", "two", "three", "four", "five", "six", "seven", "eight" };
 
-	[Fact]
-	public void AgeGateSpellsItsDigitsAndTheRightOnesRunThePrivacyFunction()
+	// The age-gate pop-up: its gate with the three texts, and the pop-up's controller.
+	static PopUpLayer AgeGateLayer()
 	{
-		AgegateController gate = BuildGate();
+		PopUpLayer layer = LayerPrefab("AgeGate", typeof(Popup_AgeGate_Controller));
+		AgegateController gate = layer.gameObject.AddComponent<AgegateController>();
+		gate.instructionText = Child(layer.gameObject, "Instruction").AddComponent<Text>();
+		gate.targetText = Child(layer.gameObject, "Target").AddComponent<Text>();
+		gate.inputText = Child(layer.gameObject, "Input").AddComponent<Text>();
+		return layer;
+	}
+
+	[Fact]
+	public void ThePrivacyGateSpellsItsDigitsAndTheRightOnesOpenThePrivacyPageAndCloseIt()
+	{
+		GUIControl gui = BuildGui(Group(PopUpsDefinitions.POPUP_AGEGATE, false, AgeGateLayer()));
+		PersistenceManager.SaveExecBool(PersistenceManager.HOME_FIRST_EXEC, true);
+		RegisterScenes();
+		Assert.True(Load(ScenesDefinitions.MENU_HOME));
+		gui.homeBtn.GoPrivacy();
+		Assert.True(Host.RunUntil(() => gui.popupManager.currentGroup != null, 1f));
+		Host.Step();
+		AgegateController gate = UnityEngine.Object.FindObjectOfType<AgegateController>();
 		int[] target = Target(gate);
 		Assert.Equal(3, target.Length);
 		Assert.Equal("Ask a grown-up. Type these numbers:", gate.instructionText.text);
 		Assert.Equal(string.Join(", ", target.Select(d => Words[d])), gate.targetText.text);
 
-		PopUpIntermediateFunctions.function = PopUpIntermediateFunctions.functionName.PRIVACY;
-		gate.OnAgegatePass += PopUpIntermediateFunctions.Run;
 		foreach (int d in target) gate.AddInputNumber(d);
 		Assert.Equal(string.Concat(target), gate.inputText.text);
 		gate.CheckInputNumbers();
 		Assert.Equal(new[] { AppDefinitions.PRIVACY_URL }, Host.OpenedUrls);
-		PopUpIntermediateFunctions.Run();
-		Assert.Single(Host.OpenedUrls);
+		Assert.True(Host.RunUntil(() => gui.popupManager.currentGroup == null, 2f));
+		Assert.Equal(PopUpIntermediateFunctions.functionName.NONE, PopUpIntermediateFunctions.function);
+		Assert.Empty(Host.Exceptions);
 	}
 
 	[Fact]

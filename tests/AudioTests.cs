@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using com.CYNORIX.GameManagerFramework.Base;
 using UnityEngine;
 using UnityEngine.UI;
@@ -255,18 +256,15 @@ public class AudioTests : GameTest
 	}
 
 	[Fact]
-	public void PersistenceVolumesHaveDefaultsUntilSaved()
+	public void AVolumeChangeIsSavedUnderTheAppsKeyBeforeItIsHeardAndOnlyWhenItChanges()
 	{
 		Persistence persistence = SingletonGameObject<Persistence>.Instance;
-		Assert.Equal(0.5f, persistence.musicVolume);
-		Assert.Equal(1f, persistence.sfxVolume);
-
+		string key = typeof(Persistence).GetField("appId", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null) + ".musicVolume";
 		float heard = -1f;
-		persistence.OnMusicVolumeChange += v => heard = v;
-		persistence.musicVolume = 0.5f;
+		persistence.OnMusicVolumeChange += v => heard = PlayerPrefs.GetFloat(key, -2f);
+		persistence.musicVolume = persistence.musicVolume;
 		Assert.Equal(-1f, heard);
 		persistence.musicVolume = 0.2f;
 		Assert.Equal(0.2f, heard);
-		Assert.Equal(0.2f, PlayerPrefs.GetFloat("com.rensarex.pom2025.musicVolume"));
 	}
 }

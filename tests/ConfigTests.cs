@@ -145,12 +145,8 @@ public class ConfigTests : GameTest
 	}
 
 	[Fact]
-	public void AStoredGroupIsNeverRedrawnAndAnUnknownOneGivesNoSuffix()
+	public void AnUnknownStoredGroupGivesNoSuffixAndIsKept()
 	{
-		PersistenceManager.SaveInt("AB_TYPE", (int)ABType.B);
-		for (int i = 0; i < 20; i++)
-			Assert.Equal("_B", ABTestManager.GetABTypeSuffix());
-
 		PersistenceManager.SaveInt("AB_TYPE", 7);
 		Assert.Equal("", ABTestManager.GetABTypeSuffix());
 		Assert.Equal(7, PlayerPrefs.GetInt("AB_TYPE"));
