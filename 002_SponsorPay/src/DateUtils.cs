@@ -18,7 +18,7 @@ public static class DateUtils
 	}
 
 	/// <summary>
-	/// A missing or invalid date counts as now.
+	/// A missing date counts as now.
 	/// </summary>
 	public static DateTime CustomDate2DateTime(CustomDate customDate)
 	{
@@ -26,14 +26,7 @@ public static class DateUtils
 		{
 			return DateTime.Now;
 		}
-		try
-		{
-			return new DateTime(customDate.year, customDate.month, customDate.day, customDate.hour, customDate.minute, customDate.second);
-		}
-		catch (ArgumentOutOfRangeException)
-		{
-			return DateTime.Now;
-		}
+		return new DateTime(customDate.year, customDate.month, customDate.day, customDate.hour, customDate.minute, customDate.second);
 	}
 
 	/// <summary>

@@ -4,7 +4,7 @@ using System.Text;
 using UnityEngine;
 
 /// <summary>
-/// Text files on the device; failures are logged and reported, never thrown.
+/// Text files on the device; a failed read is logged and reported, never thrown.
 /// </summary>
 public static class IOUtils
 {
@@ -45,18 +45,11 @@ public static class IOUtils
 	/// </summary>
 	public static void WriteFile(string path, byte[] data)
 	{
-		try
+		string folder = Path.GetDirectoryName(path);
+		if (!string.IsNullOrEmpty(folder))
 		{
-			string folder = Path.GetDirectoryName(path);
-			if (!string.IsNullOrEmpty(folder))
-			{
-				Directory.CreateDirectory(folder);
-			}
-			File.WriteAllBytes(path, data);
+			Directory.CreateDirectory(folder);
 		}
-		catch (Exception e)
-		{
-			Debug.LogWarning(string.Format("[IOUtils] Can't write {0}: {1}", path, e.Message));
-		}
+		File.WriteAllBytes(path, data);
 	}
 }

@@ -1,36 +1,16 @@
-// The start: plays the engine's part. It builds the objects of the scene it starts in, steps
-// frames and prints each scene that loads and what the game logs.
+// The start: plays the engine's part. It builds the objects of Splash, the scene the game starts
+// in, steps frames and prints each scene that loads and what the game logs.
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
 public static class Program
 {
-	// Scene name -> the component that drives it.
-	static readonly Dictionary<string, string> Drivers = new Dictionary<string, string>
-	{
-		{ "Splash", "Splash" }, { "AppTitlePage", "AppTitlePage" }, { "Home", "Home" },
-		{ "HomeCollection", "HomeCollection" }, { "SewingMachine", "SewingMachineScene" },
-		{ "KnittingNeedles", "KnittingNeedlesScene" }, { "Amigurumi", "AmigurumiScene" },
-		{ "CrossStitch", "CrossStitchScene" }, { "DressUp", "DressUpScene" },
-		{ "Escaparate", "EscaparateScene" }, { "Customers", "CustomersScene" },
-		{ "TestInApps", "PaymentTestController" }, { "ToolsLauncher", "ToolsLauncherScene" },
-	};
-
 	public static int Main(string[] args)
 	{
-		string scene = args.Length > 0 ? args[0] : "Splash";
-		float seconds = args.Length > 1 ? float.Parse(args[1]) : 5f;
-		string driver;
-		Type type = Drivers.TryGetValue(scene, out driver) ? typeof(Splash).Assembly.GetType(driver) : null;
-		if (type == null)
-		{
-			Console.Error.WriteLine("No driver for scene " + scene + " in this build.");
-			return 1;
-		}
-		Host.RegisterScene(scene, () => Build(type));
-		Application.LoadLevel(scene);
+		float seconds = args.Length > 0 ? float.Parse(args[0]) : 5f;
+		Host.RegisterScene("Splash", () => Build(typeof(Splash)));
+		Application.LoadLevel("Splash");
 		Host.Step();
 		Host.RunUntil(() => Host.QuitRequested, seconds);
 		return 0;
