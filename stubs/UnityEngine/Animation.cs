@@ -17,9 +17,6 @@ namespace UnityEngine
 		}
 
 		public float normalizedTime { get { return _normalizedTime; } }
-		public float length { get { return _length; } }
-		public int fullPathHash { get { return name == null ? 0 : Animator.StringToHash("Base Layer." + name); } }
-		public int shortNameHash { get { return name == null ? 0 : Animator.StringToHash(name); } }
 	}
 
 	// The game's controllers are not available: a played state (or a trigger, which stands for the
@@ -72,19 +69,6 @@ namespace UnityEngine
 			return new AnimatorStateInfo { name = current.name, _normalizedTime = Normalized(current), _length = LengthOf(current.name) };
 		}
 
-		public static int StringToHash(string name)
-		{
-			// CRC-32 of the UTF-8 bytes: a stable name hash.
-			uint crc = 0xFFFFFFFFu;
-			foreach (byte b in System.Text.Encoding.UTF8.GetBytes(name ?? string.Empty))
-			{
-				crc ^= b;
-				for (int k = 0; k < 8; k++)
-					crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320u : crc >> 1;
-			}
-			return unchecked((int)~crc);
-		}
-
 		private float Normalized(LayerState state)
 		{
 			return (Time.time - state.start) * speed / LengthOf(state.name);
@@ -104,7 +88,6 @@ namespace UnityEngine
 		private float _length;
 
 		public float length { get { return _length; } }
-		public bool legacy { get; set; }
 
 		// For the host: Unity's length comes from the clip's curves, which are not available.
 		public void SetLength(float length)
@@ -132,8 +115,6 @@ namespace UnityEngine
 		private readonly List<AnimationState> states = new List<AnimationState>();
 		private AnimationState playing;
 		private float playStart;
-
-		public AnimationClip clip { get; set; }
 
 		public bool isPlaying
 		{
@@ -163,31 +144,6 @@ namespace UnityEngine
 				playing = null;
 		}
 
-		public void RemoveClip(AnimationClip clip)
-		{
-			foreach (AnimationState s in states.ToArray())
-				if (s.clip == clip)
-					RemoveClip(s.name);
-		}
-
-		public int GetClipCount()
-		{
-			return states.Count;
-		}
-
-		public bool Play()
-		{
-			if (clip == null)
-				return false;
-			AnimationState s = states.Find(x => x.clip == clip);
-			if (s == null)
-			{
-				s = new AnimationState(clip.name, clip);
-				states.Add(s);
-			}
-			return Start(s);
-		}
-
 		public bool Play(string animation)
 		{
 			AnimationState s = this[animation];
@@ -197,11 +153,6 @@ namespace UnityEngine
 				return false;
 			}
 			return Start(s);
-		}
-
-		public void Stop()
-		{
-			playing = null;
 		}
 
 		public IEnumerator GetEnumerator()

@@ -8,13 +8,7 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13
+        Android = 11
     }
 
     public enum SystemLanguage
@@ -31,7 +25,6 @@ namespace UnityEngine
         internal bool m_Done;
 
         public bool isDone { get { return m_Done; } }
-        public float progress { get { return m_Done ? 1f : 0f; } }
     }
 
     public static class Application
@@ -43,8 +36,6 @@ namespace UnityEngine
         internal static readonly List<string> s_LevelNames = new List<string>();
 
         public static string loadedLevelName { get { return s_LoadedLevelName; } }
-        public static int loadedLevel { get { return s_LoadedLevel; } }
-        public static bool isLoadingLevel { get { return s_PendingLevel != null; } }
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
@@ -74,14 +65,6 @@ namespace UnityEngine
         public static void LoadLevel(string name)
         {
             s_PendingLevel = name;
-        }
-
-        public static AsyncOperation LoadLevelAsync(string name)
-        {
-            AsyncOperation op = new AsyncOperation();
-            s_PendingLevel = name;
-            s_PendingOps.Add(op);
-            return op;
         }
 
         public static void OpenURL(string url)
@@ -293,8 +276,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly string m_Text;
-
-        public TextAsset() : this("") { }
 
         public TextAsset(string text)
         {

@@ -150,25 +150,12 @@ namespace UnityEngine
 		}
 	}
 
-	// Unity's Renderer is a Component with its own enabled flag (not a Behaviour).
+	// Unity's Renderer is a Component (not a Behaviour).
 	public class Renderer : Component
 	{
-		private bool _enabled = true;
 		private Material _shared;
 		[NonSerialized] private Material _instance;
 		private MaterialPropertyBlock _block;
-
-		public bool enabled
-		{
-			get { return _enabled; }
-			set
-			{
-				bool wasEnabled = _enabled;
-				_enabled = value;
-				if (value && !wasEnabled && gameObject != null && gameObject.activeInHierarchy)
-					gameObject.SendMessage("OnBecameVisible", SendMessageOptions.DontRequireReceiver);
-			}
-		}
 
 		public Material sharedMaterial
 		{
@@ -275,8 +262,6 @@ namespace UnityEngine
 		}
 
 		public Sprite sprite { get; set; }
-		public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
-		public bool flipX { get; set; }
 
 		internal override Bounds LocalBounds
 		{

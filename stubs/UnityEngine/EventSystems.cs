@@ -30,22 +30,6 @@ namespace UnityEngine.EventSystems
 
     public abstract class AbstractEventData
     {
-        protected bool m_Used;
-
-        public virtual void Reset()
-        {
-            m_Used = false;
-        }
-
-        public virtual void Use()
-        {
-            m_Used = true;
-        }
-
-        public virtual bool used
-        {
-            get { return m_Used; }
-        }
     }
 
     public class BaseEventData : AbstractEventData
@@ -69,20 +53,12 @@ namespace UnityEngine.EventSystems
     {
         public enum InputButton
         {
-            Left = 0,
-            Right = 1,
-            Middle = 2
+            Left = 0
         }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
         }
-
-        public GameObject pointerEnter { get; set; }
-
-        public GameObject pointerPress { get; set; }
-
-        public GameObject pointerDrag { get; set; }
 
         public Vector2 position { get; set; }
 
@@ -91,8 +67,6 @@ namespace UnityEngine.EventSystems
         public Vector2 pressPosition { get; set; }
 
         public Vector2 scrollDelta { get; set; }
-
-        public int clickCount { get; set; }
 
         public InputButton button { get; set; }
     }

@@ -16,8 +16,6 @@ namespace UnityEngine
         internal bool m_IsAsset;
         internal string m_Tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, true) { }
 
         internal GameObject(string name, bool active)

@@ -8,19 +8,15 @@ namespace UnityEngine
 	public enum KeyCode
 	{
 		None = 0,
-		Backspace = 8,
 		Return = 13,
 		Escape = 27,
 		Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Mouse0 = 323, Mouse1, Mouse2,
+		Mouse0 = 323,
 	}
 
 	public enum TouchPhase
 	{
 		Began,
-		Moved,
 		Stationary,
 		Ended,
 		Canceled,
@@ -28,7 +24,6 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
@@ -168,10 +163,6 @@ namespace UnityEngine
 	public sealed class AnimationCurve
 	{
 		Keyframe[] sorted = new Keyframe[0];
-
-		public AnimationCurve()
-		{
-		}
 
 		public AnimationCurve(params Keyframe[] keys)
 		{

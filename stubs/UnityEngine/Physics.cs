@@ -43,7 +43,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 	}
 
 	// The box is center/size in the transform's local space.
@@ -158,8 +157,6 @@ namespace UnityEngine
 	{
 		public bool isTrigger { get; set; }
 		public Vector2 offset { get; set; } = Vector2.zero;
-
-		public Bounds bounds { get { return WorldBounds(); } }
 
 		// The offset in local space, the box axis-aligned (rotation ignored).
 		internal virtual Bounds WorldBounds()

@@ -24,28 +24,10 @@ namespace UnityEngine
 		public float width { get { return _width; } set { _width = value; } }
 		public float height { get { return _height; } set { _height = value; } }
 
-		public Vector2 position { get { return new Vector2(_x, _y); } set { _x = value.x; _y = value.y; } }
-		public Vector2 size { get { return new Vector2(_width, _height); } set { _width = value.x; _height = value.y; } }
-		public Vector2 center { get { return new Vector2(_x + _width / 2f, _y + _height / 2f); } }
-
 		public float xMin { get { return _x; } }
 		public float yMin { get { return _y; } }
 		public float xMax { get { return _x + _width; } }
 		public float yMax { get { return _y + _height; } }
-
-		// Min edges included, max edges excluded.
-		public bool Contains(Vector2 point)
-		{
-			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-		}
-
-		public bool Contains(Vector3 point)
-		{
-			return Contains(new Vector2(point.x, point.y));
-		}
-
-		public static bool operator ==(Rect lhs, Rect rhs) { return lhs.Equals(rhs); }
-		public static bool operator !=(Rect lhs, Rect rhs) { return !lhs.Equals(rhs); }
 
 		public bool Equals(Rect other)
 		{
@@ -72,9 +54,7 @@ namespace UnityEngine
 			_extents = size * 0.5f;
 		}
 
-		public Vector3 center { get { return _center; } set { _center = value; } }
 		public Vector3 size { get { return _extents * 2f; } set { _extents = value * 0.5f; } }
-		public Vector3 extents { get { return _extents; } set { _extents = value; } }
 
 		public Vector3 min
 		{
@@ -94,15 +74,6 @@ namespace UnityEngine
 			_center = min + _extents;
 		}
 
-		public bool Contains(Vector3 point)
-		{
-			Vector3 lo = min, hi = max;
-			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-		}
-
-		public static bool operator ==(Bounds lhs, Bounds rhs) { return lhs._center == rhs._center && lhs._extents == rhs._extents; }
-		public static bool operator !=(Bounds lhs, Bounds rhs) { return !(lhs == rhs); }
-
 		public bool Equals(Bounds other) { return _center.Equals(other._center) && _extents.Equals(other._extents); }
 		public override bool Equals(object other) { return other is Bounds && Equals((Bounds)other); }
 		public override int GetHashCode() { return _center.GetHashCode() ^ (_extents.GetHashCode() << 2); }
@@ -115,9 +86,9 @@ namespace UnityEngine
 
 	public struct Matrix4x4
 	{
-		public float m00, m10, m20, m30;
-		public float m01, m11, m21, m31;
-		public float m02, m12, m22, m32;
+		public float m00, m10, m20;
+		public float m01, m11, m21;
+		public float m02, m12, m22;
 		public float m03, m13, m23, m33;
 
 		public static Matrix4x4 identity
@@ -138,14 +109,6 @@ namespace UnityEngine
 				m02 = c2.x, m12 = c2.y, m22 = c2.z,
 				m03 = pos.x, m13 = pos.y, m23 = pos.z, m33 = 1f,
 			};
-		}
-
-		public Vector3 MultiplyPoint3x4(Vector3 point)
-		{
-			return new Vector3(
-				m00 * point.x + m01 * point.y + m02 * point.z + m03,
-				m10 * point.x + m11 * point.y + m12 * point.z + m13,
-				m20 * point.x + m21 * point.y + m22 * point.z + m23);
 		}
 	}
 }

@@ -22,7 +22,6 @@ namespace UnityEngine
 
 	public enum FilterMode
 	{
-		Point = 0,
 		Bilinear = 1,
 		Trilinear = 2,
 	}
@@ -90,12 +89,6 @@ namespace UnityEngine
 				}
 			}
 		}
-
-		// A clone made with MemberwiseClone must not share its pixels with the original.
-		internal void DetachPixels()
-		{
-			pixels = (Color32[])pixels.Clone();
-		}
 	}
 
 	public sealed class Texture2D : Texture
@@ -136,11 +129,6 @@ namespace UnityEngine
 			pixels[y * w + x] = color;
 		}
 
-		public Color[] GetPixels()
-		{
-			return GetPixels(0, 0, w, h);
-		}
-
 		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
 		{
 			CheckBlock(x, y, blockWidth, blockHeight);
@@ -149,11 +137,6 @@ namespace UnityEngine
 				for (int i = 0; i < blockWidth; i++)
 					result[j * blockWidth + i] = pixels[(y + j) * w + x + i];
 			return result;
-		}
-
-		public void SetPixels(Color[] colors)
-		{
-			SetPixels(0, 0, w, h, colors);
 		}
 
 		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
@@ -180,12 +163,6 @@ namespace UnityEngine
 
 		public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false)
 		{
-		}
-
-		public bool Resize(int width, int height)
-		{
-			Allocate(width, height);
-			return true;
 		}
 
 		// Reads from RenderTexture.active; with none active it reads the screen, which is never drawn (black).
@@ -306,10 +283,6 @@ namespace UnityEngine
 		private static readonly List<RenderTexture> temporaryPool = new List<RenderTexture>();
 
 		internal RenderTextureFormat format;
-
-		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default)
-		{
-		}
 
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
 		{
@@ -461,12 +434,6 @@ namespace UnityEngine
 		{
 			get { return GetTexture("_MainTex"); }
 			set { SetTexture("_MainTex", value); }
-		}
-
-		public Color color
-		{
-			get { return GetColor("_Color"); }
-			set { SetColor("_Color", value); }
 		}
 
 		// Without shaders, a property exists once it has been set.

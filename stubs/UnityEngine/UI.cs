@@ -202,37 +202,11 @@ namespace UnityEngine.UI
         private float m_Value;
         private SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public float minValue
-        {
-            get { return m_MinValue; }
-            set
-            {
-                m_MinValue = value;
-                Set(m_Value);
-            }
-        }
-
-        public float maxValue
-        {
-            get { return m_MaxValue; }
-            set
-            {
-                m_MaxValue = value;
-                Set(m_Value);
-            }
-        }
-
         // Clamped to minValue..maxValue; onValueChanged runs when the stored value changes.
         public virtual float value
         {
             get { return m_Value; }
             set { Set(value); }
-        }
-
-        public SliderEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         private void Set(float input)

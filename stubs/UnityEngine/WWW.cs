@@ -30,7 +30,6 @@ namespace UnityEngine
 
 		public string url { get; private set; }
 		public bool isDone { get { return _isDone; } }
-		public float progress { get { return _isDone ? 1f : 0f; } }
 		public string error { get { return _isDone ? _error : null; } }
 		public byte[] bytes { get { return _isDone && _bytes != null ? _bytes : new byte[0]; } }
 
