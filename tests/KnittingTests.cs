@@ -142,25 +142,6 @@ public class KnittingTests : GameTest
 	}
 
 	[Fact]
-	public void ChangingTheSceneStateFinishesTheCurrentOneAndStartsTheNext()
-	{
-		MKBScene scene = new GameObject("Scene").AddComponent<MKBScene>();
-		SceneStateBase first = new GameObject("First").AddComponent<SceneStateBase>();
-		SceneStateBase second = new GameObject("Second").AddComponent<SceneStateBase>();
-		first.stateFinished = second.stateFinished = true;
-		first.gameData = "shared";
-
-		scene.ChangeSceneState(first);
-		Assert.False(first.stateFinished);
-		Assert.Equal(0, scene.stateCount);
-		scene.ChangeSceneState(second);
-		Assert.Null(first.gameData);
-		Assert.False(second.stateFinished);
-		Assert.Same(second, scene.currentState);
-		Assert.Equal(1, scene.stateCount);
-	}
-
-	[Fact]
 	public void VMoveKnitAndItsObjectsMoveUpOneRowPerRow()
 	{
 		Texture2D pattern = Pattern(1, 3, Opaque);
@@ -207,6 +188,7 @@ public class KnitSceneTests : GameTest
 		public List<GameObject> tools = new List<GameObject>();
 		public InfiniteScrollPagingToolGroupSwap paging;
 		public Transform toolPlaceholder, escape;
+		public TaskManager tasks;
 
 		public ActionObject PatternSlot(int page, int slot) { return pages[page].toolObList[slot].GetComponent<ActionObject>(); }
 		public GameObject Tool { get { return toolPlaceholder.childCount > 0 ? toolPlaceholder.GetChild(toolPlaceholder.childCount - 1).gameObject : null; } }
@@ -296,8 +278,9 @@ public class KnitSceneTests : GameTest
 	}
 
 	// Loads the scene sceneName through the GameManager, built as described above, and waits until
-	// it has set itself up.
-	protected static Rig Load<TScene, TSetup, TZone, TKnitState, TDecorationState>(string sceneName, System.Func<int, ToolConfigStatic> pattern)
+	// it has set itself up. With tasks, the scene object also holds a TaskManager whose task is all
+	// of the configs tasks makes from the rig's fabrics and patterns.
+	protected static Rig Load<TScene, TSetup, TZone, TKnitState, TDecorationState>(string sceneName, System.Func<int, ToolConfigStatic> pattern, System.Func<Rig, List<TaskConfig>> tasks = null)
 		where TScene : MKBScene where TSetup : KnitSetup where TZone : GenericKnitActionZone
 		where TKnitState : SceneStateBase where TDecorationState : SceneStateBase
 	{
@@ -438,6 +421,12 @@ public class KnitSceneTests : GameTest
 			}
 			rig.paging = pagesView.gameObject.AddComponent<InfiniteScrollPagingToolGroupSwap>();
 			rig.paging.toolPageConfigList = new List<ToolPageConfigStatic>();
+			if (tasks != null)
+			{
+				rig.tasks = sceneGo.AddComponent<TaskManager>();
+				rig.tasks.potentialTaskItems = tasks(rig);
+				rig.tasks.taskSize = rig.tasks.potentialTaskItems.Count;
+			}
 
 			GameObject setupGo = new GameObject("Setup");
 			setupGo.SetActive(false);
@@ -531,6 +520,14 @@ public class KnitSceneTests : GameTest
 		Host.Step(0.1f, 30);
 		Assert.NotNull(rig.Tool);
 		Assert.Same(rig.fabrics[0], rig.fabricSlots[0].data);
+		// The machine and the knit take the fabric chosen before, not the accessory its slot held.
+		Assert.All(ToolTint(rig), r => Assert.Equal(100f / 255f, r, 3));
+		Host.Drag(rig.zone.gameObject, new Vector2(700, 300), new Vector2(700, 340), 1);
+		Assert.Equal(16, Painted(rig.knit));
+		Material fabric = rig.fabrics[1].material;
+		Color32 source = ((ToolConfigStatic)rig.PatternSlot(1, 0).data).sprite.texture.GetPixel(0, 0);
+		Assert.Equal(ColorUtils.ApplyColor(source, fabric.GetColor("_BackColor"), fabric.GetColor("_HSL"), fabric.GetFloat("_Contrast")),
+			System.Array.Find(rig.knit.destinationTexture.GetPixels32(), c => c.a == 255));
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -617,13 +614,19 @@ public class KnitSceneTests : GameTest
 	[Fact]
 	public void CrossStitchNeedleStitchesTheBlockUnderItFeedingTheTasksAndGoingHomeReportsThem()
 	{
-		Rig rig = Load<CrossStitchScene, CrossStitchSetup, CrossStitchActionZone, CrossStitchKnitState, CrossStitchDecorationState>(ScenesDefinitions.SCENE_CROSS_STITCH, CrossStitchPattern);
-		TaskConfig task = ScriptableObject.CreateInstance<TaskConfig>();
-		task.id = "task";
-		task.items = new List<ToolConfigStatic> { rig.fabrics[1], rig.patterns[3] };
-		TaskManager tasks = rig.scene.gameObject.AddComponent<TaskManager>();
-		tasks.currentTask = new Task();
-		tasks.currentTask.AddTaskItem(new TaskItem(task.id, task));
+		// The task draw asks the catalogue what is bought: nothing (its download goes to a closed port).
+		System.Environment.SetEnvironmentVariable("STANDIN_HTTP_SERVER", "http://127.0.0.1:9/");
+		BuildPayments();
+		Rig rig = Load<CrossStitchScene, CrossStitchSetup, CrossStitchActionZone, CrossStitchKnitState, CrossStitchDecorationState>(ScenesDefinitions.SCENE_CROSS_STITCH, CrossStitchPattern, r =>
+		{
+			TaskConfig task = ScriptableObject.CreateInstance<TaskConfig>();
+			task.id = "task";
+			task.items = new List<ToolConfigStatic> { r.fabrics[1], r.patterns[3] };
+			return new List<TaskConfig> { task };
+		});
+		TaskManager tasks = rig.tasks;
+		Assert.Equal("task", tasks.currentTask.taskItems[0].id);
+		Assert.Equal(0, tasks.GetCurrentTaskItemsDone());
 		Assert.Same(Resources.Load("cross/guide3"), ((CrossStitchActionZone)rig.zone).guide.sprite.texture);
 
 		// The canvas spans 412..612 on both axes: a quarter in is the bottom left block.

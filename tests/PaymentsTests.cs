@@ -22,14 +22,8 @@ public class PaymentsTests : GameTest
 	readonly TestServer server;
 	// What the server answers for the payments config; empty is a 404.
 	string served { set { server.Serve(new Uri(AppDefinitions.PAYMENTS_JSON_URL).AbsolutePath, value == string.Empty ? null : Encoding.UTF8.GetBytes(value)); } }
-	readonly List<string> shown = new List<string>();
 	string lastConfigError;
-
-	class RecordingPopUps : PopUpsManager
-	{
-		public List<string> shown;
-		public override void ShowPopUpGroup(string popUpGroup) { shown.Add(popUpGroup); }
-	}
+	PopUpsManager popups;
 
 	public PaymentsTests()
 	{
@@ -40,10 +34,26 @@ public class PaymentsTests : GameTest
 		PersistenceManager.SaveInt("AB_TYPE", 0);
 	}
 
-	// The managers the way the Splash scene holds them: payments with its bundled config, ads,
-	// and the GUI with a pop-up manager that records what it is asked to show.
+	// The managers the way the Splash scene holds them: the GUI with the store pop-ups (one layer
+	// for the four sizes) and the info pop-ups, whose pop-ups open once the GameManager has started
+	// a level; then payments with its bundled config, and ads.
 	PaymentsManager Managers()
 	{
+		GameObject root = new GameObject("GUI");
+		root.SetActive(false);
+		GUIControl gui = root.AddComponent<GUIControl>();
+		gui.moreAppsBtn = Child(root, "MoreApps").transform;
+		gui.ingamePromoBtn = Child(root, "IngamePromo").transform;
+		PopUpLayer store = LayerPrefab("Store");
+		gui.popupManager = popups = Popups(root,
+			Group(PopUpsDefinitions.POPUP_PURCHASE_X1, false, store), Group(PopUpsDefinitions.POPUP_PURCHASE_X2, false, store),
+			Group(PopUpsDefinitions.POPUP_PURCHASE_X3, false, store), Group(PopUpsDefinitions.POPUP_PURCHASE_X4, false, store),
+			Group(PopUpsDefinitions.POPUP_INFO, false, LayerPrefab("Info")), Group(PopUpsDefinitions.POPUP_GENERIC_INFO, false, LayerPrefab("GenericInfo")));
+		root.SetActive(true);
+		Host.RegisterScene("Level", () => new GameObject("Scene").AddComponent<MKBScene>());
+		SingletonGameObject<GameManager>.Instance.LoadLevel("Level");
+		Assert.True(Host.RunUntil(() => SingletonGameObject<GameManager>.Instance.currentScene != null && !SingletonGameObject<GameManager>.Instance.isLoading, 1f));
+
 		PaymentsManager payments = BuildPayments();
 		payments.OnUpdateConfigFinished += error => lastConfigError = error;
 
@@ -54,15 +64,16 @@ public class PaymentsTests : GameTest
 		ads.internetChecker = ads.gameObject.AddComponent<InternetChecker>();
 
 		BuildAnalytics();
-
-		GUIControl gui = new GameObject("GUI").AddComponent<GUIControl>();
-		RecordingPopUps popups = new GameObject("PopUps").AddComponent<RecordingPopUps>();
-		popups.transform.SetParent(gui.transform);
-		popups.shown = shown;
-		gui.popupManager = popups;
 		Assert.Same(gui, GUIControl.Instance);
 		Assert.Same(ads, AdsManager.Instance);
 		return payments;
+	}
+
+	// The pop-up group the GUI has open once it is done with what it was asked to show.
+	string Opened()
+	{
+		Assert.True(Host.RunUntil(() => popups.currentGroup != null && popups.nextGroup == null && popups.intentions.Count == 0 && popups.state == PopUpsManagerState.IDLE, 3f));
+		return popups.currentGroup.id;
 	}
 
 	bool ConfigUpdated(float seconds = 3f)
@@ -146,20 +157,22 @@ public class PaymentsTests : GameTest
 		Assert.True(ConfigUpdated());
 		payments.ShowStorePopUp(PurchasePopupDefs.SCENE_HOME);
 		Assert.True(ConfigUpdated());
-		Assert.Equal(new[] { "PopUp_Purchase_x4" }, shown);
+		Assert.Equal(PopUpsDefinitions.POPUP_PURCHASE_X4, Opened());
+		PopUpLayer storeLayer = popups.currentGroupPopUps[0];
 		Assert.Equal(new[] { ALL, DRESSUP, COSER, PurchaseUtils.GetPurchaseId(PurchaseDefs.SCENE_CROSS_STITCH) }, payments.paymentPopUpManager.GetCurrentProductList().ConvertAll(p => p.id));
 
 		// Within two seconds of the last one a pop-up is not shown again.
 		payments.ShowStorePopUp(PurchasePopupDefs.SCENE_DRESSUP);
 		Host.Step(1f / 30f, 10);
-		Assert.Single(shown);
+		Assert.Equal(PopUpsDefinitions.POPUP_PURCHASE_X4, Opened());
+		Assert.Same(storeLayer, popups.currentGroupPopUps[0]);
 
 		IAP.TestSetBought(DRESSUP);
 		Purchase(payments, DRESSUP);
 		Host.Step(1f, 2);
 		payments.ShowStorePopUp(PurchasePopupDefs.SCENE_DRESSUP);
 		Assert.True(ConfigUpdated());
-		Assert.Equal("PopUp_Purchase_x1", shown[shown.Count - 1]);
+		Assert.Equal(PopUpsDefinitions.POPUP_PURCHASE_X1, Opened());
 		Assert.Equal(ALL, payments.paymentPopUpManager.GetCurrentProductList()[0].id);
 	}
 
@@ -280,7 +293,7 @@ public class PaymentsTests : GameTest
 
 		Host.Click(tool.lockBase.gameObject);
 		Assert.True(ConfigUpdated());
-		Assert.Equal(new[] { "PopUp_Purchase_x2" }, shown);
+		Assert.Equal(PopUpsDefinitions.POPUP_PURCHASE_X2, Opened());
 
 		IAP.TestSetBought(COSER);
 		Purchase(payments, COSER);
@@ -301,6 +314,7 @@ public class PaymentsTests : GameTest
 		Host.Click(tool.lockBase.gameObject);
 		Assert.True(Host.RunUntil(() => PopupIntermediateData.id != null, 5f));
 		Assert.Equal(InfoLocalizationDefs.VIDEO_ERROR, PopupIntermediateData.id);
+		Assert.Equal(PopUpsDefinitions.POPUP_GENERIC_INFO, Opened());
 		Assert.True(tool.isLocked);
 
 		SponsorPayManager.TestSetFill(true);
@@ -315,7 +329,8 @@ public class PaymentsTests : GameTest
 		Assert.True(other.isLocked);
 		Host.Click(other.lockBase.gameObject);
 		Assert.True(Host.RunUntil(() => !other.lockBase.gameObject.activeSelf, 5f));
-		Assert.Empty(shown.FindAll(s => s.StartsWith("PopUp_Purchase")));
+		// No store pop-up was asked for: the video error is still the one open.
+		Assert.Equal(PopUpsDefinitions.POPUP_GENERIC_INFO, Opened());
 	}
 
 	[Fact]
@@ -335,7 +350,7 @@ public class PaymentsTests : GameTest
 		}
 		Assert.Single(UnityEngine.Object.FindObjectsOfType<LockScenePurchaseMode>());
 		Assert.True(ConfigUpdated());
-		Assert.Equal("PopUp_Purchase_x2", shown[shown.Count - 1]);
+		Assert.Equal(PopUpsDefinitions.POPUP_PURCHASE_X2, Opened());
 	}
 
 	[Fact]

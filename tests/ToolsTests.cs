@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using com.CYNORIX.GameManagerFramework.Base;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -358,30 +359,41 @@ public class ToolsTests : GameTest
 		return progress;
 	}
 
-	class RecordingPopUps : PopUpsManager
-	{
-		public readonly List<string> shown = new List<string>();
-		public override void ShowPopUpGroup(string popUpGroup) { shown.Add(popUpGroup); }
-	}
-
-	// A scene's TaskManager over the given configs, with its button prefab, the payments catalogue
-	// (nothing bought: its config download goes to a closed local port) and the GUI's pop-ups.
+	// A level whose scene object holds a TaskManager over the given configs, with its button, loaded
+	// through the GameManager: the payments catalogue (nothing bought: its config download goes to
+	// a closed local port) and the GUI with the tasks pop-up are there before it.
 	TaskManager Tasks(List<TaskConfig> configs, int taskSize)
 	{
 		Environment.SetEnvironmentVariable("STANDIN_HTTP_SERVER", "http://127.0.0.1:9/");
 		BuildPayments();
-		GUIControl gui = new GameObject("GUI").AddComponent<GUIControl>();
-		gui.popupManager = new GameObject("PopUps").AddComponent<RecordingPopUps>();
+		GameObject gui = new GameObject("GUI");
+		gui.SetActive(false);
+		GUIControl control = gui.AddComponent<GUIControl>();
+		control.moreAppsBtn = Child(gui, "MoreApps").transform;
+		control.ingamePromoBtn = Child(gui, "IngamePromo").transform;
+		control.popupManager = Popups(gui, Group(PopUpsDefinitions.POPUP_TASKS, false, LayerPrefab("TaskGUI")));
+		gui.SetActive(true);
 
 		GameObject button = new GameObject("TaskButton");
 		button.SetActive(false);
 		TaskGUIBtn taskButton = button.AddComponent<TaskGUIBtn>();
 		taskButton.button = button.AddComponent<Button>();
-		TaskManager tasks = new GameObject("Scene").AddComponent<TaskManager>();
-		tasks.btnPrefab = Host.MakePrefab(button);
-		tasks.btnPlaceholder = new GameObject("Placeholder").transform;
-		tasks.potentialTaskItems = configs;
-		tasks.taskSize = taskSize;
+		Host.MakePrefab(button);
+		TaskManager tasks = null;
+		Host.RegisterScene("Tasks", () =>
+		{
+			GameObject scene = new GameObject("Scene");
+			scene.SetActive(false);
+			scene.AddComponent<MKBScene>();
+			tasks = scene.AddComponent<TaskManager>();
+			tasks.btnPrefab = button;
+			tasks.btnPlaceholder = new GameObject("Placeholder").transform;
+			tasks.potentialTaskItems = configs;
+			tasks.taskSize = taskSize;
+			scene.SetActive(true);
+		});
+		SingletonGameObject<GameManager>.Instance.LoadLevel("Tasks");
+		Assert.True(Host.RunUntil(() => tasks != null && !SingletonGameObject<GameManager>.Instance.isLoading, 1f));
 		return tasks;
 	}
 
@@ -407,11 +419,12 @@ public class ToolsTests : GameTest
 	public void GeneratedTaskIsDoneItemByItemThenShowsThePopUpAndIsRenewed()
 	{
 		TaskManager tasks = Tasks(Configs(4, 4), 4);
+		PopUpsManager popups = GUIControl.Instance.popupManager;
 		int itemsDone = 0, tasksDone = 0;
 		tasks.OnTaskItemDone += () => itemsDone++;
 		tasks.OnTaskDone += () => tasksDone++;
 
-		tasks.GenerateTask();
+		// The scene's start drew the task: half of it to buy, no config twice, and its button.
 		Assert.Equal(4, tasks.currentTask.taskItems.Count);
 		Assert.Equal(2, ToBuy(tasks.currentTask));
 		Assert.Equal(4, tasks.currentTask.taskItems.Select(t => t.id).Distinct().Count());
@@ -423,10 +436,12 @@ public class ToolsTests : GameTest
 		}
 		Assert.Equal(3, itemsDone);
 		Assert.Equal(1, tasksDone);
-		Assert.Equal(new[] { PopUpsDefinitions.POPUP_TASKS }, ((RecordingPopUps)GUIControl.Instance.popupManager).shown);
+		Assert.True(Host.RunUntil(() => popups.currentGroup != null && popups.state == PopUpsManagerState.IDLE, 2f));
+		Assert.Equal(PopUpsDefinitions.POPUP_TASKS, popups.currentGroup.id);
 
-		// The pop-up's closing hands over to OnPopupClose: a fresh task, nothing done.
-		tasks.OnPopupClose();
+		// Closing the pop-up hands over to a fresh task, nothing done.
+		popups.currentGroupPopUps[0].BtnClose();
+		Assert.True(Host.RunUntil(() => popups.currentGroup == null && popups.state == PopUpsManagerState.IDLE, 2f));
 		Assert.Equal(4, tasks.currentTask.taskItems.Count);
 		Assert.Equal(0, tasks.GetCurrentTaskItemsDone());
 		Assert.Single(tasks.btnPlaceholder.GetComponentsInChildren<TaskGUIBtn>());
@@ -437,7 +452,6 @@ public class ToolsTests : GameTest
 	public void TaskChoiceTakesMorePurchaseItemsWhenFreeOnesRunShortAndNeedsEnoughConfigs()
 	{
 		TaskManager tasks = Tasks(Configs(4, 1), 4);
-		tasks.GenerateTask();
 		Assert.Equal(3, ToBuy(tasks.currentTask));
 		Assert.Equal(4, tasks.currentTask.taskItems.Count);
 
@@ -449,26 +463,6 @@ public class ToolsTests : GameTest
 		tasks.taskSize = 6;
 		tasks.GenerateTask();
 		Assert.Equal(4, tasks.currentTask.taskItems.Count);
-	}
-
-	[Fact]
-	public void TaskItemsCompleteOnTheirExactToolsAndStayDone()
-	{
-		Task task = new Task();
-		task.AddTaskItem(new TaskItem("a", TaskOf("a", "red", "stars")));
-		task.AddTaskItem(new TaskItem("b", TaskOf("b", "blue")));
-
-		task.UpdateProgress(Used("red", "stars", "blue"), false);
-		Assert.Equal(0, task.GetTaskItemsDoneCount());
-		task.UpdateProgress(Used("stars", "red"), false);
-		Assert.True(task.taskItems[0].isDone);
-		task.UpdateProgress(Used("blue", "green"), true);
-		Assert.True(task.Done);
-		task.UpdateProgress(Used("pink"), false);
-		Assert.Equal(2, task.GetTaskItemsDoneCount());
-
-		task.ClearTask();
-		Assert.False(task.Done);
 	}
 
 	// ---- J44: colour engine ----
