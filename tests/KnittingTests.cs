@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using com.CYNORIX.GameManagerFramework.Base;
 using GameAnalyticsSDK;
 using UnityEngine;
@@ -301,6 +302,14 @@ public class KnitSceneTests : GameTest
 			rig.knitState.nextState = rig.decorationState;
 			rig.decorationState.nextState = rig.knitState;
 			rig.scene.currentState = rig.knitState;
+			// The scene's cues: its start and its background loop.
+			sceneGo.AddComponent<AudioManagerPerScene>();
+			foreach (string cue in new[] { "Scene_Init", "Scene_Generic" })
+			{
+				PlayAudioId play = Child(sceneGo, cue).AddComponent<PlayAudioId>();
+				play.audioId = cue;
+				play.audioClip = AudioClip.Create(cue, 60000, 1, 1000, false);
+			}
 
 			// The knit, seen at the centre of the screen 200 pixels square; the garment leaves for the escape point.
 			GameObject knitGo = new GameObject("Knit");
@@ -454,6 +463,7 @@ public class KnitSceneTests : GameTest
 			setupGo.SetActive(true);
 		});
 		GameAnalytics.Sent.Clear();
+		AudioTests.RegisterAudioManager();
 		BuildGAAnalytics();
 		GameManager manager = SingletonGameObject<GameManager>.Instance;
 		Host.Step();
@@ -495,6 +505,7 @@ public class KnitSceneTests : GameTest
 		Assert.Equal(AOType.FABRIC, rig.fabricSlots[0].actionObjectType);
 		Assert.Equal("Tool1(Clone)", rig.Tool.name);
 		Assert.Equal(0, Painted(rig.knit));
+		Assert.Equal(new[] { "Scene_Generic", "Scene_Init" }, AudioManager.Instance.GetComponentsInChildren<AudioSource>().Where(a => a.isPlaying).Select(a => a.clip.name).OrderBy(n => n));
 
 		Host.Drag(rig.zone.gameObject, new Vector2(700, 300), new Vector2(700, 500), 5);
 		Assert.True(rig.zone.IsKnitFinished());
