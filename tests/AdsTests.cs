@@ -32,18 +32,6 @@ public class AdsTests : GameTest
 		_server.Serve(path, new Texture2D(width, 2).EncodeToPNG());
 	}
 
-	// Loads a level that holds its MKBScene (and what build adds) through the GameManager, until it has started.
-	static void LoadScene(string name, Action build = null)
-	{
-		Host.RegisterScene(name, () =>
-		{
-			new GameObject("Scene").AddComponent<MKBScene>();
-			if (build != null) build();
-		});
-		SingletonGameObject<GameManager>.Instance.LoadLevel(name);
-		Assert.True(Host.RunUntil(() => !SingletonGameObject<GameManager>.Instance.isLoading, 1f, 0.01f));
-	}
-
 	// A new run of the game on the same device.
 	static void Restart()
 	{
@@ -133,7 +121,7 @@ public class AdsTests : GameTest
 	}
 
 	[Fact]
-	public void AWinShowsAnInterstitialOnlyIfNoneCameSinceTheSceneStartAndNeverInVideoLock()
+	public void AWinShowsAnInterstitialOnlyIfNoneCameSinceTheSceneStart()
 	{
 		AdsManager ads = AdsWithServedConfig("{'adsMode':1,'activateBanners':true,'scenesWithIntersital':['Customers'],'timeBetweenAds':60,'timeBeforeFirstAd':5}");
 		LoadScene("Customers");
@@ -153,9 +141,9 @@ public class AdsTests : GameTest
 	{
 		// Group B locks Customers with videos (the bundled payments config).
 		AdsManager ads = AdsWithServedConfig("{'adsMode':1,'scenesWithIntersital':['Customers'],'timeBetweenAds':60,'timeBeforeFirstAd':5,'timeBeforeFirstAdVideoLock':15}", abType: 1);
-		LoadScene("Customers", () =>
+		LoadScene("Customers", scene =>
 		{
-			AppLockManager locks = new GameObject("Locks").AddComponent<AppLockManager>();
+			AppLockManager locks = scene.AddComponent<AppLockManager>();
 			locks.autoStart = true;
 			locks.defaultLockConfig = new LockConfigItem();
 			locks.OnUpdateMainLock = new UnityEvent();
@@ -177,22 +165,20 @@ public class AdsTests : GameTest
 
 	static CanvasFade BuildVideoLoading()
 	{
-		GameObject gui = new GameObject("GUI");
-		gui.SetActive(false);
-		GUIControl control = gui.AddComponent<GUIControl>();
-		CanvasFade fade = Child(gui, "VideoLoading").AddComponent<CanvasFade>();
+		GUIControl control = Gui();
+		CanvasFade fade = Child(control.gameObject, "VideoLoading").AddComponent<CanvasFade>();
 		GameObject overlay = Child(fade.gameObject, "Overlay");
 		overlay.SetActive(false);
 		fade.canvasGroup = overlay.AddComponent<CanvasGroup>();
 		fade.fadeInTime = fade.fadeOutTime = 0.2f;
 		control.videoLoading = fade;
-		gui.SetActive(true);
+		control.gameObject.SetActive(true);
 		Assert.Same(control, GUIControl.Instance);
 		return fade;
 	}
 
 	[Fact]
-	public void PlayVideoWithoutFillOrWithoutAnAnswerSaysNotAvailableOnceAndClosesTheLoadingOverlay()
+	public void PlayVideoWithoutFillOrAnAnswerSaysNotAvailableOnceAndAGivenOnePlaysToTheEndHidingTheNavigationBar()
 	{
 		BuildPayments();
 		AdsManager ads = BuildAds();
@@ -209,7 +195,18 @@ public class AdsTests : GameTest
 		Assert.False(overlay.canvasGroup.gameObject.activeSelf);
 		Assert.False(ads.GiveRewardWhenVideoNotAvaliable());
 
+		// A given video (its unlock of a video-locked item is the payments tests' part, J25).
+		SponsorPayManager.TestSetFill(true);
+		ads.PlayVideo();
+		Host.Step(0.1f, 20);
+		Assert.Equal(1, completed);
+		Assert.Equal(1, notAvailable);
+		Assert.False(overlay.canvasGroup.gameObject.activeSelf);
+		Assert.Contains("[Log] [DisableSystemUI stand-in] DisableNavUI", Host.Log);
+		Assert.Contains("[Log] [AdsManager] Reload Banners", Host.Log);
+
 		// A network that never answers: the loading gives up after 15 s.
+		SponsorPayManager.TestSetFill(false);
 		ads.sponsorPayManager.enabled = false;
 		ads.PlayVideo();
 		Host.Step(0.5f, 28);
@@ -218,29 +215,6 @@ public class AdsTests : GameTest
 		Host.Step(0.1f, 20);
 		Assert.Equal(2, notAvailable);
 		Assert.False(overlay.canvasGroup.gameObject.activeSelf);
-		Assert.Equal(0, completed);
-		Assert.Empty(Host.Exceptions);
-	}
-
-	// The unlock of the video-locked item that listens to OnVideoAdCompleted is the payments tests' part (J25).
-	[Fact]
-	public void AGivenVideoPlaysToTheEndThenTheNavigationBarIsHiddenAndBannersReload()
-	{
-		SponsorPayManager.TestSetFill(true);
-		BuildPayments();
-		AdsManager ads = BuildAds();
-		CanvasFade overlay = BuildVideoLoading();
-		int completed = 0, notAvailable = 0;
-		ads.OnVideoAdCompleted += () => completed++;
-		ads.OnVideoAdsNotAvailable += () => notAvailable++;
-
-		ads.PlayVideo();
-		Host.Step(0.1f, 20);
-		Assert.Equal(1, completed);
-		Assert.Equal(0, notAvailable);
-		Assert.False(overlay.canvasGroup.gameObject.activeSelf);
-		Assert.Contains("[Log] [DisableSystemUI stand-in] DisableNavUI", Host.Log);
-		Assert.Contains("[Log] [AdsManager] Reload Banners", Host.Log);
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -331,12 +305,8 @@ public class AdsTests : GameTest
 		ServeImage("/t1/d.png", 6);
 		ServeImage("/t1/a.png", 7);
 		BuildHomeCollection();
-		GameObject gui = new GameObject("GUI");
-		gui.SetActive(false);
-		GUIControl control = gui.AddComponent<GUIControl>();
-		control.moreAppsBtn = Child(gui, "MoreApps").transform;
-		control.ingamePromoBtn = Child(gui, "IngamePromo").transform;
-		gui.SetActive(true);
+		GUIControl control = Gui();
+		control.gameObject.SetActive(true);
 		Assert.Same(control, GUIControl.Instance);
 		MoreAppsButton moreApps = null;
 		Host.RegisterScene("Home", () =>

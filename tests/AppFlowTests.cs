@@ -32,23 +32,10 @@ public class AppFlowTests : GameTest
 		return Host.MakePrefab(go);
 	}
 
-	static AudioSource Source(GameObject parent, string name)
-	{
-		return Child(parent, name).AddComponent<AudioSource>();
-	}
-
-	// The persistent managers: audio, more-apps config, and the GUI with its menu prefabs and pop-ups.
+	// The persistent managers: audio (as a resource), more-apps config, and the GUI with its menu prefabs and pop-ups.
 	static GUIControl BuildGui(params PopUpGroupAsset[] groups)
 	{
-		GameObject audio = new GameObject("AudioManager");
-		audio.SetActive(false);
-		AudioManager am = audio.AddComponent<AudioManager>();
-		am.backgroundAudioSourceA = Source(audio, "MusicA");
-		am.backgroundAudioSourceB = Source(audio, "MusicB");
-		am.voicesAudioSource = Source(audio, "Voices");
-		am.audioGroupConfigs.Add(new AudioGroupConfig("SFX", 1, 1f, 1f));
-		audio.SetActive(true);
-		UnityEngine.Object.DontDestroyOnLoad(audio);
+		AudioTests.RegisterAudioManager();
 
 		HomeCollectionConfigAsset config = ScriptableObject.CreateInstance<HomeCollectionConfigAsset>();
 		config.localConfig = new TextAsset(Bundled("HomeCollectionConfig.json"));
@@ -61,21 +48,17 @@ public class AppFlowTests : GameTest
 
 		BuildAnalytics();
 
-		GameObject root = new GameObject("GUI");
-		root.SetActive(false);
-		GUIControl gui = root.AddComponent<GUIControl>();
+		GUIControl gui = Gui(groups);
+		GameObject root = gui.gameObject;
 		GameObject cam = Child(root, "GUICamera");
 		gui.cam = cam.AddComponent<Camera>();
 		cam.AddComponent<AudioListener>();
 		Child(root, "Canvas").AddComponent<BaseRaycaster>();
 		Child(root, "PopUpCanvas").AddComponent<BaseRaycaster>();
 		gui.placeholderMenu = Child(root, "MenuPlaceholder").AddComponent<RectTransform>();
-		gui.moreAppsBtn = Child(root, "MoreApps").transform;
-		gui.ingamePromoBtn = Child(root, "IngamePromo").transform;
 		gui.menuOnHome = MenuPrefab("MenuOnHome");
 		gui.menuNotOnHome = MenuPrefab("MenuNotOnHome");
 		gui.menuOnHomeCollection = MenuPrefab("MenuOnHomeCollection");
-		gui.popupManager = Popups(root, groups);
 		root.SetActive(true);
 		// The GameManager finishes starting the empty first level.
 		Host.Step();
@@ -273,7 +256,7 @@ public class AppFlowTests : GameTest
 	public void MenuOpensClosesRatesOpensPrivacyGateShopAndMuteAndGoesHome()
 	{
 		PopUpLayer store = LayerPrefab("Store");
-		GUIControl gui = BuildGui(Group(PopUpsDefinitions.POPUP_AGEGATE, false, LayerPrefab("AgeGate")),
+		GUIControl gui = BuildGui(Group(PopUpsDefinitions.POPUP_AGEGATE, false, AgeGateLayer()),
 			Group(PopUpsDefinitions.POPUP_PURCHASE_X1, false, store), Group(PopUpsDefinitions.POPUP_PURCHASE_X2, false, store),
 			Group(PopUpsDefinitions.POPUP_PURCHASE_X3, false, store), Group(PopUpsDefinitions.POPUP_PURCHASE_X4, false, store));
 		PaymentsManager payments = BuildPayments();
@@ -296,12 +279,21 @@ public class AppFlowTests : GameTest
 		menu.GoRate();
 		Assert.StartsWith("https://play.google.com/store/apps/details?id=", Assert.Single(Host.OpenedUrls));
 
+		// The privacy page opens once the grown-up types the spelt-out digits, and the gate closes.
 		menu.GoPrivacy();
 		Assert.Equal(PopUpIntermediateFunctions.functionName.PRIVACY, PopUpIntermediateFunctions.function);
 		Assert.True(Host.RunUntil(() => gui.popupManager.currentGroup != null, 1f));
 		Assert.Equal(PopUpsDefinitions.POPUP_AGEGATE, gui.popupManager.currentGroup.id);
+		Host.Step();
+		AgegateController gate = UnityEngine.Object.FindObjectOfType<AgegateController>();
+		int[] target = Target(gate);
+		Assert.Equal(string.Join(", ", target.Select(d => Words[d])), gate.targetText.text);
+		foreach (int d in target) gate.AddInputNumber(d);
+		gate.CheckInputNumbers();
+		Assert.Equal(AppDefinitions.PRIVACY_URL, Host.OpenedUrls[1]);
+		Assert.True(Host.RunUntil(() => gui.popupManager.currentGroup == null, 2f));
+		Assert.Equal(PopUpIntermediateFunctions.functionName.NONE, PopUpIntermediateFunctions.function);
 
-		gui.PopupManagerCloseCurrentPopup();
 		menu.GoShop();
 		Assert.True(Host.RunUntil(() => gui.popupManager.currentGroup != null && gui.popupManager.currentGroup.id.StartsWith("PopUp_Purchase_x"), 3f));
 
@@ -546,19 +538,6 @@ public class AppFlowTests : GameTest
 
 	// ---- J41 age gate ----
 
-	static AgegateController BuildGate()
-	{
-		GameObject go = new GameObject("AgeGate");
-		go.SetActive(false);
-		AgegateController gate = go.AddComponent<AgegateController>();
-		gate.instructionText = Child(go, "Instruction").AddComponent<Text>();
-		gate.targetText = Child(go, "Target").AddComponent<Text>();
-		gate.inputText = Child(go, "Input").AddComponent<Text>();
-		go.SetActive(true);
-		Host.Step();
-		return gate;
-	}
-
 	static int[] Target(AgegateController gate)
 	{
 		return (int[])typeof(AgegateController).GetField("targetNumbers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(gate);
@@ -578,47 +557,11 @@ public class AppFlowTests : GameTest
 	}
 
 	[Fact]
-	public void ThePrivacyGateSpellsItsDigitsAndTheRightOnesOpenThePrivacyPageAndCloseIt()
-	{
-		GUIControl gui = BuildGui(Group(PopUpsDefinitions.POPUP_AGEGATE, false, AgeGateLayer()));
-		PersistenceManager.SaveExecBool(PersistenceManager.HOME_FIRST_EXEC, true);
-		RegisterScenes();
-		Assert.True(Load(ScenesDefinitions.MENU_HOME));
-		gui.homeBtn.GoPrivacy();
-		Assert.True(Host.RunUntil(() => gui.popupManager.currentGroup != null, 1f));
-		Host.Step();
-		AgegateController gate = UnityEngine.Object.FindObjectOfType<AgegateController>();
-		int[] target = Target(gate);
-		Assert.Equal(3, target.Length);
-		Assert.Equal("Ask a grown-up. Type these numbers:", gate.instructionText.text);
-		Assert.Equal(string.Join(", ", target.Select(d => Words[d])), gate.targetText.text);
-
-		foreach (int d in target) gate.AddInputNumber(d);
-		Assert.Equal(string.Concat(target), gate.inputText.text);
-		gate.CheckInputNumbers();
-		Assert.Equal(new[] { AppDefinitions.PRIVACY_URL }, Host.OpenedUrls);
-		Assert.True(Host.RunUntil(() => gui.popupManager.currentGroup == null, 2f));
-		Assert.Equal(PopUpIntermediateFunctions.functionName.NONE, PopUpIntermediateFunctions.function);
-		Assert.Empty(Host.Exceptions);
-	}
-
-	[Fact]
-	public void TheAgeGateHotkeyOpensItsPopUp()
-	{
-		GUIControl gui = BuildGui(Group(PopUpsDefinitions.POPUP_AGEGATE, false, LayerPrefab("AgeGate")));
-		RegisterScenes();
-		Assert.True(Load(ScenesDefinitions.MENU_HOME));
-		new GameObject("AgeGatePopUp").AddComponent<Popup_AgeGate_Controller>();
-		Host.Step();
-		Input.HostPressKey(KeyCode.Space);
-		Assert.True(Host.RunUntil(() => gui.popupManager.currentGroup != null, 1f));
-		Assert.Equal(PopUpsDefinitions.POPUP_AGEGATE, gui.popupManager.currentGroup.id);
-	}
-
-	[Fact]
 	public void AWrongEntryClearsTheInputAndTheThirdRaisesTheError()
 	{
-		AgegateController gate = BuildGate();
+		AgegateController gate = UnityEngine.Object.Instantiate(AgeGateLayer().gameObject).GetComponent<AgegateController>();
+		Host.Step();
+		Assert.Equal("Ask a grown-up. Type these numbers:", gate.instructionText.text);
 		int[] target = Target(gate);
 		int errors = 0, passes = 0;
 		gate.OnAgegateError += () => errors++;

@@ -500,22 +500,13 @@ public class DressUpTests : GameTest
 		return zone;
 	}
 
-	static void DragGarment(WardrobeActionObject garment, Vector2 to)
-	{
-		Vector2 from = new Vector2(512f, 100f);
-		Host.PointerDown(garment.gameObject, from);
-		Input.HostSetMouse(to, true);
-		Host.Drag(garment.gameObject, from, to, 4);
-		Host.Step();
-		Host.PointerUp(garment.gameObject, to);
-	}
-
 	[Fact]
 	public void ADraggedWardrobeDroppedOnTheBodyDressesItsFivePartsWithTheTint()
 	{
 		WardrobeActionObject garment;
 		WardrobeActionZone zone = BuildWardrobe(out garment);
-		DragGarment(garment, new Vector2(512f, 500f));
+		DragObject(garment.gameObject, new Vector2(512f, 100f), new Vector2(512f, 500f));
+		Host.PointerUp(garment.gameObject, new Vector2(512f, 500f));
 		Host.Step(1f / 30f, 10);
 
 		Image[] parts = { zone.left, zone.right, zone.chest, zone.belly, zone.legs };

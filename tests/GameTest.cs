@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using com.CYNORIX.GameManagerFramework.Base;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -99,6 +100,15 @@ public abstract class GameTest : IDisposable
 		go.transform.position = new Vector3(512, 384, -10);
 	}
 
+	/// <summary>Presses go at from and drags it to to, where the finger stays down.</summary>
+	protected static void DragObject(GameObject go, Vector2 from, Vector2 to)
+	{
+		Host.PointerDown(go, from);
+		Input.HostSetMouse(to, true);
+		Host.Drag(go, from, to, 4);
+		Host.Step();
+	}
+
 	/// <summary>A 2x2 sprite pivoted at its centre.</summary>
 	protected static Sprite NewSprite()
 	{
@@ -168,6 +178,41 @@ public abstract class GameTest : IDisposable
 		manager.popUps.AddRange(groups);
 		go.SetActive(true);
 		return manager;
+	}
+
+	/// <summary>The GUI with its two promo buttons and a pop-up manager over groups, inactive for the caller to finish.</summary>
+	protected static GUIControl Gui(params PopUpGroupAsset[] groups)
+	{
+		GameObject root = new GameObject("GUI");
+		root.SetActive(false);
+		GUIControl gui = root.AddComponent<GUIControl>();
+		gui.moreAppsBtn = Child(root, "MoreApps").transform;
+		gui.ingamePromoBtn = Child(root, "IngamePromo").transform;
+		gui.popupManager = Popups(root, groups);
+		return gui;
+	}
+
+	/// <summary>The pop-up group the GUI has open once it is done with what it was asked to show.</summary>
+	protected static string Opened()
+	{
+		PopUpsManager popups = GUIControl.Instance.popupManager;
+		Assert.True(Host.RunUntil(() => popups.currentGroup != null && popups.nextGroup == null && popups.intentions.Count == 0 && popups.state == PopUpsManagerState.IDLE, 3f));
+		return popups.currentGroup.id;
+	}
+
+	/// <summary>Loads a level whose scene object holds an MKBScene (and what build adds) through the GameManager, until it has started.</summary>
+	protected static void LoadScene(string name, Action<GameObject> build = null)
+	{
+		Host.RegisterScene(name, () =>
+		{
+			GameObject scene = new GameObject(name);
+			scene.SetActive(false);
+			scene.AddComponent<MKBScene>();
+			if (build != null) build(scene);
+			scene.SetActive(true);
+		});
+		SingletonGameObject<GameManager>.Instance.LoadLevel(name);
+		Assert.True(Host.RunUntil(() => !SingletonGameObject<GameManager>.Instance.isLoading, 1f, 0.01f));
 	}
 
 	/// <summary>Starts a local HTTP server that STANDIN_HTTP_SERVER points at; it is closed in Dispose.</summary>

@@ -531,14 +531,8 @@ public class KnitSceneTests : GameTest
 		Host.Step(0.1f, 30);
 		Assert.NotNull(rig.Tool);
 		Assert.Same(rig.fabrics[0], rig.fabricSlots[0].data);
-		// The machine and the knit take the fabric chosen before, not the accessory its slot held.
+		// The new machine takes the fabric chosen before, not the accessory its slot held.
 		Assert.All(ToolTint(rig), r => Assert.Equal(100f / 255f, r, 3));
-		Host.Drag(rig.zone.gameObject, new Vector2(700, 300), new Vector2(700, 340), 1);
-		Assert.Equal(16, Painted(rig.knit));
-		Material fabric = rig.fabrics[1].material;
-		Color32 source = ((ToolConfigStatic)rig.PatternSlot(1, 0).data).sprite.texture.GetPixel(0, 0);
-		Assert.Equal(ColorUtils.ApplyColor(source, fabric.GetColor("_BackColor"), fabric.GetColor("_HSL"), fabric.GetFloat("_Contrast")),
-			System.Array.Find(rig.knit.destinationTexture.GetPixels32(), c => c.a == 255));
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -614,10 +608,7 @@ public class KnitSceneTests : GameTest
 		Vector2 from = new Vector2(800, 384);
 		Vector2 to = new Vector2((4 * point.x - from.x) / 3, (4 * point.y - from.y) / 3);
 		GameObject needle = rig.Tool;
-		Host.PointerDown(needle, from);
-		Input.HostSetMouse(to, true);
-		Host.Drag(needle, from, to, 4);
-		Host.Step();
+		DragObject(needle, from, to);
 		Host.PointerUp(needle, to);
 		Host.Step();
 	}

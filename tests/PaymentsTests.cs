@@ -39,20 +39,13 @@ public class PaymentsTests : GameTest
 	// a level; then payments with its bundled config, and ads.
 	PaymentsManager Managers()
 	{
-		GameObject root = new GameObject("GUI");
-		root.SetActive(false);
-		GUIControl gui = root.AddComponent<GUIControl>();
-		gui.moreAppsBtn = Child(root, "MoreApps").transform;
-		gui.ingamePromoBtn = Child(root, "IngamePromo").transform;
 		PopUpLayer store = LayerPrefab("Store");
-		gui.popupManager = popups = Popups(root,
-			Group(PopUpsDefinitions.POPUP_PURCHASE_X1, false, store), Group(PopUpsDefinitions.POPUP_PURCHASE_X2, false, store),
+		GUIControl gui = Gui(Group(PopUpsDefinitions.POPUP_PURCHASE_X1, false, store), Group(PopUpsDefinitions.POPUP_PURCHASE_X2, false, store),
 			Group(PopUpsDefinitions.POPUP_PURCHASE_X3, false, store), Group(PopUpsDefinitions.POPUP_PURCHASE_X4, false, store),
 			Group(PopUpsDefinitions.POPUP_INFO, false, LayerPrefab("Info")), Group(PopUpsDefinitions.POPUP_GENERIC_INFO, false, LayerPrefab("GenericInfo")));
-		root.SetActive(true);
-		Host.RegisterScene("Level", () => new GameObject("Scene").AddComponent<MKBScene>());
-		SingletonGameObject<GameManager>.Instance.LoadLevel("Level");
-		Assert.True(Host.RunUntil(() => SingletonGameObject<GameManager>.Instance.currentScene != null && !SingletonGameObject<GameManager>.Instance.isLoading, 1f));
+		popups = gui.popupManager;
+		gui.gameObject.SetActive(true);
+		LoadScene("Level");
 
 		PaymentsManager payments = BuildPayments();
 		payments.OnUpdateConfigFinished += error => lastConfigError = error;
@@ -67,13 +60,6 @@ public class PaymentsTests : GameTest
 		Assert.Same(gui, GUIControl.Instance);
 		Assert.Same(ads, AdsManager.Instance);
 		return payments;
-	}
-
-	// The pop-up group the GUI has open once it is done with what it was asked to show.
-	string Opened()
-	{
-		Assert.True(Host.RunUntil(() => popups.currentGroup != null && popups.nextGroup == null && popups.intentions.Count == 0 && popups.state == PopUpsManagerState.IDLE, 3f));
-		return popups.currentGroup.id;
 	}
 
 	bool ConfigUpdated(float seconds = 3f)

@@ -82,15 +82,6 @@ public class ToolsTests : GameTest
 		return tool;
 	}
 
-	static void DragTool(ActionObjectDrag tool, Vector2 to)
-	{
-		Vector2 from = new Vector2(512, 100);
-		Host.PointerDown(tool.gameObject, from);
-		Input.HostSetMouse(to, true);
-		Host.Drag(tool.gameObject, from, to, 4);
-		Host.Step();
-	}
-
 	[Fact]
 	public void ToolDraggedOutOfTheScrollAndDroppedOnAnAllowingZoneActsThere()
 	{
@@ -100,7 +91,7 @@ public class ToolsTests : GameTest
 		RecordingZone zone = Zone(new Vector3(512, 500, 0), ActionObjectDefinitions.ActionObjectType.FABRIC);
 		Host.Step();
 
-		DragTool(tool, new Vector2(512, 500));
+		DragObject(tool.gameObject, new Vector2(512, 100), new Vector2(512, 500));
 		Assert.True(tool.dragging);
 		Assert.NotEqual(100f, tool.transform.position.y);
 		Host.PointerUp(tool.gameObject, new Vector2(512, 500));
@@ -124,7 +115,7 @@ public class ToolsTests : GameTest
 
 		foreach (Vector2 drop in new[] { new Vector2(650, 750), new Vector2(450, 500) })
 		{
-			DragTool(tool, drop);
+			DragObject(tool.gameObject, new Vector2(512, 100), drop);
 			Assert.True(tool.dragging);
 			Host.PointerUp(tool.gameObject, drop);
 			Assert.Same(scroll.content, tool.transform.parent);
@@ -366,13 +357,7 @@ public class ToolsTests : GameTest
 	{
 		Environment.SetEnvironmentVariable("STANDIN_HTTP_SERVER", "http://127.0.0.1:9/");
 		BuildPayments();
-		GameObject gui = new GameObject("GUI");
-		gui.SetActive(false);
-		GUIControl control = gui.AddComponent<GUIControl>();
-		control.moreAppsBtn = Child(gui, "MoreApps").transform;
-		control.ingamePromoBtn = Child(gui, "IngamePromo").transform;
-		control.popupManager = Popups(gui, Group(PopUpsDefinitions.POPUP_TASKS, false, LayerPrefab("TaskGUI")));
-		gui.SetActive(true);
+		Gui(Group(PopUpsDefinitions.POPUP_TASKS, false, LayerPrefab("TaskGUI"))).gameObject.SetActive(true);
 
 		GameObject button = new GameObject("TaskButton");
 		button.SetActive(false);
@@ -380,20 +365,14 @@ public class ToolsTests : GameTest
 		taskButton.button = button.AddComponent<Button>();
 		Host.MakePrefab(button);
 		TaskManager tasks = null;
-		Host.RegisterScene("Tasks", () =>
+		LoadScene("Tasks", scene =>
 		{
-			GameObject scene = new GameObject("Scene");
-			scene.SetActive(false);
-			scene.AddComponent<MKBScene>();
 			tasks = scene.AddComponent<TaskManager>();
 			tasks.btnPrefab = button;
 			tasks.btnPlaceholder = new GameObject("Placeholder").transform;
 			tasks.potentialTaskItems = configs;
 			tasks.taskSize = taskSize;
-			scene.SetActive(true);
 		});
-		SingletonGameObject<GameManager>.Instance.LoadLevel("Tasks");
-		Assert.True(Host.RunUntil(() => tasks != null && !SingletonGameObject<GameManager>.Instance.isLoading, 1f));
 		return tasks;
 	}
 
@@ -436,8 +415,7 @@ public class ToolsTests : GameTest
 		}
 		Assert.Equal(3, itemsDone);
 		Assert.Equal(1, tasksDone);
-		Assert.True(Host.RunUntil(() => popups.currentGroup != null && popups.state == PopUpsManagerState.IDLE, 2f));
-		Assert.Equal(PopUpsDefinitions.POPUP_TASKS, popups.currentGroup.id);
+		Assert.Equal(PopUpsDefinitions.POPUP_TASKS, Opened());
 
 		// Closing the pop-up hands over to a fresh task, nothing done.
 		popups.currentGroupPopUps[0].BtnClose();
