@@ -77,12 +77,15 @@ public class CameraMovement : MonoBehaviour
 				_transform.rotation = Quaternion.Lerp(_startRotation, rotation, _time);
 			}
 			
-			if(_time >= 1 && OnFinishMovement != null)
+			if(_time >= 1)
 			{
 				// The flight stops and listeners are notified in the same step once _time reaches
 				// 1.
 				IsMovementActive = false;
-				OnFinishMovement();
+				if(OnFinishMovement != null)
+				{
+					OnFinishMovement();
+				}
 			}
 		}
 	}

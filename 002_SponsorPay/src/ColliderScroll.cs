@@ -7,6 +7,7 @@ using UnityEngine.EventSystems;
 /// with decaying inertia, and short taps are forwarded to OnClickReceivers.
 /// </summary>
 public class ColliderScroll : CustomMono,
+	IInitializePotentialDragHandler,
 	IBeginDragHandler,
 	IEndDragHandler,
 	IDragHandler,

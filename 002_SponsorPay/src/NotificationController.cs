@@ -116,10 +116,10 @@ public abstract class NotificationController : MonoBehaviour {
 
         _lastPrefabInstance.transform.localScale = Vector3.one;
 
-        // Sibling index of the earliest relevant object, so the pop-up sits under it; -1 or 0
-        // leaves it last, drawn on top.
+        // Sibling index of the earliest relevant object, so the pop-up sits under it; -1 leaves it
+        // last, drawn on top.
         int order = GetOrderInPlaceholder();
-        if (order > 0)
+        if (order >= 0)
         {
             _lastPrefabInstance.transform.SetSiblingIndex(order);
         }

@@ -96,15 +96,14 @@ public class PopUpLayer : PopUpLayerEventsBase
 	}
 
 	/// <summary>
-	/// interactable is forced true after UpdateLayer, so it stays true even while the manager has
-	/// allLayersInactive, until the next UpdateLayer.
+	/// UpdateLayer runs last, so interactable stays false while the manager has allLayersInactive.
 	/// </summary>
 	public void ActivateButtons()
 	{
 		interactive = true;
-		UpdateLayer();
 		group.interactable = true;
 		group.blocksRaycasts = true;
+		UpdateLayer();
 		OnActivateButtons();
 	}
 

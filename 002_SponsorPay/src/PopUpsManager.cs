@@ -150,6 +150,7 @@ public class PopUpsManager : ScenePlug
 		base.OnEnable ();
 
 		// Add throws on a duplicate key, so group ids must be unique when case is ignored.
+		popUpsByName.Clear();
 		foreach(PopUpGroupAsset p in popUps)
 		{
 			popUpsByName.Add(p.id.ToLower(), p);
@@ -157,6 +158,7 @@ public class PopUpsManager : ScenePlug
 
 		cStack = CoroutineStackManager.Instance.Create();
 
+		GameManager.Instance.BeforeUnloadLevelCoroutine.RemoveFunc<BaseScene> (closeIfAny);
 		GameManager.Instance.BeforeUnloadLevelCoroutine.Add<BaseScene> (closeIfAny, GetCurrentScene, -200);
 	}
 
@@ -263,6 +265,7 @@ public class PopUpsManager : ScenePlug
 	{
 		if(currentGroup != null)
 		{
+			fromIndex = 0;
 			yield return StartCoroutine(CloseOld());
 		}
 

@@ -57,9 +57,14 @@ public class TaskManager : ScenePlug
         }
         currentTask = null;
 
+        if( SingletonGameObject<GUIControl>.exists && SingletonGameObject<GUIControl>.Instance.popupManager != null )
+        {
+            SingletonGameObject<GUIControl>.Instance.popupManager.OnAllClosed -= OnPopupClose;
+        }
+
         if( _taskGUIBtn != null )
         {
-            Destroy( _taskGUIBtn );
+            Destroy( _taskGUIBtn.gameObject );
         }     
     }
 
@@ -187,11 +192,12 @@ public class TaskManager : ScenePlug
             return;
         }
 
-       // Count taken before updating so a newly finished item can be detected.
+       // Count taken before updating so a newly finished item, or a newly finished task, can be
+       // detected.
        int doneCount = currentTask.GetTaskItemsDoneCount();
         currentTask.UpdateProgress( progress, allowProgressOverflow );
 
-        if ( IsCurrentTaskDone() )
+        if ( IsCurrentTaskDone() && doneCount < currentTask.taskItems.Count )
         {
 
             if(OnTaskDone != null )

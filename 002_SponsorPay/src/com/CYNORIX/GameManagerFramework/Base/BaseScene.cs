@@ -29,7 +29,8 @@ namespace com.CYNORIX.GameManagerFramework.Base
 		protected override void OnEnable()
 		{
 			base.OnEnable();
-			// Each enable adds another subscription. It is removed only in OnDestroy.
+			// Removed first, so a re-enable keeps a single subscription, which OnDestroy removes.
+			SingletonGameObject<GameManager>.Instance.OnPause -= OnPause;
 			SingletonGameObject<GameManager>.Instance.OnPause += OnPause;
 		}
 		
