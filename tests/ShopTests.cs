@@ -785,6 +785,41 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
+	public void TheTwoBillPlacesOfTheCashTrayNeverBothGetTheFirstBill()
+	{
+		List<RandomCash> trays = new List<RandomCash>();
+		Load(ScenesDefinitions.SCENE_CUSTOMERS, () =>
+		{
+			GameObject root = Go("Customers", null, active: false);
+			root.AddComponent<CustomersScene>();
+			List<GameObject> coins = new List<GameObject> { Money("Gold", AOType.GOLD_COIN), Money("Silver", AOType.SILVER_COIN) };
+			List<GameObject> bills = new List<GameObject> { Money("Green", AOType.GREEN_BILL), Money("Red", AOType.RED_BILL) };
+			for (int t = 0; t < 40; t++)
+			{
+				RandomCash random = With<RandomCash>(Go("CashTray", root.transform));
+				random.Coins = coins;
+				random.Bills = bills;
+				random.CashTypes = coins.Concat(bills).ToList();
+				for (int i = 0; i < 7; i++)
+				{
+					Go("Place" + i, random.transform).AddComponent<RectTransform>();
+				}
+				random.placeHolders = random.transform.Cast<Transform>().Select(p => p.gameObject).ToList();
+				trays.Add(random);
+			}
+			root.SetActive(true);
+		});
+		Host.Step();
+
+		foreach (RandomCash tray in trays)
+		{
+			AOType[] bills = Enumerable.Range(0, 2).Select(i => tray.transform.GetChild(i).GetComponentInChildren<ActionObject>().actionObjectType).ToArray();
+			Assert.All(bills, b => Assert.Contains(b, new[] { AOType.GREEN_BILL, AOType.RED_BILL }));
+			Assert.NotEqual(new[] { AOType.GREEN_BILL, AOType.GREEN_BILL }, bills);
+		}
+	}
+
+	[Fact]
 	public void PinsHaveFourDigitsFromOneToNineAndNoDigitEqualToTheOneBeforeIt()
 	{
 		List<CreditCardPadController> pads = new List<CreditCardPadController>();

@@ -109,9 +109,8 @@ public class AOPageSetupEscaparate : MonoBehaviour
     {
         for (int i=0; i < _actionObjectList.Count; i++)
         {
-            // Assumes every slot is an ActionObjectDrag; any other ActionObject makes this cast
-            // throw.
-            if(((ActionObjectDrag)_actionObjectList[i]).dragging)
+            // Only drag slots can be dragging; any other ActionObject is left as it is.
+            if(_actionObjectList[i] is ActionObjectDrag && ((ActionObjectDrag)_actionObjectList[i]).dragging)
             {
                 _actionObjectList[i].ResetActionObject();
             }

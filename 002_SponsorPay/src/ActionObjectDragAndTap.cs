@@ -49,7 +49,7 @@ public class ActionObjectDragAndTap : ActionObjectDrag
 	protected override void OnDestroy()
 	{
 		base.OnDestroy();
-		if (draggingObject != null)
+		if (draggingObject == this)
 		{
 			draggingObject = null;
 		}

@@ -60,9 +60,7 @@ public class CoverSetup : ScenePlug {
             // marker must be what the progress list holds.
             newCar = Instantiate(ob, new Vector3(tList[i].position.x, tList[i].position.y, tList[i].position.z), Quaternion.identity) as CleanActionZone;
             newCar.transform.SetParent(tList[i]);
-            // All four components zero is not a valid rotation; Unity treats such a quaternion as
-            // invalid.
-            newCar.transform.rotation = new Quaternion(0, 0, 0, 0);
+            newCar.transform.rotation = Quaternion.identity;
             newCar.transform.localScale = new Vector3(1, 1, 1);
             _tList.Add(newCar);
         }
@@ -75,7 +73,7 @@ public class CoverSetup : ScenePlug {
         {
             newCar = Instantiate(ob, new Vector3(tList[i].position.x, tList[i].position.y, tList[i].position.z), Quaternion.identity) as GameObject;
             newCar.transform.SetParent(tList[i]);
-            newCar.transform.rotation = new Quaternion(0, 0, 0, 0);
+            newCar.transform.rotation = Quaternion.identity;
             newCar.transform.localScale = new Vector3(1, 1, 1);
         }
     }

@@ -83,28 +83,28 @@ public class CustomersDraggableActionZone : ActionZone
     }
 
     /// <summary>
-    /// The sprite comes from the same state as the flaps, and the flaps are shown only after the
-    /// open animation is started.
+    /// The sprite comes from the same state as the flaps, and the flaps are shown before the open
+    /// animation is started, since an inactive animator plays nothing.
     /// </summary>
     public void SetImages()
     {
         CustomersBaseState currentState = scene.currentState as CustomersBaseState;
 
         state.leftImage.GetComponent<Image>().sprite  = currentState.fistImage;
-        state.leftImage.GetComponent<Animator>().Play("open", 0);
         state.leftImage.SetActive(true);
+        state.leftImage.GetComponent<Animator>().Play("open", 0);
 
         state.rigthImage.GetComponent<Image>().sprite = currentState.fistImage;
-        state.rigthImage.GetComponent<Animator>().Play("open", 0);
         state.rigthImage.SetActive(true);
+        state.rigthImage.GetComponent<Animator>().Play("open", 0);
 
         state.downImage.GetComponent<Image>().sprite  = currentState.fistImage;
-        state.downImage.GetComponent<Animator>().Play("open", 0);
         state.downImage.SetActive(true);
+        state.downImage.GetComponent<Animator>().Play("open", 0);
 
         state.upImage.GetComponent<Image>().sprite    = currentState.fistImage;
-        state.upImage.GetComponent<Animator>().Play("open", 0);
         state.upImage.SetActive(true);
+        state.upImage.GetComponent<Animator>().Play("open", 0);
 
         state.finishPlace.SetActive(true);
     }

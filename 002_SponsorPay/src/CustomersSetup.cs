@@ -182,8 +182,6 @@ public class CustomersSetup : MonoBehaviour
 
     public void HideScrollFromToolGroupAnim(string toolGroupId)
     {
-        // _isScrollChanging stays true after the hide ends, so later animated rebuilds are
-        // ignored.
         _isScrollChanging = true;
         sceneRef.DeactivateButtons();
 
@@ -193,28 +191,27 @@ public class CustomersSetup : MonoBehaviour
     
     public void AppearsCashMachine()
     {
-        // Showing or hiding a machine also sets _isScrollChanging and never clears it, which
-        // blocks later scroll rebuilds.
+        // Showing or hiding a machine also sets _isScrollChanging until its animation ends.
         _isScrollChanging = true;
-        _cashMachineAnimator.Play("Do_In", 0);
+        StartCoroutine(_cashMachineAnimator.Play("Do_In", () => _isScrollChanging = false));
     }
     
     public void DisappearsCashMachine()
     {
         _isScrollChanging = true;
-        _cashMachineAnimator.Play("Do_Out", 0);
+        StartCoroutine(_cashMachineAnimator.Play("Do_Out", () => _isScrollChanging = false));
     }
     
     public void AppearsCardMachine()
     {
         _isScrollChanging = true;
-        _cardMachineAnimator.Play("Do_In", 0);
+        StartCoroutine(_cardMachineAnimator.Play("Do_In", () => _isScrollChanging = false));
     }
     
     public void DisappearsCardMachine()
     {
         _isScrollChanging = true;
-        _cardMachineAnimator.Play("Do_Out", 0);
+        StartCoroutine(_cardMachineAnimator.Play("Do_Out", () => _isScrollChanging = false));
     }
 
     public IEnumerator HideAnimation(Animator o)
@@ -224,5 +221,6 @@ public class CustomersSetup : MonoBehaviour
         yield return this.StartCoroutine(_coroutine);
 
         sceneRef.ActivateButtons();
+        _isScrollChanging = false;
     }
 }

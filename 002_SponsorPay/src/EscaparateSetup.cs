@@ -280,13 +280,13 @@ public class EscaparateSetup : MonoBehaviour
     }
 
     /// <summary>
-    /// Sets _isScrollChanging and never clears it, so every later animated rebuild request is
-    /// ignored after this call.
+    /// Sets _isScrollChanging until the out animation ends, so animated rebuild requests made
+    /// meanwhile are ignored.
     /// </summary>
     public void HideScrollFromToolGroupAnim(string toolGroupId)
     {
         _isScrollChanging = true;
-        _toolScrollAnimator.Play("Scroll_DoOut", 0);
+        StartCoroutine(_toolScrollAnimator.Play("Scroll_DoOut", () => _isScrollChanging = false));
     }
 
 

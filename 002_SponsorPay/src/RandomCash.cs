@@ -37,14 +37,13 @@ public class RandomCash : MonoBehaviour
         switch (index)
         {
             case 0:
-                // Case 0 compares against slot 1, and case 1 fills slot 0 and not slot 1, so these
-                // two depend on order.
-                SetObjectCheckingPrevious(placeHolders[1], Bills, 1);
+                // Case 0 compares against slot 1, which case 1 has filled already.
+                SetObjectCheckingPrevious(placeHolders[0], Bills, 0);
                 break;
             case 1:
                 // Random.Range with ints leaves out the upper bound: (0, 2) picks 0 or 1 and (0,
                 // 4) picks 0 to 3.
-                SetObject(Bills[Random.Range(0, 2)], placeHolders[0], 0);
+                SetObject(Bills[Random.Range(0, 2)], placeHolders[1], 1);
                 break;
             case 2:
                 if (lastIsBill(placeHolders[3]))
