@@ -100,6 +100,27 @@ public class AudioTests : GameTest
 	}
 
 	[Fact]
+	public void ResumeGoesOnWithWhatPauseHeldAndLeavesFinishedSoundsSilent()
+	{
+		AudioManager manager = AudioManager.Instance;
+		AudioSource held = manager.PlaySound(Clip("long", 10f), "SFX");
+		AudioSource done = manager.PlaySound(Clip("short", 0.2f), "SFX");
+		manager.PlayVoices(Clip("line", 0.2f), 1f, 1f);
+		manager.PlayBackgroundMusic(Clip("music", 60f));
+		manager.StopBackgroundMusic();
+		Host.Step(0.1f, 40);
+
+		manager.Pause();
+		Host.Step(0.1f, 5);
+		manager.Resume();
+		Assert.True(held.isPlaying);
+		Assert.Equal(4f, held.time, 2);
+		Assert.False(done.isPlaying);
+		Assert.False(manager.isVoicesPlaying);
+		Assert.False(manager.backgroundAudioSourceA.isPlaying);
+	}
+
+	[Fact]
 	public void PoolPrefersAnIdleSourceAndReusesTheOldestWhenAllAreBusy()
 	{
 		AudioManager manager = AudioManager.Instance;

@@ -272,7 +272,8 @@ public class AudioGroup : CustomMono
 		{
 			for (int i=0; i<customAudioSources.Count; i++)
 			{
-				customAudioSources[i].pitch = p;
+				if (customAudioSources[i] != null)
+					customAudioSources[i].pitch = p;
 			}
 		}
 	}
@@ -293,7 +294,8 @@ public class AudioGroup : CustomMono
 		{
 			for (int i=0; i<customAudioSources.Count; i++)
 			{
-				customAudioSources[i].Stop();
+				if (customAudioSources[i] != null)
+					customAudioSources[i].Stop();
 			}
 		}
 	}
@@ -314,7 +316,8 @@ public class AudioGroup : CustomMono
 		{
 			for (int i=0; i<customAudioSources.Count; i++)
 			{
-				customAudioSources[i].Pause();
+				if (customAudioSources[i] != null)
+					customAudioSources[i].Pause();
 			}
 		}
 	}
@@ -324,7 +327,8 @@ public class AudioGroup : CustomMono
 		LinkedList<AudioSource> myPool = pool.GetPool();
 		foreach(AudioSource _as in myPool)
 		{
-			if(_as != null)
+			// A paused source keeps its position; a finished or idle one is back at 0 and stays silent.
+			if(_as != null && !_as.isPlaying && _as.time > 0)
 				_as.Play();
 		}
 
@@ -332,7 +336,8 @@ public class AudioGroup : CustomMono
 		{
 			for (int i=0; i<customAudioSources.Count; i++)
 			{
-				customAudioSources[i].Play();
+				if (customAudioSources[i] != null && !customAudioSources[i].isPlaying && customAudioSources[i].time > 0)
+					customAudioSources[i].Play();
 			}
 		}
 	}
@@ -352,7 +357,8 @@ public class AudioGroup : CustomMono
 		{
 			for (int i=0; i<customAudioSources.Count; i++)
 			{
-				customAudioSources[i].mute = true;
+				if (customAudioSources[i] != null)
+					customAudioSources[i].mute = true;
 			}
 		}
 	}
@@ -370,7 +376,8 @@ public class AudioGroup : CustomMono
 		{
 			for (int i=0; i<customAudioSources.Count; i++)
 			{
-				customAudioSources[i].mute = false;
+				if (customAudioSources[i] != null)
+					customAudioSources[i].mute = false;
 			}
 		}
 	}

@@ -648,8 +648,8 @@ public class AudioManager : MonoBehaviour
 
     public void ResumeBackgroundMusic()
     {
-        // Play restarts a stopped clip from the beginning, not only a paused one.
-        if (backgroundAudioSource != null)
+        // Only paused music resumes; a stopped clip stays silent.
+        if (backgroundAudioSource != null && !isBackgroundPlaying && backgroundAudioSource.time > 0)
         {
             backgroundAudioSource.Play();
         }
@@ -867,7 +867,7 @@ public class AudioManager : MonoBehaviour
 
     public void ResumeVoices()
     {
-        if (voicesAudioSource != null)
+        if (voicesAudioSource != null && !isVoicesPlaying && voicesAudioSource.time > 0)
         {
             voicesAudioSource.Play();
         }

@@ -57,12 +57,13 @@ public class ColorizeTest : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Only the three runtime materials are released; destTexture is left alone here.
+	/// The three runtime materials and the generated destTexture are released.
 	/// </summary>
 	void OnDestroy(){
 		GameObject.Destroy(hlsMaterial);
 		GameObject.Destroy(colorizeMultiplyMaterial);
 		GameObject.Destroy(multiplyTexturesMaterial);
+		GameObject.Destroy(destTexture);
 	}
 
 	void ObtainSourceTexture(){

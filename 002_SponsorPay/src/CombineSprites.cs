@@ -15,8 +15,10 @@ public class CombineSprites : CombineTextures
     public override Texture2D Combine()
     {
         Texture2D result = base.Combine();
-        // The new sprite keeps the old sprite's rect and a centred pivot.
-        spriteRenderer.sprite = Sprite.Create(result, spriteRenderer.sprite.rect, new Vector2(0.5f, 0.5f));
+        // Only the first combine makes a sprite (the old sprite's rect, a centred pivot); later
+        // combines rewrite the same texture, so that sprite is kept.
+        if (spriteRenderer.sprite.texture != result)
+            spriteRenderer.sprite = Sprite.Create(result, spriteRenderer.sprite.rect, new Vector2(0.5f, 0.5f));
 
         return result;
     }

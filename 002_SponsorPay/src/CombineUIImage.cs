@@ -15,8 +15,10 @@ public class CombineUIImage : CombineTextures
     public override Texture2D Combine()
     {
         Texture2D result = base.Combine();
-        // Replaces the image sprite using the current sprite's rect with a centred pivot.
-        image.sprite = Sprite.Create(result, image.sprite.rect, new Vector2(0.5f, 0.5f));
+        // Only the first combine makes a sprite (the old sprite's rect, a centred pivot); later
+        // combines rewrite the same texture, so that sprite is kept.
+        if (image.sprite.texture != result)
+            image.sprite = Sprite.Create(result, image.sprite.rect, new Vector2(0.5f, 0.5f));
 
         return result;
     }

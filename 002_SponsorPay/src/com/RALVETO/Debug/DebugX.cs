@@ -68,9 +68,7 @@ namespace com.RALVETO.Debug
         public static void LogWarning(System.Object message)
         {
             string color = COLOR_STR[(int)debugConfig.LogWarningColor];
-            // Sent through Debug.Log, so it shows as an ordinary log entry; only the colour marks
-            // it as a warning.
-            UnityEngine.Debug.Log("<color=" + color + ">" + message + "</color>");
+            UnityEngine.Debug.LogWarning("<color=" + color + ">" + message + "</color>");
         }
         /**
          * Logs an error messages into the console with the color set at DebugConfig.LogErrorColor (default is RED)
@@ -78,8 +76,7 @@ namespace com.RALVETO.Debug
         public static void LogError(System.Object message)
         {
             string color = COLOR_STR[(int)debugConfig.LogErrorColor];
-            // Sent through Debug.Log too, so it is neither logged nor counted as an error.
-            UnityEngine.Debug.Log("<color=" + color + ">" + message + "</color>");
+            UnityEngine.Debug.LogError("<color=" + color + ">" + message + "</color>");
         }
 
         /**
