@@ -327,17 +327,16 @@ public class AudioGroup : CustomMono
 		LinkedList<AudioSource> myPool = pool.GetPool();
 		foreach(AudioSource _as in myPool)
 		{
-			// A paused source keeps its position; a finished or idle one is back at 0 and stays silent.
-			if(_as != null && !_as.isPlaying && _as.time > 0)
-				_as.Play();
+			if(_as != null)
+				_as.UnPause();
 		}
 
 		if (customAudioSources != null)
 		{
 			for (int i=0; i<customAudioSources.Count; i++)
 			{
-				if (customAudioSources[i] != null && !customAudioSources[i].isPlaying && customAudioSources[i].time > 0)
-					customAudioSources[i].Play();
+				if (customAudioSources[i] != null)
+					customAudioSources[i].UnPause();
 			}
 		}
 	}

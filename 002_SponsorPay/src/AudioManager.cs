@@ -648,10 +648,9 @@ public class AudioManager : MonoBehaviour
 
     public void ResumeBackgroundMusic()
     {
-        // Only paused music resumes; a stopped clip stays silent.
-        if (backgroundAudioSource != null && !isBackgroundPlaying && backgroundAudioSource.time > 0)
+        if (backgroundAudioSource != null)
         {
-            backgroundAudioSource.Play();
+            backgroundAudioSource.UnPause();
         }
     }
 
@@ -867,9 +866,9 @@ public class AudioManager : MonoBehaviour
 
     public void ResumeVoices()
     {
-        if (voicesAudioSource != null && !isVoicesPlaying && voicesAudioSource.time > 0)
+        if (voicesAudioSource != null)
         {
-            voicesAudioSource.Play();
+            voicesAudioSource.UnPause();
         }
     }
 

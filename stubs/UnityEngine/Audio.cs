@@ -137,6 +137,13 @@ namespace UnityEngine
 			paused = true;
 		}
 
+		// Only a paused source goes on; a stopped, finished or playing one is left as it is.
+		public void UnPause()
+		{
+			if (paused)
+				Play();
+		}
+
 		// As in Unity: a source stops when disabled and, with playOnAwake, plays its clip when enabled.
 		private void OnEnable()
 		{
