@@ -272,7 +272,8 @@ public class AudioGroup : CustomMono
 		{
 			for (int i=0; i<customAudioSources.Count; i++)
 			{
-				customAudioSources[i].pitch = p;
+				if (customAudioSources[i] != null)
+					customAudioSources[i].pitch = p;
 			}
 		}
 	}
@@ -293,7 +294,8 @@ public class AudioGroup : CustomMono
 		{
 			for (int i=0; i<customAudioSources.Count; i++)
 			{
-				customAudioSources[i].Stop();
+				if (customAudioSources[i] != null)
+					customAudioSources[i].Stop();
 			}
 		}
 	}
@@ -314,7 +316,8 @@ public class AudioGroup : CustomMono
 		{
 			for (int i=0; i<customAudioSources.Count; i++)
 			{
-				customAudioSources[i].Pause();
+				if (customAudioSources[i] != null)
+					customAudioSources[i].Pause();
 			}
 		}
 	}
@@ -325,14 +328,15 @@ public class AudioGroup : CustomMono
 		foreach(AudioSource _as in myPool)
 		{
 			if(_as != null)
-				_as.Play();
+				_as.UnPause();
 		}
 
 		if (customAudioSources != null)
 		{
 			for (int i=0; i<customAudioSources.Count; i++)
 			{
-				customAudioSources[i].Play();
+				if (customAudioSources[i] != null)
+					customAudioSources[i].UnPause();
 			}
 		}
 	}
@@ -352,7 +356,8 @@ public class AudioGroup : CustomMono
 		{
 			for (int i=0; i<customAudioSources.Count; i++)
 			{
-				customAudioSources[i].mute = true;
+				if (customAudioSources[i] != null)
+					customAudioSources[i].mute = true;
 			}
 		}
 	}
@@ -370,7 +375,8 @@ public class AudioGroup : CustomMono
 		{
 			for (int i=0; i<customAudioSources.Count; i++)
 			{
-				customAudioSources[i].mute = false;
+				if (customAudioSources[i] != null)
+					customAudioSources[i].mute = false;
 			}
 		}
 	}

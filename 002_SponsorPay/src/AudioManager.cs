@@ -648,10 +648,9 @@ public class AudioManager : MonoBehaviour
 
     public void ResumeBackgroundMusic()
     {
-        // Play restarts a stopped clip from the beginning, not only a paused one.
         if (backgroundAudioSource != null)
         {
-            backgroundAudioSource.Play();
+            backgroundAudioSource.UnPause();
         }
     }
 
@@ -869,7 +868,7 @@ public class AudioManager : MonoBehaviour
     {
         if (voicesAudioSource != null)
         {
-            voicesAudioSource.Play();
+            voicesAudioSource.UnPause();
         }
     }
 
