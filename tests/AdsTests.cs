@@ -267,14 +267,14 @@ public class AdsTests : GameTest
 
 	// The more-apps manager with the bundled config (as the asset holds it) and templates for 2 and 3 buttons,
 	// waiting until the served config's buttons are chosen.
-	HomeCollectionManager BuildHomeCollection(string timeZone = "Nowhere/Else", int abType = 0)
+	HomeCollectionManager BuildHomeCollection(string timeZone = "Nowhere/Else", int abType = 0, int slotsB = 4)
 	{
 		PersistenceManager.SaveInt("AB_TYPE", abType);
 		AndroidJavaObject.TestInstalledPackages.Add("app.a");
 		AndroidJavaObject.TestInstalledPackages.Add("app.c");
 		AndroidJavaObject.TestInstalledPackages.Add("app.p");
 		AndroidJavaObject.TestInstalledPackages.Add("app.s");
-		Serve(HomeCollectionPath, "{'defaultConfigId':'Android_A'," + Images + ",'configList':[" + Item("Android_A", timeZone) + "," + Item("Android_B", timeZone).Replace("'numberOfButtons':3", "'numberOfButtons':4") + "]}");
+		Serve(HomeCollectionPath, "{'defaultConfigId':'Android_A'," + Images + ",'configList':[" + Item("Android_A", timeZone) + "," + Item("Android_B", timeZone).Replace("'numberOfButtons':3", "'numberOfButtons':" + slotsB) + "]}");
 
 		HomeCollectionConfigAsset config = ScriptableObject.CreateInstance<HomeCollectionConfigAsset>();
 		config.localConfig = new TextAsset(Bundled("HomeCollectionConfig.json"));
@@ -354,6 +354,15 @@ public class AdsTests : GameTest
 	}
 
 	[Fact]
+	public void SlotsLeftOverOnceEveryAppIsPlacedStayEmpty()
+	{
+		HomeCollectionManager manager = BuildHomeCollection(abType: 1, slotsB: 5);
+		Assert.Equal(new[] { "app.b", "app.d", "app.a", "app.c" }, Schemes(manager.GetFinalButtons()));
+		Assert.Equal("app.q", manager.GetIngamePromoButton().scheme);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
 	public void TheABGroupPicksTheConfigAndSoftLaunchNeedsTheLanguageAndTheTimeZone()
 	{
 		HomeCollectionManager manager = BuildHomeCollection(abType: 1);
@@ -379,12 +388,9 @@ public class AdsTests : GameTest
 		}
 	}
 
-	[Fact]
-	public void ThePromoButtonLoadsItsImagesAndATapOpensThePopUpWhoseButtonOpensTheStore()
+	// The in-game promo button with its pop-up, started.
+	static ConfigIngamePromoButton BuildPromo()
 	{
-		ServeImage("/button/q.png", 4);
-		ServeImage("/popup/q-popup.png", 9);
-		BuildHomeCollection();
 		GameObject go = new GameObject("IngamePromo");
 		go.SetActive(false);
 		go.AddComponent<Animator>();
@@ -398,6 +404,18 @@ public class AdsTests : GameTest
 		promo.popup.popupButton = Child(popupObject, "Button").AddComponent<PopupPromoButton>();
 		promo.popup.popupButton.buttonImage = promo.popup.popupButton.gameObject.AddComponent<Image>();
 		go.SetActive(true);
+		return promo;
+	}
+
+	[Fact]
+	public void ThePromoButtonLoadsItsImagesAndATapOpensThePopUpWhoseButtonOpensTheStore()
+	{
+		ServeImage("/button/q.png", 4);
+		ServeImage("/popup/q-popup.png", 9);
+		BuildHomeCollection();
+		ConfigIngamePromoButton promo = BuildPromo();
+		GameObject go = promo.gameObject;
+		GameObject popupObject = promo.popup.gameObject;
 
 		Assert.True(Host.RunUntil(() => promo.imageDowloaded && promo.popup.popupButton.imageDowloaded, 3f));
 		Assert.Equal(4, promo.buttonImage.sprite.texture.width);
@@ -409,6 +427,24 @@ public class AdsTests : GameTest
 		Assert.Empty(Host.OpenedUrls);
 		promo.popup.popupButton.ButtonPushed();
 		Assert.Equal(new[] { "https://store.example/q" }, Host.OpenedUrls);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void TheNextRunShowsThePromoButtonFromTheImagesSavedByTheLastOne()
+	{
+		ServeImage("/button/q.png", 4);
+		ServeImage("/popup/q-popup.png", 9);
+		BuildHomeCollection();
+		ConfigIngamePromoButton promo = BuildPromo();
+		Assert.True(Host.RunUntil(() => promo.imageDowloaded && promo.popup.popupButton.imageDowloaded, 3f));
+		Restart();
+
+		BuildHomeCollection();
+		promo = BuildPromo();
+		Assert.True(Host.RunUntil(() => promo.imageDowloaded && promo.popup.popupButton.imageDowloaded, 3f));
+		Assert.Equal(4, promo.buttonImage.sprite.texture.width);
+		Assert.Equal(9, promo.popup.popupButton.buttonImage.sprite.texture.width);
 		Assert.Empty(Host.Exceptions);
 	}
 

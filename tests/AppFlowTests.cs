@@ -215,6 +215,26 @@ public class AppFlowTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
+	[Fact]
+	public void AHomeWithoutHelpAndALaterHomeVisitHandBackTheGuiButtons()
+	{
+		GUIControl gui = BuildGui();
+		RegisterScenes();
+		Host.RegisterScene(ScenesDefinitions.MENU_HOME, () => { BuildHome(); UnityEngine.Object.FindObjectOfType<HomeDynamicSetup>().help = null; });
+		Assert.True(Load(ScenesDefinitions.MENU_HOME));
+		Host.Step();
+		Assert.True(UnityEngine.Object.FindObjectOfType<ButtonHomeGoToScene>().IsActive);
+		Assert.All(gui.GetComponentsInChildren<BaseRaycaster>(), r => Assert.True(r.enabled));
+
+		RegisterScenes();
+		PersistenceManager.SaveExecBool(PersistenceManager.HOME_FIRST_EXEC, true);
+		Assert.True(Load(ScenesDefinitions.SCENE_AMIGURUMI));
+		Assert.True(Load(ScenesDefinitions.MENU_HOME));
+		Host.Step();
+		Assert.All(gui.GetComponentsInChildren<BaseRaycaster>(), r => Assert.True(r.enabled));
+		Assert.Empty(Host.Exceptions);
+	}
+
 	// ---- J03 GUI shell ----
 
 	[Fact]

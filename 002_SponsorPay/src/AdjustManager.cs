@@ -154,8 +154,7 @@ public class AdjustManager : MonoBehaviour {
 		if(purchaseId != null && purchaseId != string.Empty) {
 			string purchaseEventId = GetPurchaseEventId(purchaseId);
 		
-			// An empty token passes this check and is still sent.
-			if(purchaseEventId != null) {
+			if(purchaseEventId != null && purchaseEventId != string.Empty) {
 				Adjust.trackEvent(new AdjustEvent(purchaseEventId));
 			}
 		}

@@ -106,6 +106,11 @@ public class AdsManager : SingletonGameObject<AdsManager>
         {
             internetChecker.OnInternetCheckerDone -= InternetChecked;
         }
+
+        if (SingletonGameObject<GUIControl>.exists)
+        {
+            SingletonGameObject<GUIControl>.Instance.OnVideoLoadingFinished -= HandleVideoLoadingFinished;
+        }
     }
 
     protected virtual void OnApplicationPause(bool isPause)
@@ -648,6 +653,8 @@ public class AdsManager : SingletonGameObject<AdsManager>
 
         if (sponsorPayManager == null)
         {
+            _playingVideo = false;
+            HandleVideoNotAvailable();
             return;
         }
 
@@ -872,6 +879,7 @@ public class AdsManager : SingletonGameObject<AdsManager>
     
     private void HideVideoLoading()
     {
+        SingletonGameObject<GUIControl>.Instance.OnVideoLoadingFinished -= HandleVideoLoadingFinished;
         SingletonGameObject<GUIControl>.Instance.OnVideoLoadingFinished += HandleVideoLoadingFinished;
         SingletonGameObject<GUIControl>.Instance.CloseVideoLoading();
     }

@@ -44,9 +44,9 @@ public class AnalyticsManager : MonoBehaviour {
 			DontDestroyOnLoad(this);
 		}else{
 			if(this != instance) {
-				// A duplicate still runs the rest of Awake before destruction takes effect,
-				// creating extra analytics children.
+				// A duplicate is destroyed and creates no analytics children of its own.
 				Destroy(gameObject);
+				return;
 			}
 		}
 

@@ -106,6 +106,7 @@ public class ConfigIngamePromoButton : MonoBehaviour {
 		} catch (Exception e) {
 			
 			Debug.Log ("Error, Adroid app not installed " + e.Message);
+			launch = null;
 		}
 		
 		// Both outcomes, a missing app and an exception, end here, so the popup opens in either
@@ -113,6 +114,12 @@ public class ConfigIngamePromoButton : MonoBehaviour {
 		if( launch == null) {
 			LaunchOpenPopUpEvent();
 		}
+		else {
+			launch.Dispose();
+		}
+		pm.Dispose();
+		currentActivity.Dispose();
+		UnityPlayer.Dispose();
 	}
 	
 	public void StartIdleAnimation() {

@@ -292,12 +292,16 @@ public static class FileDownloader {
 	/// </summary>
 	private static Texture2D GenerateTextureFromWWW(WWW www) {
 		
-		if (www==null || www.texture==null) {
+		// Each read of www.texture makes a new texture, so it is read once and destroyed once its
+		// size is taken.
+		Texture2D wwwTexture = (www==null) ? null : www.texture;
+		if (wwwTexture==null) {
 			return null;
 		}
 		
 		Texture2D texture;
-		texture = new Texture2D(www.texture.width, www.texture.height,TextureFormat.ARGB32,false);
+		texture = new Texture2D(wwwTexture.width, wwwTexture.height,TextureFormat.ARGB32,false);
+		Object.Destroy(wwwTexture);
 		texture.filterMode = FilterMode.Trilinear;
 		texture.wrapMode = TextureWrapMode.Clamp;
 		

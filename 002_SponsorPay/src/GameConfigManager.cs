@@ -113,11 +113,9 @@ public class GameConfigManager : GameConfigManagerBase
 	{
 		if (!error)
 		{
-			localConfig.ImportFromJsonString(response);
-
-			// A response may come from a cached copy, which still counts as not initialized so
-			// resume retries.
-			if(readedFromServer){
+			// A response may come from a cached copy or fail to parse, which still counts as not
+			// initialized so resume retries.
+			if(localConfig.ImportFromJsonString(response) && readedFromServer){
 				_initializedFromServer = true;
 			}
 			else

@@ -267,9 +267,9 @@ public class HomeCollectionManager : SingletonGameObject<HomeCollectionManager> 
 
 	public bool ShouldRefreshIngamePromoTextures() {
 		var value = false;
-		// This reads both buttons' fields, so it expects _lastIngamePromoButton and
-		// _ingamePromoButton to be assigned whenever at least one cached texture exists.
-		if ((_ingamePromoTexture == null && _ingamePopupTexture == null) || (_lastIngamePromoButton.scheme != _ingamePromoButton.scheme || _lastIngamePromoButton.image != _ingamePromoButton.image)) {
+		// With no previous button the cached textures cannot be matched to the current one, so they
+		// are refreshed.
+		if ((_ingamePromoTexture == null && _ingamePopupTexture == null) || _lastIngamePromoButton == null || (_lastIngamePromoButton.scheme != _ingamePromoButton.scheme || _lastIngamePromoButton.image != _ingamePromoButton.image)) {
 			value = true;
 		}
 		return value;
@@ -334,7 +334,7 @@ public class HomeCollectionManager : SingletonGameObject<HomeCollectionManager> 
 		// installed, the 2 uninstalled apps come first, followed by the first 2 installed ones.
 		if (_remainingButtons > 0 && (_finalButtons.Count + _alreadyInstalledButtons.Count) == totalConfigButtons)
 		{
-			for(int j = 0; j < _remainingButtons; j++)
+			for(int j = 0; j < _remainingButtons && j < _alreadyInstalledButtons.Count; j++)
 			{
 				_finalButtons.Add(_alreadyInstalledButtons[j]);
 			}
@@ -373,7 +373,11 @@ public class HomeCollectionManager : SingletonGameObject<HomeCollectionManager> 
 		if (objIntent != null)  
 		{
 			value = true;
+			objIntent.Dispose();
 		}
+		packageManager.Dispose();
+		jo.Dispose();
+		jc.Dispose();
 
 		AssignInstalledButtonToList(button, value);
 
@@ -397,7 +401,11 @@ public class HomeCollectionManager : SingletonGameObject<HomeCollectionManager> 
 		if (objIntent != null)  
 		{
 			value = true;
+			objIntent.Dispose();
 		}
+		packageManager.Dispose();
+		jo.Dispose();
+		jc.Dispose();
 
 		AssignIngamePromoButton(button, value, isLast);
 
@@ -421,7 +429,11 @@ public class HomeCollectionManager : SingletonGameObject<HomeCollectionManager> 
 		if (objIntent != null)  
 		{
 			value = true;
+			objIntent.Dispose();
 		}
+		packageManager.Dispose();
+		jo.Dispose();
+		jc.Dispose();
 		
 		AssignSpecialPromoPopUpButton(popUp, value);
 		
@@ -542,6 +554,7 @@ public class HomeCollectionManager : SingletonGameObject<HomeCollectionManager> 
 	{
 		AndroidJavaClass jc = new AndroidJavaClass("com.ralrotro.devicetimezone.DeviceTimeZone");
 		string timezone = jc.CallStatic<string>("getDeviceTimeZone");
+		jc.Dispose();
 		// The callback is called directly with the Java result. The button lists are filled only
 		// after the time zone is known.
 		this.GetDeviceTimeZoneCallback(timezone);

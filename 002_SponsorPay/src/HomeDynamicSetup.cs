@@ -56,10 +56,11 @@ public class HomeDynamicSetup : MonoBehaviour
 	{
 		Debug.Log ("Ejecutamos Help");
 
-		// After the first run the help is skipped and the scroll is restored instead.
-		if(PersistenceManager.ExistExecKey(PersistenceManager.HOME_FIRST_EXEC)){
+		// After the first run, or when there is no help, the help is skipped and the scroll is
+		// restored instead.
+		if(PersistenceManager.ExistExecKey(PersistenceManager.HOME_FIRST_EXEC) || help == null){
 			RepositionScrollFromConfig();
-		} else if(help != null){
+		} else {
 			StartCoroutine("_PlayHelpAnimatorCor");
 		}
 	}
@@ -81,6 +82,7 @@ public class HomeDynamicSetup : MonoBehaviour
 		if(scene != null) {
 			scene.ActivateAll();
 		}
+		GUIControl.Instance.ActivateButtons();
 	}
 
 	/// <summary>

@@ -36,7 +36,7 @@ public class RemoteTextureManager : SingletonGameObject<RemoteTextureManager>
 		}
 		else
 		{
-			Debug.Log("Load TEx2 " + www.texture);
+			Debug.Log("Load TEx2 " + www.url);
 			Texture2D texCar = null;
 			
 			// Starts as a 512x512 placeholder. LoadImageIntoTexture resizes it to match the
