@@ -259,6 +259,133 @@ public class ToolsTests : GameTest
 		Assert.Same(swap.spriteList[0], slots[0].GetComponent<Image>().overrideSprite);
 	}
 
+	// Slots() with an InfScrollToolSwapElement on each, showing on the slot's Image and ActionObject.
+	static List<RectTransform> ElementSlots(ScrollRect scroll)
+	{
+		List<RectTransform> slots = Slots(scroll);
+		foreach (RectTransform slot in slots)
+		{
+			InfScrollToolSwapElement element = slot.gameObject.AddComponent<InfScrollToolSwapElement>();
+			element.iconImage = slot.GetComponent<Image>();
+			element.actionObject = slot.GetComponent<ActionObject>();
+		}
+		return slots;
+	}
+
+	static List<ToolConfigStatic> Tools(int count)
+	{
+		return Enumerable.Range(0, count).Select(i => Tool("t" + i, ActionObjectDefinitions.ActionObjectType.NEEDLE)).ToList();
+	}
+
+	[Fact]
+	public void ScrollReBuildWithFewerSpritesOrToolsThanSlotsKeepsWhatTheSlotsShow()
+	{
+		ScrollRect images = Scroll(Vector3.zero);
+		List<RectTransform> imageSlots = Slots(images);
+		InfiniteScrollImageSwap imageSwap = images.gameObject.AddComponent<InfiniteScrollImageSwap>();
+		List<Sprite> sprites = Enumerable.Range(0, 5).Select(i => NewSprite()).ToList();
+		imageSwap.spriteList = new List<Sprite>(sprites);
+		Host.Step();
+		imageSwap.spriteList = sprites.Take(2).ToList();
+		imageSwap.ReBuild();
+		Assert.Same(sprites[3], imageSlots[3].GetComponent<Image>().overrideSprite);
+
+		ScrollRect scroll = Scroll(new Vector3(0, 500, 0));
+		List<RectTransform> slots = ElementSlots(scroll);
+		List<ToolConfigStatic> configs = Tools(6);
+		InfiniteScrollToolSwapSelection selection = scroll.gameObject.AddComponent<InfiniteScrollToolSwapSelection>();
+		selection.toolConfigList = new List<ToolConfigStatic>(configs);
+		selection.spriteList = configs.Select(c => c.sprite).ToList();
+		Host.Step();
+		selection.toolConfigList = configs.Take(2).ToList();
+		selection.ReBuild();
+		Assert.Equal(new List<int> { 0, 1, 2, 3 }, ConfigOrder(slots, configs));
+
+		// Rescaling sizes each slot from its sprite, of which there are only two now.
+		selection.toolConfigList = new List<ToolConfigStatic>(configs);
+		selection.spriteList = selection.spriteList.Take(2).ToList();
+		selection.rescaleRectBasedOnSprite = true;
+		selection.ReBuild();
+		Assert.Equal(new List<int> { 0, 1, 2, 3 }, ConfigOrder(slots, configs));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void ScrollLeavesASlotWithoutItsComponentsOutOfTheRowAndRebuildsAndRecyclesTheRest()
+	{
+		ScrollRect scroll = Scroll(Vector3.zero);
+		List<RectTransform> slots = Slots(scroll);
+		Object.DestroyImmediate(slots[1].GetComponent<ActionObject>());
+		slots.RemoveAt(1);
+		List<ToolConfigStatic> configs = Tools(6);
+		InfiniteScrollToolSwap swap = scroll.gameObject.AddComponent<InfiniteScrollToolSwap>();
+		swap.toolConfigList = new List<ToolConfigStatic>(configs);
+		swap.spriteList = configs.Select(c => c.sprite).ToList();
+		Host.Step();
+		swap.ReBuild();
+		Assert.Equal(new List<int> { 0, 1, 2 }, ConfigOrder(slots, configs));
+		Host.Drag(scroll.gameObject, Vector2.zero, new Vector2(-1000, 0), 20);
+		List<int> order = ConfigOrder(slots, configs);
+		for (int i = 1; i < 3; i++) Assert.Equal((order[i - 1] + 1) % 6, order[i]);
+
+		// The selection scroll, with more sprites than tools: the tools wrap after the fourth.
+		ScrollRect selectionScroll = Scroll(new Vector3(0, 500, 0));
+		List<RectTransform> elementSlots = ElementSlots(selectionScroll);
+		Object.DestroyImmediate(elementSlots[2].GetComponent<InfScrollToolSwapElement>());
+		elementSlots.RemoveAt(2);
+		InfiniteScrollToolSwapSelection selection = selectionScroll.gameObject.AddComponent<InfiniteScrollToolSwapSelection>();
+		selection.toolConfigList = configs.Take(4).ToList();
+		selection.spriteList = configs.Select(c => c.sprite).ToList();
+		Host.Step();
+		selection.ReBuild();
+		Assert.Equal(new List<int> { 0, 1, 2 }, ConfigOrder(elementSlots, configs));
+		Host.Drag(selectionScroll.gameObject, Vector2.zero, new Vector2(-1000, 0), 20);
+		order = ConfigOrder(elementSlots, configs);
+		for (int i = 1; i < 3; i++) Assert.Equal((order[i - 1] + 1) % 4, order[i]);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void ScrollRebuiltAfterScrollingShowsTheNewToolsInOrderFromTheRowStart()
+	{
+		ScrollRect scroll = Scroll(Vector3.zero);
+		List<RectTransform> slots = Slots(scroll);
+		InfiniteScrollToolSwap swap = scroll.gameObject.AddComponent<InfiniteScrollToolSwap>();
+		ScrollRect selectionScroll = Scroll(new Vector3(0, 500, 0));
+		List<RectTransform> elementSlots = ElementSlots(selectionScroll);
+		InfiniteScrollToolSwapSelection selection = selectionScroll.gameObject.AddComponent<InfiniteScrollToolSwapSelection>();
+		ScrollRect images = Scroll(new Vector3(0, -500, 0));
+		List<RectTransform> imageSlots = Slots(images);
+		InfiniteScrollImageSwap imageSwap = images.gameObject.AddComponent<InfiniteScrollImageSwap>();
+		List<ToolConfigStatic> configs = Tools(6), others = Tools(5);
+		imageSwap.spriteList = configs.Select(c => c.sprite).ToList();
+		swap.toolConfigList = new List<ToolConfigStatic>(configs);
+		swap.spriteList = configs.Select(c => c.sprite).ToList();
+		selection.toolConfigList = new List<ToolConfigStatic>(configs);
+		selection.spriteList = configs.Select(c => c.sprite).ToList();
+		Host.Step();
+		Host.Drag(scroll.gameObject, Vector2.zero, new Vector2(-1000, 0), 20);
+		Host.Drag(selectionScroll.gameObject, Vector2.zero, new Vector2(-1000, 0), 20);
+		Host.Drag(images.gameObject, Vector2.zero, new Vector2(-1000, 0), 20);
+
+		swap.toolConfigList = new List<ToolConfigStatic>(others);
+		swap.spriteList = others.Select(c => c.sprite).ToList();
+		swap.ReBuild();
+		selection.toolConfigList = new List<ToolConfigStatic>(others);
+		selection.spriteList = others.Select(c => c.sprite).ToList();
+		selection.ReBuild();
+		imageSwap.spriteList = others.Select(c => c.sprite).ToList();
+		imageSwap.ReBuild();
+		Assert.Equal(new List<int> { 0, 1, 2, 3 }, ConfigOrder(slots, others));
+		Assert.Equal(others.Take(4).Select(c => c.sprite), imageSlots.OrderBy(s => s.position.x).Select(s => s.GetComponent<Image>().overrideSprite));
+		Assert.Equal(new List<int> { 0, 1, 2, 3 }, ConfigOrder(elementSlots, others));
+		// Another slot's width to the left: the row runs on to tool 4.
+		Host.Drag(scroll.gameObject, Vector2.zero, new Vector2(-110, 0), 4);
+		Host.Drag(selectionScroll.gameObject, Vector2.zero, new Vector2(-110, 0), 4);
+		Assert.Equal(new List<int> { 1, 2, 3, 4 }, ConfigOrder(slots, others));
+		Assert.Equal(new List<int> { 1, 2, 3, 4 }, ConfigOrder(elementSlots, others));
+	}
+
 	[Fact]
 	public void StandaloneInfiniteScrollMovesTheChildPastALimitToTheOtherEnd()
 	{
@@ -331,6 +458,11 @@ public class ToolsTests : GameTest
 		Assert.Same(pages[2], paging.GetVisibleAOPageSetup());
 		Assert.Same(configs[3].iconTool.sprite, pages[0].iconOb.GetComponent<Image>().overrideSprite);
 		Assert.Equal(0f, pages[2].transform.position.x, 3);
+		Assert.Same(configs[2], paging.GetVisibleToolPageConfig());
+		// One more: page 0, now showing config 3, is in view.
+		Host.Drag(view.gameObject, Vector2.zero, new Vector2(-320, 0), 4);
+		Assert.Same(pages[0], paging.GetVisibleAOPageSetup());
+		Assert.Same(configs[3], paging.GetVisibleToolPageConfig());
 	}
 
 	// ---- J19: tasks ----

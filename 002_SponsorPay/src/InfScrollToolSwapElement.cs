@@ -19,6 +19,7 @@ public class InfScrollToolSwapElement : MonoBehaviour
 		if( toolConfig == null )
 		{
 			Debug.LogWarning( string.Format("[InfScrollToolSwapElement] toolConfig == NULL" ));
+			return;
 		}
 		
 		if( iconImage != null )

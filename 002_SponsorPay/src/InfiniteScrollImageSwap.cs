@@ -37,6 +37,9 @@ public class InfiniteScrollImageSwap : InfiniteScrollBase
 		if( _imageList.Count != _rectTransformList.Count )
 		{
 			Debug.LogWarning( "[InfiniteScrollImageSwap] Did you forgot any Image in any Scroll element??" );
+			// The swaps index _imageList with the row's pivots, so an element without an Image leaves the row.
+			_rectTransformList.RemoveAll( element => element.GetComponent<Image>() == null );
+			_maxPivot = _rectTransformList.Count - 1;
 		}
 
 
@@ -74,13 +77,15 @@ public class InfiniteScrollImageSwap : InfiniteScrollBase
 		if( spriteList.Count < _imageList.Count )
 		{
 			Debug.LogWarning( "[InfiniteScrollImageSwap] spriteList has less Sprites than Images in Scroll" );
+			return;
 		}
 		
 		_spriteMinPivot = 0;
 		_spriteMaxPivot = 0;
 		for( int i = 0; i < _rectTransformList.Count; i ++ )
 		{
-			_imageList[i].overrideSprite = spriteList[ _spriteMaxPivot ];
+			// The i-th element of the row from the min one, which the scroll may have moved off 0.
+			_imageList[ ( _minPivot + i ) % _imageList.Count ].overrideSprite = spriteList[ _spriteMaxPivot ];
 			_spriteMaxPivot ++;
 		}
 		_spriteMaxPivot --;

@@ -49,18 +49,20 @@ public class InfiniteScrollPagingToolGroupSwap : InfiniteScrollPagingBase
 
             // Set AOPageSetup
             _aoPageSetupList = new List<AOPageSetup>();
-            // Children without an AOPageSetup are skipped. The swaps index _aoPageSetupList with
-            // the base slot pivots, so those indices line up only when every child has one.
+            // The swaps index _aoPageSetupList with the base slot pivots, so a child without an
+            // AOPageSetup is skipped and leaves the row too.
             for (int i = 0; i < _childRectTransformList.Count; i++)
             {
                 AOPageSetup aoPageSetup = _childRectTransformList[i].GetComponent<AOPageSetup>();
                 if (aoPageSetup == null)
                 {
                     Debug.LogWarning("[InfiniteScrollPagingToolGroupSwap] Did you forgot some AOPageSetup??");
+                    _childRectTransformList.RemoveAt(i--);
                     continue;
                 }
                 _aoPageSetupList.Add(aoPageSetup);
             }
+            _maxPivot = _childRectTransformList.Count - 1;
 
             // Updates the page index, we have this because we want to repostion the scroll in the center
             // of the WorldSpace so by defalut at the start up we could already know wich page was
@@ -239,10 +241,11 @@ public class InfiniteScrollPagingToolGroupSwap : InfiniteScrollPagingBase
     **/
     public ToolPageConfigStatic GetVisibleToolPageConfig()
     {
-        // Returns null when the pivot falls outside the config list.
-        if (pageVisiblePivot >= 0 && pageVisiblePivot < toolPageConfigList.Count)
+        // The visible slot shows the page as many steps after _pageMinPivot as it is slots after
+        // _minPivot. Returns null when the pivot falls outside the slots or there are no configs.
+        if (pageVisiblePivot >= 0 && pageVisiblePivot < _aoPageSetupList.Count && toolPageConfigList.Count > 0)
         {
-            return toolPageConfigList[pageVisiblePivot];
+            return toolPageConfigList[(_pageMinPivot + (pageVisiblePivot - _minPivot + _aoPageSetupList.Count) % _aoPageSetupList.Count) % toolPageConfigList.Count];
         }
         return null;
     }

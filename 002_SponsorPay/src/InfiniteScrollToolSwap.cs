@@ -38,7 +38,7 @@ public class InfiniteScrollToolSwap : InfiniteScrollBase
     protected List<Material> _materialList;
     /// <summary>
     /// Kept parallel to _imageList. A slot that fails the checks in Initialize is left out of all
-    /// three lists at once.
+    /// three lists and out of _rectTransformList at once.
     /// </summary>
     public List<ActionObject> _actionObjectList;
     /// <summary>
@@ -95,12 +95,13 @@ public class InfiniteScrollToolSwap : InfiniteScrollBase
                 // Get References
                 Image im = _rectTransformList[i].GetComponent<Image>();
                 ActionObject actObj = _rectTransformList[i].GetComponent<ActionObject>();
-                // A slot needs an Image, a material on it and an ActionObject. The fill loops
-                // index these lists and _rectTransformList with the same i, so a skipped slot
-                // shifts everything after it.
+                // A slot needs an Image, a material on it and an ActionObject. The fill loops and
+                // swaps index these lists and _rectTransformList with the same i, so a skipped slot
+                // leaves the row too.
                 if (im == null || im.material == null || actObj == null)
                 {
                     Debug.LogWarning(string.Format("[InfiniteScrollToolSwap] {0} is wrong configured!!", _rectTransformList[i].gameObject.name));
+                    _rectTransformList.RemoveAt(i--);
                     continue;
                 }
                 // Set all vars
@@ -108,6 +109,7 @@ public class InfiniteScrollToolSwap : InfiniteScrollBase
                 _materialList.Add(im.material);
                 _actionObjectList.Add(actObj);
             }
+            _maxPivot = _rectTransformList.Count - 1;
             if (initializeOnStart)
             {
                 // Check if it's well configured
@@ -202,9 +204,9 @@ public class InfiniteScrollToolSwap : InfiniteScrollBase
     }
 
     /// <summary>
-    /// Unlike Initialize, a count shortfall only logs and the fill goes on. Both lists still need
-    /// at least as many entries as slots. The closing broadcast uses DontRequireReceiver, so
-    /// children without OnScrollUpdate raise no error.
+    /// As in Initialize, a list with fewer entries than slots logs and returns, leaving the slots
+    /// as they were. The closing broadcast uses DontRequireReceiver, so children without
+    /// OnScrollUpdate raise no error.
     /// </summary>
     public virtual void ReBuild()
     {
@@ -227,10 +229,12 @@ public class InfiniteScrollToolSwap : InfiniteScrollBase
         if (spriteList.Count < _imageList.Count)
         {
             Debug.LogWarning("[InfiniteScrollToolSwap] spriteList has less Sprites than Images in Scroll");
+            return;
         }
         if (toolConfigList.Count < _imageList.Count)
         {
             Debug.LogWarning("[InfiniteScrollToolSwap] toolData has less Sprites than Images in Scroll");
+            return;
         }
 
         // If needed, calculate data based on sprite size
@@ -246,18 +250,20 @@ public class InfiniteScrollToolSwap : InfiniteScrollBase
         // Set Sprites
         for (int i = 0; i < _rectTransformList.Count; i++)
         {
+            // The i-th slot of the row from the min one, which the scroll may have moved off 0.
+            int slot = (_minPivot + i) % _rectTransformList.Count;
             // If rescaleRectBasedOnSprite is true, rescale the rect transform sice
             if (rescaleRectBasedOnSprite)
             {
-                _rectTransformList[i].sizeDelta = _overrideRectSizeList[_toolMaxPivot];
+                _rectTransformList[slot].sizeDelta = _overrideRectSizeList[_toolMaxPivot];
             }
             // Set sprite & material
-            _imageList[i].overrideSprite = spriteList[_toolMaxPivot];
-            _imageList[i].material = toolConfigList[i].material;
+            _imageList[slot].overrideSprite = spriteList[_toolMaxPivot];
+            _imageList[slot].material = toolConfigList[i].material;
 
             // Set Action Object
-            _actionObjectList[i].data = toolConfigList[i];
-            _actionObjectList[i].actionObjectType = toolConfigList[i].aoType;
+            _actionObjectList[slot].data = toolConfigList[i];
+            _actionObjectList[slot].actionObjectType = toolConfigList[i].aoType;
 
             _toolMaxPivot++;
         }

@@ -34,8 +34,8 @@ public class InfiniteScrollToolSwapSelection : InfiniteScrollBase
     [Debug]
     public List<InfScrollToolSwapElement> _infScrollElements;
     /// <summary>
-    /// Indices of the data at the min and max slots. In this class spriteList only sets sizes and
-    /// the wrap length, and the elements get just the config.
+    /// Indices of the data at the min and max slots. In this class spriteList only sets sizes and,
+    /// with toolConfigList, the wrap length, and the elements get just the config.
     /// </summary>
     protected int _toolMinPivot;
     protected int _toolMaxPivot;
@@ -77,16 +77,18 @@ public class InfiniteScrollToolSwapSelection : InfiniteScrollBase
             {
                 // Get References
                 InfScrollToolSwapElement infScrollElement = _rectTransformList[i].GetComponent<InfScrollToolSwapElement>();
-                // Skipped slots shift _infScrollElements against _rectTransformList, which the
-                // fill loops index with the same i.
+                // The fill loops and swaps index _infScrollElements and _rectTransformList with the
+                // same i, so a skipped slot leaves the row too.
                 if (infScrollElement == null)
                 {
                     Debug.LogWarning(string.Format("[InfiniteScrollToolSwapSelection] {0} is wrong configured!!", _rectTransformList[i].gameObject.name));
+                    _rectTransformList.RemoveAt(i--);
                     continue;
                 }
                 // Set all vars
                 _infScrollElements.Add(infScrollElement);
             }
+            _maxPivot = _rectTransformList.Count - 1;
             if (initializeOnStart)
             {
                 // Check if it's well configured
@@ -171,8 +173,8 @@ public class InfiniteScrollToolSwapSelection : InfiniteScrollBase
     }
 
     /// <summary>
-    /// A count shortfall only logs. The loop still reads toolConfigList and the sizes up to the
-    /// slot count.
+    /// As in Initialize, a list with fewer entries than slots logs and returns, leaving the slots
+    /// as they were.
     /// </summary>
     public virtual void ReBuild()
     {
@@ -195,10 +197,12 @@ public class InfiniteScrollToolSwapSelection : InfiniteScrollBase
         if (spriteList.Count < _infScrollElements.Count)
         {
             Debug.LogWarning("[InfiniteScrollToolSwap] spriteList has less Sprites than infScrollElements in Scroll");
+            return;
         }
         if (toolConfigList.Count < _infScrollElements.Count)
         {
             Debug.LogWarning("[InfiniteScrollToolSwap] toolData has less ToolConfig than InfScrollElements in Scroll");
+            return;
         }
 
         // If needed, calculate data based on sprite size
@@ -213,13 +217,15 @@ public class InfiniteScrollToolSwapSelection : InfiniteScrollBase
         // Set Sprites
         for (int i = 0; i < _rectTransformList.Count; i++)
         {
+            // The i-th slot of the row from the min one, which the scroll may have moved off 0.
+            int slot = (_minPivot + i) % _rectTransformList.Count;
             // If rescaleRectBasedOnSprite is true, rescale the rect transform sice
             if (rescaleRectBasedOnSprite)
             {
-                _rectTransformList[i].sizeDelta = _overrideRectSizeList[_toolMaxPivot];
+                _rectTransformList[slot].sizeDelta = _overrideRectSizeList[_toolMaxPivot];
             }
             // Set infScroll elements
-            _infScrollElements[i].Setup(toolConfigList[i]);
+            _infScrollElements[slot].Setup(toolConfigList[i]);
 
             _toolMaxPivot++;
         }
@@ -240,16 +246,15 @@ public class InfiniteScrollToolSwapSelection : InfiniteScrollBase
     **/
     protected override void SwapMaxMin()
     {
-        // The wrap length comes from spriteList alone, yet the pivots also index toolConfigList.
-        // So spriteList must not be empty, and toolConfigList needs at least as many entries as
-        // it.
+        // Wraps to the shorter list's last index, as the pivots index both lists. So neither list
+        // may be empty.
         _toolMaxPivot--;   if (_toolMaxPivot < 0)
         {
-            _toolMaxPivot = spriteList.Count - 1;
+            _toolMaxPivot = Mathf.Min(spriteList.Count - 1, toolConfigList.Count - 1);
         }
         _toolMinPivot--;   if(_toolMinPivot < 0)
         {
-            _toolMinPivot = spriteList.Count - 1;
+            _toolMinPivot = Mathf.Min(spriteList.Count - 1, toolConfigList.Count - 1);
         }
         
         if(rescaleRectBasedOnSprite)
@@ -273,12 +278,12 @@ public class InfiniteScrollToolSwapSelection : InfiniteScrollBase
     **/
     protected override void SwapMinMax()
     {
-		// Wraps at spriteList.Count only. With 5 sprites, max 4 becomes 0.
-		_toolMaxPivot++; if (_toolMaxPivot >= spriteList.Count)
+		// Either list's end resets the pivot to 0. With 5 sprites and 5 configs, max 4 becomes 0.
+		_toolMaxPivot++; if (_toolMaxPivot >= spriteList.Count || _toolMaxPivot >= toolConfigList.Count)
         {
             _toolMaxPivot = 0;
         }
-        _toolMinPivot++; if (_toolMinPivot >= spriteList.Count)
+        _toolMinPivot++; if (_toolMinPivot >= spriteList.Count || _toolMinPivot >= toolConfigList.Count)
         {
             _toolMinPivot = 0;
         }
