@@ -356,6 +356,20 @@ public class DressUpTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
+	[Fact]
+	public void APuppetTakesTheZonesOfAnotherThatHasNotStartedYet()
+	{
+		Transform puppets = new GameObject("Puppets").transform;
+		PuppetSetup front = Puppet(puppets, "Front");
+		PuppetSetup side = Puppet(puppets, "ThreeQuarter");
+		front.puppetZoneList[0].zoneRenderer.sprite = NewSprite("Top");
+		front.puppetZoneList[1].zoneRenderer.gameObject.SetActive(false);
+		side.CopyPuppetZones(front);
+		Assert.Equal("Top", Shown(side, PuppetZone.CAMI_CUERPO_UP));
+		Assert.False(side.puppetZoneList[1].zoneRenderer.gameObject.activeSelf);
+		Assert.Empty(Host.Exceptions);
+	}
+
 	// ---- the photo session (J15) ----
 
 	// A shot camera under its manager, and a layer with a placeholder child so it is not empty.
@@ -398,6 +412,17 @@ public class DressUpTests : GameTest
 		session.flashAnimtationDoOutName = "Flash_DoOut";
 		session.flashMinTime = 0.5f;
 		return session;
+	}
+
+	[Fact]
+	public void AShotCameraWithoutAWorldScalerStillFitsItsViewportToTheShot()
+	{
+		CustomScreenShotManager manager = ShotManager("Shot", Vector3.zero, Color.black);
+		manager.cameraController.contentWorldScale = null;
+		Host.Step();
+		// A 512x512 shot on the 1024x768 screen: the viewport is three quarters wide, centred.
+		Assert.Equal(new Rect(0.125f, 0f, 0.75f, 1f), manager.cameraController.GetComponent<Camera>().rect);
+		Assert.Empty(Host.Exceptions);
 	}
 
 	static string[] Gallery(string dataPath)
@@ -548,6 +573,9 @@ public class DressUpTests : GameTest
 	{
 		WardrobeController controller = new GameObject("Wardrobe").AddComponent<WardrobeController>();
 		controller.placeHolder = new GameObject("Placeholder").AddComponent<RectTransform>();
+		// Inside a scaled canvas, away from the origin.
+		controller.placeHolder.position = new Vector3(300f, 200f, 0f);
+		controller.placeHolder.localScale = new Vector3(2f, 2f, 1f);
 		GameObject[] sets = new GameObject[5];
 		for (int i = 0; i < sets.Length; i++)
 		{
@@ -562,6 +590,9 @@ public class DressUpTests : GameTest
 		controller.garmets5 = sets[4];
 		Host.Step();
 		Assert.Equal("Set1(Clone)", controller.placeHolder.GetChild(0).name);
+		// The set keeps the place and size its prefab gives it inside the placeholder.
+		Assert.Equal(Vector3.zero, controller.placeHolder.GetChild(0).localPosition);
+		Assert.Equal(Vector3.one, controller.placeHolder.GetChild(0).localScale);
 
 		controller.ShowGarments4();
 		Assert.Equal(1, controller.placeHolder.childCount);

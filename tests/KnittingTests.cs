@@ -167,6 +167,26 @@ public class KnittingTests : GameTest
 		controller.Initialize(pattern, null, 25f, 25f);
 		Assert.Equal(0f, fabric.transform.position.y, 3);
 	}
+
+	[Fact]
+	public void VMoveKnitStaysPutWhileTheFirstRowIsKnitted()
+	{
+		Texture2D pattern = Pattern(3, 2, Opaque);
+		VMoveLinealKnitController controller = Knit<VMoveLinealKnitController>(KnitVerticalDirection.UP_TO_DOWN, KnitHorizontalDirection.LEFT_TO_RIGHT, false);
+		LinealKnitTexture knit = controller.GetComponent<LinealKnitTexture>();
+		// 8 pixels at 100 per unit, scaled by 25: 2 units high, one unit per row of blocks.
+		controller.Initialize(pattern, null, 25f, 25f);
+		Host.Step();
+
+		List<float> heights = new List<float>();
+		while (!knit.end)
+		{
+			controller.KnitNext();
+			heights.Add(controller.transform.position.y);
+		}
+		// The knit moves once the second row starts.
+		Assert.Equal(new[] { 0f, 0f, 0f, 1f, 1f, 1f, 1f }, heights);
+	}
 }
 
 // The four knit scenes, each built as its objects sit in the engine scene: a pixel camera, the
@@ -536,6 +556,22 @@ public class KnitSceneTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
+	[Fact]
+	public void APatternPickedWhileTheNeedlesStillLeaveKeepsTheNewNeedles()
+	{
+		// The needles' exit lasts longer than the left scroll's change to the accessories.
+		Host.StateLengths[KnittingNeedlesActionZone.ANIMATION_KN_DOOUT] = 4f;
+		Rig rig = LoadNeedles();
+		Host.Drag(rig.zone.gameObject, new Vector2(700, 300), new Vector2(700, 500), 5);
+		Assert.Same(rig.decorationState, rig.scene.currentState);
+		Host.Step(0.1f, 25);
+		Host.Click(rig.PatternSlot(1, 0).gameObject);
+		Assert.Same(rig.knitState, rig.scene.currentState);
+		Host.Step(0.1f, 30);
+		Assert.Equal("Tool1(Clone)", rig.Tool.name);
+		Assert.Empty(Host.Exceptions);
+	}
+
 	static Rig LoadNeedles() { return Load<KnittingNeedlesScene, KnittingNeedlesSetup, KnittingNeedlesActionZone, KnittingNeedlesKnitState, KnittingNeedlesDecorationState>(ScenesDefinitions.SCENE_KNITTING_NEEDLES, LinealPattern); }
 	static Rig LoadAmigurumi() { return Load<AmigurumiScene, AmigurumiSetup, AmigurumiActionZone, AmigurumiKnitState, AmigurumiDecorationState>(ScenesDefinitions.SCENE_AMIGURUMI, LinealPattern); }
 
@@ -565,10 +601,13 @@ public class KnitSceneTests : GameTest
 		rig.zone.OnDrag(null);
 		Assert.True(rig.ToolAnimator.GetCurrentAnimatorStateInfo(0).IsName(action));
 		rig.zone.OnDrag(null);
+		// A row of two blocks knitted: the knit stays until the next row starts, then moves up
+		// one row (100 of its 200 pixels).
+		Assert.Equal(32, Painted(rig.knit));
+		Assert.Equal(y, rig.knit.transform.position.y, 2);
+		rig.zone.OnDrag(null);
 		rig.zone.OnEndDrag(null);
 		Assert.True(rig.ToolAnimator.GetCurrentAnimatorStateInfo(0).IsName("Idle"));
-		// A row of two blocks knitted: the knit moved up one row (100 of its 200 pixels).
-		Assert.Equal(32, Painted(rig.knit));
 		Assert.Equal(y + 100f, rig.knit.transform.position.y, 2);
 
 		Host.Click(rig.fabricSlots[0].gameObject);

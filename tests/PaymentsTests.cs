@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Text.RegularExpressions;
 using com.CYNORIX.GameManagerFramework.Base;
 using UnityEngine;
 using UnityEngine.Events;
@@ -160,6 +161,18 @@ public class PaymentsTests : GameTest
 		Assert.True(ConfigUpdated());
 		Assert.Equal(PopUpsDefinitions.POPUP_PURCHASE_X1, Opened());
 		Assert.Equal(ALL, payments.paymentPopUpManager.GetCurrentProductList()[0].id);
+	}
+
+	[Fact]
+	public void AConfigWithoutImagesStillOffersItsProductsWithImagesInTheDefaultLanguage()
+	{
+		served = Regex.Replace(BundledConfig, "\"imagesConfig\": {[^}]*},", "");
+		PaymentsManager payments = Managers();
+		Assert.True(ConfigUpdated());
+		payments.ShowStorePopUp(PurchasePopupDefs.SCENE_HOME);
+		Assert.True(ConfigUpdated());
+		Assert.Equal(PopUpsDefinitions.POPUP_PURCHASE_X4, Opened());
+		Assert.Equal("English/" + ALL + ".png", payments.paymentPopUpManager.GetCurrentProductList()[0].imagePath);
 	}
 
 	[Fact]

@@ -26,10 +26,13 @@ public class CustomScreenShotManager : MonoBehaviour {
     public Texture2D lastScreenShot;
 
     /// <summary>
-    /// Static, so only one save can run at a time across all instances; it is cleared only on early
-    /// exits or when the gallery reports back.
+    /// Static, so only one save can run at a time across all instances; it is cleared on early
+    /// exits, when the gallery reports back, or when the saving instance is destroyed first.
     /// </summary>
     private static bool savingImage = false;
+
+    // True while this instance's save waits for the gallery.
+    bool waitingForGallery;
 
     public delegate void OnSavingInGallerySuccessDelegate();
     public event OnSavingInGallerySuccessDelegate OnSavingInGallerySuccess;
@@ -52,7 +55,11 @@ public class CustomScreenShotManager : MonoBehaviour {
         if (lastScreenShot != null) {
             Destroy(lastScreenShot);
         }
-        // Unsubscribes in case the object is destroyed while a save is still waiting.
+        // Unsubscribes in case the object is destroyed while a save is still waiting, and lets
+        // later saves run.
+        if (waitingForGallery) {
+            savingImage = false;
+        }
         ScreenshotManager.OnImageSaved -= SaveInGalleryFinished;
     }
     //PUBLIC
@@ -129,6 +136,7 @@ public class CustomScreenShotManager : MonoBehaviour {
 		// Subscribes per save and unsubscribes in SaveInGalleryFinished, so each save gets exactly
 		// one callback.
 		ScreenshotManager.OnImageSaved += SaveInGalleryFinished;
+		waitingForGallery = true;
 		ScreenshotManager.SaveImage(lastScreenShot, fileName, "png");
     }
     ///PUBLIC
@@ -175,6 +183,7 @@ public class CustomScreenShotManager : MonoBehaviour {
             }
 		}
         savingImage = false;
+		waitingForGallery = false;
 		ScreenshotManager.OnImageSaved -= SaveInGalleryFinished;
 	}
 }

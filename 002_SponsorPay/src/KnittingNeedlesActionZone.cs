@@ -237,11 +237,12 @@ public class KnittingNeedlesActionZone : GenericKnitActionZone
     private IEnumerator _DestroyKnittingNeedle()
     {
         destroyingKnittingNeedle = true;
-        // The instance is destroyed once the exit animation ends, so it must still exist here.
-        Animator knittingNeedleAnim = currentKnittingNeedleInstance.GetComponent<Animator>();
+        // The leaving instance is kept, so a needle made by a Reset during the exit animation stays.
+        GameObject knittingNeedleInstance = currentKnittingNeedleInstance;
+        Animator knittingNeedleAnim = knittingNeedleInstance.GetComponent<Animator>();
         knittingNeedleAnim.Play(ANIMATION_KN_DOOUT, 0);
         yield return StartCoroutine(knittingNeedleAnim.WhilePlaying(ANIMATION_KN_DOOUT));
-        Destroy(currentKnittingNeedleInstance);
+        Destroy(knittingNeedleInstance);
         destroyingKnittingNeedle = false;
     }
 

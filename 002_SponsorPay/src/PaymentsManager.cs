@@ -232,7 +232,7 @@ public class PaymentsManager : SingletonGameObject<PaymentsManager>
         {
             platformPath = localConfig.config.imagesConfig.imagesPathAndroid;
         }
-        else
+        else if (null != localConfig.config.imagesConfig)
         {
             platformPath = localConfig.config.imagesConfig.imagesPathIOS;
         }
@@ -1222,9 +1222,7 @@ public class PaymentsManager : SingletonGameObject<PaymentsManager>
 
         if (_popUpPaymentsConfigDict.TryGetValue(popUpConfigString, out payments))
         {
-            int iterateMax = Mathf.Min(payments.Length, this.maxPaymentsForPopup);
-
-            for (int i = 0; i < iterateMax; i++)
+            for (int i = 0; i < payments.Length && notPurchasedPayments.Count < this.maxPaymentsForPopup; i++)
             {
                 string paymentId = payments[i];
                 if (!IsPaymentPurchased(paymentId))

@@ -22,6 +22,9 @@ public class PaymentsPopUpController : MonoBehaviour {
 
   void OnDestroy() {
     Resources.UnloadUnusedAssets();
+    if (popupManager != null) {
+      popupManager.OnPurchseFinished -= DeactivateLoading;
+    }
   }
   ///PUBLIC
   public void Purchase(string id) {
@@ -31,8 +34,8 @@ public class PaymentsPopUpController : MonoBehaviour {
     if (loading != null) {
       loading.SetActive(true);
     }
-    // The handler is added on every purchase or restore and never removed here, so repeated calls
-    // add it again.
+    // Removed first so repeated calls keep one handler; OnDestroy removes it.
+    popupManager.OnPurchseFinished -= DeactivateLoading;
     popupManager.OnPurchseFinished += DeactivateLoading;
     popupManager.Purchase(id);
   }
@@ -43,6 +46,7 @@ public class PaymentsPopUpController : MonoBehaviour {
     }
     // Unlike Purchase, this does not show the loading object first; it only hides it when the
     // purchase finishes.
+    popupManager.OnPurchseFinished -= DeactivateLoading;
     popupManager.OnPurchseFinished += DeactivateLoading;
     popupManager.RestorePurchase();
   }

@@ -117,6 +117,7 @@ public class PuppetSetup : MonoBehaviour {
 	}
 	
 	public void DeactivateAllZones() {
+		Initialize();
 		for(int i = 0; i < puppetZoneList.Count; i++) {
 			if(IsPuppetZoneConfigured(puppetZoneList[i].zone)) {
 				// The material and sprite are cleared as well as the object being hidden, so a
@@ -164,6 +165,7 @@ public class PuppetSetup : MonoBehaviour {
 	}
 	
 	public void DeactivatePuppetZone(PuppetZone puppetZone) {
+		Initialize();
 		if(IsPuppetZoneConfigured(puppetZone)) {
 			SpriteRenderer _sr = _puppetZones[puppetZone];
 			_sr.material = null;
@@ -240,6 +242,7 @@ public class PuppetSetup : MonoBehaviour {
 	/// </summary>
 	public void CopyPuppetZones(PuppetSetup _p) {
 		Initialize();
+		_p.Initialize();
 		//CHECK ALL ZONES CONFIGURED
 		for(int i = 0; i < puppetZoneList.Count; i++) {
 			// Checked directly because it concerns this puppet's own list entry, not a lookup in

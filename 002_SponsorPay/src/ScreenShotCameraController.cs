@@ -27,8 +27,10 @@ public class ScreenShotCameraController : MonoBehaviour {
     void Start() {
         GetCamera();
         currentScreenResolution = new Vector2(Screen.width, Screen.height);
-        // Throws if contentWorldScale is not assigned, although AdjustSize checks it for null.
-        contentWorldScale.camera = cam;
+        // A controller without a world scaler still adjusts its viewport, as AdjustSize allows.
+        if (contentWorldScale != null) {
+            contentWorldScale.camera = cam;
+        }
         AdjustSize();
     }
 

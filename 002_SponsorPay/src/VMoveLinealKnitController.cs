@@ -51,8 +51,7 @@ public class VMoveLinealKnitController : LinealKnitController {
 	protected override void OnBlockChanged(Block newBlock){
 		base.OnBlockChanged(newBlock);
 
-		// Only a change of row moves anything. The first row seen only records its limit, and
-		// currentBlockY is left at -1.
+		// Only a change of row moves anything. The first row seen only records its limit and row.
 		if(currentBlockY != newBlock.y && newBlock.y != -1){
 			int minPixelX; 
 			int minPixelY; 
@@ -61,6 +60,7 @@ public class VMoveLinealKnitController : LinealKnitController {
 			this.linealKnit.GetBlockPixelLimits(newBlock, out minPixelX, out minPixelY, out maxPixelX, out maxPixelY);
 			if(currentMaxPixelY == -1){
 				currentMaxPixelY = maxPixelY;
+				currentBlockY = newBlock.y;
 			} else {
 				transformToMove.position = new Vector3(transformToMove.position.x, transformToMove.position.y + yFactorToMove, transformToMove.position.z);
 				currentMaxPixelY = maxPixelY;

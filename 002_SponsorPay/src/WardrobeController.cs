@@ -41,8 +41,8 @@ public class WardrobeController : MonoBehaviour {
 		currentItem = GameObject.Instantiate(prefab) as GameObject;
 		
 		RectTransform transform = this.currentItem.transform as RectTransform;
-		// Parenting happens after instantiation, so the layout of placeHolder decides where the
-		// item goes.
-		transform.SetParent(this.placeHolder);
+		// Parented without keeping its world position and scale, so the item sits in placeHolder
+		// as laid out in its prefab.
+		transform.SetParent(this.placeHolder, false);
 	}
 }
