@@ -556,12 +556,20 @@ public class KnitSceneTests : GameTest
 		Assert.Empty(Host.Exceptions);
 	}
 
-	[Fact]
-	public void APatternPickedWhileTheNeedlesStillLeaveKeepsTheNewNeedles()
+	public static IEnumerable<object[]> LeavingTools()
 	{
-		// The needles' exit lasts longer than the left scroll's change to the accessories.
-		Host.StateLengths[KnittingNeedlesActionZone.ANIMATION_KN_DOOUT] = 4f;
-		Rig rig = LoadNeedles();
+		yield return new object[] { (System.Func<Rig>)LoadSewingMachine, SewingMachineActionZone.ANIMATION_SEWINGMACHINE_DOOUT };
+		yield return new object[] { (System.Func<Rig>)LoadNeedles, KnittingNeedlesActionZone.ANIMATION_KN_DOOUT };
+		yield return new object[] { (System.Func<Rig>)LoadAmigurumi, AmigurumiActionZone.ANIMATION_AMIGURUMI_DOOUT };
+	}
+
+	[Theory]
+	[MemberData(nameof(LeavingTools))]
+	public void APatternPickedWhileTheToolStillLeavesKeepsTheNewTool(System.Func<Rig> load, string doOut)
+	{
+		// The tool's exit lasts longer than the left scroll's change to the accessories.
+		Host.StateLengths[doOut] = 4f;
+		Rig rig = load();
 		Host.Drag(rig.zone.gameObject, new Vector2(700, 300), new Vector2(700, 500), 5);
 		Assert.Same(rig.decorationState, rig.scene.currentState);
 		Host.Step(0.1f, 25);

@@ -234,7 +234,9 @@ public class AmigurumiActionZone : GenericKnitActionZone
 		// Keeps the drag handlers from replacing DoOut or touching the needle being destroyed.
 		destroyingAmigurumiNeedle = true;
 		
-		Animator anim = currentAmigurumiNeedleInstance.GetComponent<Animator>();
+		// The leaving instance is kept, so a needle made by a Reset during the exit animation stays.
+		GameObject amigurumiNeedleInstance = currentAmigurumiNeedleInstance;
+		Animator anim = amigurumiNeedleInstance.GetComponent<Animator>();
 		
 		anim.Play(ANIMATION_AMIGURUMI_DOOUT,0);
 		
@@ -242,7 +244,7 @@ public class AmigurumiActionZone : GenericKnitActionZone
 		
 		yield return StartCoroutine(_coroutine);
 		
-		Destroy(currentAmigurumiNeedleInstance);
+		Destroy(amigurumiNeedleInstance);
 		
 		destroyingAmigurumiNeedle = false;
 	}

@@ -252,15 +252,19 @@ public class CrossStitchActionZone : GenericKnitActionZone {
 		
 		private IEnumerator _DestroyNeedle() {
 		
-			// Assumes a needle exists; currentNeedleInstance is null after this runs.
-			Animator anim = this.currentNeedleInstance.GetComponent<Animator>();
+			// Assumes a needle exists; currentNeedleInstance is null after this runs, unless a Reset
+			// made a new needle during the exit animation.
+			GameObject needleInstance = this.currentNeedleInstance;
+			Animator anim = needleInstance.GetComponent<Animator>();
 			
 			anim.Play(CrossStitchActionZone.ANIMATION_NEEDLE_DOOUT, 0);
 			
 			yield return StartCoroutine(anim.WhilePlaying(CrossStitchActionZone.ANIMATION_NEEDLE_DOOUT,0));
 		
-			GameObject.Destroy(this.currentNeedleInstance);
-			this.currentNeedleInstance = null;
+			GameObject.Destroy(needleInstance);
+			if (this.currentNeedleInstance == needleInstance) {
+				this.currentNeedleInstance = null;
+			}
 		}
 		
 		private IEnumerator _ResetNeedle() {

@@ -212,12 +212,17 @@ public class SewingMachineActionZone : GenericKnitActionZone
     //Inactivar máquina, con animación de retirar de funcionamiento
     private IEnumerator _DestroySewingMachine()
     {
-        Animator sewingMachineAnim = currentMachineInstance.GetComponent<Animator>();
+        // The leaving instance is kept, so a machine made by a Reset during the exit animation stays.
+        GameObject machineInstance = currentMachineInstance;
+        Animator sewingMachineAnim = machineInstance.GetComponent<Animator>();
         sewingMachineAnim.Play(ANIMATION_SEWINGMACHINE_DOOUT, 0);
         yield return StartCoroutine(sewingMachineAnim.WhilePlaying(ANIMATION_SEWINGMACHINE_DOOUT));
-        Destroy(currentMachineInstance);
+        Destroy(machineInstance);
         // Cleared so drag handlers see no machine during decoration.
-        currentMachineInstance = null;
+        if (currentMachineInstance == machineInstance)
+        {
+            currentMachineInstance = null;
+        }
     }
 
     //Resetear máquina con animación de colocar en funcionamiento
@@ -240,8 +245,9 @@ public class SewingMachineActionZone : GenericKnitActionZone
     private IEnumerator _DestroyFabric()
     {
         destroyingCentralFabric = true;
+        GameObject centralFabricInstance = currentCentralFabricInstance;
         
-        var centralFabricMovement = currentCentralFabricInstance.GetComponent<CentralFabricFacade>().GetFabricToMove().GetComponent<MoveTo>();
+        var centralFabricMovement = centralFabricInstance.GetComponent<CentralFabricFacade>().GetFabricToMove().GetComponent<MoveTo>();
         centralFabricMovement.Play();
         
         // Polls the MoveTo flag each frame; it never ends if the movement never clears move.
@@ -253,7 +259,7 @@ public class SewingMachineActionZone : GenericKnitActionZone
         // Controller state is cleared only after the fabric has left.
         linealKnitController.Clean();
 
-        Destroy(currentCentralFabricInstance);
+        Destroy(centralFabricInstance);
         destroyingCentralFabric = false;
     }
 

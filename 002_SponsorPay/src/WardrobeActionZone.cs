@@ -105,8 +105,7 @@ public class WardrobeActionZone : ActionZone {
 
 	private void ChangeTexture(Texture2D texture,Image destination){
 		if(texture != null){
-			// A new sprite covers the whole texture and uses a centre pivot; the old one is destroyed.
-			GameObject.Destroy(destination.sprite);
+			// A new sprite covers the whole texture and uses a centre pivot.
 			destination.sprite = Sprite.Create(texture,new Rect(0,0,texture.width,texture.height),new Vector2(0.5f,0.5f));
 			destination.enabled = true;
 		}
