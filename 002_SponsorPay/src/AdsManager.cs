@@ -129,7 +129,6 @@ public class AdsManager : SingletonGameObject<AdsManager>
     {
         #if UNITY_ANDROID && !UNITY_EDITOR
         GAdsLibManager.LoadAndroidAdsConfig(GADS_CONFIG_URL_ANDROID);
-        adLibConfigLoaded = true;
         StartCoroutine(_ForceAdsLibConfigLoadedTimer());
         #endif
     }

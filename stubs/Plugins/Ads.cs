@@ -27,9 +27,13 @@ public static class GAdsLibManager
         s_Cached = false;
     }
 
+    // The library answers through the engine's message to the object named AdsManager once its config is loaded.
     public static void LoadAndroidAdsConfig(string url)
     {
         Record("LoadAndroidAdsConfig:" + url);
+        GameObject receiver = GameObject.Find("AdsManager");
+        if (receiver != null)
+            receiver.SendMessage("OnAdManagerLoaded", url, SendMessageOptions.DontRequireReceiver);
     }
 
     public static bool IsInterstitialCached()
