@@ -145,7 +145,7 @@ public class KnittingTests : GameTest
 	[Fact]
 	public void VMoveKnitAndItsObjectsMoveUpOneRowPerRow()
 	{
-		Texture2D pattern = Pattern(1, 3, Opaque);
+		Texture2D pattern = Pattern(3, 3, Opaque);
 		VMoveLinealKnitController controller = Knit<VMoveLinealKnitController>(KnitVerticalDirection.UP_TO_DOWN, KnitHorizontalDirection.LEFT_TO_RIGHT, false);
 		LinealKnitTexture knit = controller.GetComponent<LinealKnitTexture>();
 		GameObject fabric = new GameObject("Fabric");
@@ -160,32 +160,13 @@ public class KnittingTests : GameTest
 			controller.KnitNext();
 			heights.Add(controller.transform.position.y);
 		}
-		Assert.Equal(new[] { 0f, 1f, 2f, 2f }, heights);
+		// The knit moves once each next row starts, not within a row.
+		Assert.Equal(new[] { 0f, 0f, 0f, 1f, 1f, 1f, 2f, 2f, 2f, 2f }, heights);
 		Assert.Equal(2f, fabric.transform.position.y, 3);
 
 		// A new knit puts the objects back where they were first.
 		controller.Initialize(pattern, null, 25f, 25f);
 		Assert.Equal(0f, fabric.transform.position.y, 3);
-	}
-
-	[Fact]
-	public void VMoveKnitStaysPutWhileTheFirstRowIsKnitted()
-	{
-		Texture2D pattern = Pattern(3, 2, Opaque);
-		VMoveLinealKnitController controller = Knit<VMoveLinealKnitController>(KnitVerticalDirection.UP_TO_DOWN, KnitHorizontalDirection.LEFT_TO_RIGHT, false);
-		LinealKnitTexture knit = controller.GetComponent<LinealKnitTexture>();
-		// 8 pixels at 100 per unit, scaled by 25: 2 units high, one unit per row of blocks.
-		controller.Initialize(pattern, null, 25f, 25f);
-		Host.Step();
-
-		List<float> heights = new List<float>();
-		while (!knit.end)
-		{
-			controller.KnitNext();
-			heights.Add(controller.transform.position.y);
-		}
-		// The knit moves once the second row starts.
-		Assert.Equal(new[] { 0f, 0f, 0f, 1f, 1f, 1f, 1f }, heights);
 	}
 }
 
