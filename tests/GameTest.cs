@@ -53,10 +53,10 @@ public abstract class GameTest : IDisposable
 		Environment.SetEnvironmentVariable("STANDIN_HTTP_SERVER", null);
 	}
 
-	/// <summary>The text of a bundled data file in 002_SponsorPay/Resources.</summary>
+	/// <summary>The text of a bundled data file in Resources.</summary>
 	protected static string Bundled(string file)
 	{
-		return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "002_SponsorPay", "Resources", file));
+		return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", file));
 	}
 
 	/// <summary>The analytics entry point with empty Adjust and GameAnalytics prefabs (no trackers).</summary>
