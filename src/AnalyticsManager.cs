@@ -57,10 +57,10 @@ public class AnalyticsManager : MonoBehaviour {
 		// instantiated.
 		this.SetGAVersionFromABTest(gaVersionSuffix);
 
-		adjustInstance = Instantiate(adjustPrefab) as GameObject;
+		adjustInstance = Instantiate(adjustPrefab);
 		adjustInstance.transform.SetParent(transform);
 
-		gameAnalyticsInstance = Instantiate(gameAnalyticsPrefab) as GameObject;
+		gameAnalyticsInstance = Instantiate(gameAnalyticsPrefab);
 		gameAnalyticsInstance.transform.SetParent(transform);
 		
 		adjustManager = adjustInstance.GetComponent<AdjustManager>();
