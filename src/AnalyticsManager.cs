@@ -331,8 +331,7 @@ public class AnalyticsManager : MonoBehaviour {
 	
 	private void DestroyAnalyticGameObject(MonoBehaviour mono) {
 		if(mono != null) {
-			GameObject go = mono.gameObject;
-			Destroy(go);
+			Destroy(mono.gameObject);
 		}
 	}
 }
