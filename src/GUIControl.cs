@@ -213,7 +213,7 @@ public class GUIControl : ScenePlugSingleton<GUIControl>
             // so a fresh copy is made each time a menu is needed.
             if (mainMenuToActivate != _currentMenu)
             {
-                mainMenuToActivate = Instantiate(mainMenuToActivate, Vector3.zero, Quaternion.identity) as GameObject;
+                mainMenuToActivate = Instantiate(mainMenuToActivate, Vector3.zero, Quaternion.identity);
 
                 if (mainMenuToActivate != null)
                 {

@@ -24,7 +24,7 @@ public class HomeCollection : Scene {
 			yield return null;
 		}
 		
-		templatePrefab = Instantiate(SingletonGameObject<HomeCollectionManager>.Instance.GetFinalTemplate()) as GameObject;
+		templatePrefab = Instantiate(SingletonGameObject<HomeCollectionManager>.Instance.GetFinalTemplate());
 		
 		templatePrefab.transform.SetParent(prefabParentTransform);
 		// Re-parenting keeps world values, so position and scale are reset to sit flush in the

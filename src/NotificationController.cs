@@ -111,7 +111,7 @@ public abstract class NotificationController : MonoBehaviour {
             return;
         }
 
-        _lastPrefabInstance = (GameObject)GameObject.Instantiate(prefab);
+        _lastPrefabInstance = GameObject.Instantiate(prefab);
         _lastPrefabInstance.transform.SetParent(_popUpPlaceholder);
 
         _lastPrefabInstance.transform.localScale = Vector3.one;

@@ -443,7 +443,7 @@ public class PopUpsManager : ScenePlug
 
 		while(i < currentGroup.prefab.Count)
 		{
-			PopUpLayer pul = Instantiate(currentGroup.prefab[i].popupPrefab, Vector3.zero, Quaternion.identity) as PopUpLayer;
+			PopUpLayer pul = Instantiate(currentGroup.prefab[i].popupPrefab, Vector3.zero, Quaternion.identity);
 			pul.manager = this;
 
 			pul.transform.SetParent(placeholder, false);

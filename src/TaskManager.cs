@@ -284,7 +284,7 @@ public class TaskManager : ScenePlug
             // Parented afterwards with worldPositionStays false so it takes the placeholder's
             // layout.
             GameObject _btnGO = Instantiate(btnPrefab,
-                Vector3.zero, Quaternion.identity) as GameObject;
+                Vector3.zero, Quaternion.identity);
 
             _taskGUIBtn = _btnGO.GetComponent<TaskGUIBtn>();
 
