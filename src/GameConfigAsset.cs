@@ -38,8 +38,7 @@ public class GameConfigAsset : ScriptableObject
         }
 
 
-        var localJson = localConfig.text;
-        ImportFromJsonString(localJson);
+        ImportFromJsonString(localConfig.text);
 	}
 
     /// <summary>

@@ -130,8 +130,7 @@ public class HomeCollectionConfigAsset : ScriptableObject
 		
 		if (localConfig == null) { Debug.LogWarning("[HomeCollectionConfig] localConfig == NULL"); return; }
 		
-		string json = localConfig.text;
-		ImportFromJsonString(json);
+		ImportFromJsonString(localConfig.text);
 	}
 	
 	/// <summary>
@@ -162,8 +161,7 @@ public class HomeCollectionConfigAsset : ScriptableObject
 		JsonWriter writer = new JsonWriter(sb);
 		writer.PrettyPrint = true;
 		JsonMapper.ToJson(configList, writer);
-		string text = sb.ToString();
 		
-		IOUtils.WriteFile(path, text);
+		IOUtils.WriteFile(path, sb.ToString());
 	}
 }
