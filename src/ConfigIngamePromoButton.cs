@@ -153,9 +153,7 @@ public class ConfigIngamePromoButton : MonoBehaviour {
 	
 	public void SetButtonPosition(IngamePromoButtonPosition position) {
 		
-		Vector2 anchoredPosition = new Vector2(OFFSET_X, position == IngamePromoButtonPosition.HOME ? OFFSET_Y_HOME : OFFSET_Y_ACTVITY);
-		
-		parentRect.anchoredPosition = anchoredPosition;
+		parentRect.anchoredPosition = new Vector2(OFFSET_X, position == IngamePromoButtonPosition.HOME ? OFFSET_Y_HOME : OFFSET_Y_ACTVITY);
 		
 		// Moving the button also brings it back if it was hidden, but only once its image exists.
 		if(_isHidden && imageDowloaded) {
