@@ -22,8 +22,7 @@ public class PopUpPhotoController : MonoBehaviour {
 		// With no tagged photo session manager, no session starts but the popup still closes.
 		GameObject go = GameObject.FindGameObjectWithTag (Tags.PHOTOSESSION_MANAGER);
 		if (go != null) {
-			PhotoSessionManager photoSessionManager = go.GetComponent<PhotoSessionManager> ();
-			photoSessionManager.StartPhotoSession (photoDelayTime);
+			go.GetComponent<PhotoSessionManager> ().StartPhotoSession (photoDelayTime);
 		}
 		ClosePopUp ();
 	}
