@@ -246,9 +246,9 @@ public class PopUpsManager : ScenePlug
 	/// </summary>
 	protected void testExclusive()
 	{
-		bool serTo = false;
+		bool othersInactive = false;
 
-		serTo = currentGroup != null && currentGroup.exclusive;
+		othersInactive = currentGroup != null && currentGroup.exclusive;
 
 		total =  FindObjectsOfType<PopUpsManager>();
 
@@ -256,7 +256,7 @@ public class PopUpsManager : ScenePlug
 		{
 			if(pum != this)
 			{
-				pum.allLayersInactive = serTo;
+				pum.allLayersInactive = othersInactive;
 			}
 		}
 	}
