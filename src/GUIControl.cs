@@ -108,12 +108,12 @@ public class GUIControl : ScenePlugSingleton<GUIControl>
 
             if (talratroScene != null && talratroScene.sceneCamera != null)
             {
-                AudioListener menuListener =
+                AudioListener sceneListener =
                     talratroScene.sceneCamera.GetComponent<AudioListener>();
 
-                if (menuListener != null)
+                if (sceneListener != null)
                 {
-                    menuListener.enabled = active;
+                    sceneListener.enabled = active;
                 }
             }
         }
