@@ -367,17 +367,17 @@ public class HomeCollectionManager : SingletonGameObject<HomeCollectionManager> 
 			Debug.Log("Error, Adroid app not installed " + e.Message);
 		}
 		
-		bool value = false;
+		bool installed = false;
 		if (objIntent != null)  
 		{
-			value = true;
+			installed = true;
 			objIntent.Dispose();
 		}
 		packageManager.Dispose();
 		jo.Dispose();
 		jc.Dispose();
 
-		AssignInstalledButtonToList(button, value);
+		AssignInstalledButtonToList(button, installed);
 
 		return;
 	}
@@ -395,17 +395,17 @@ public class HomeCollectionManager : SingletonGameObject<HomeCollectionManager> 
 			Debug.Log("Error, Adroid app not installed " + e.Message);
 		}
 		
-		bool value = false;
+		bool installed = false;
 		if (objIntent != null)  
 		{
-			value = true;
+			installed = true;
 			objIntent.Dispose();
 		}
 		packageManager.Dispose();
 		jo.Dispose();
 		jc.Dispose();
 
-		AssignIngamePromoButton(button, value, isLast);
+		AssignIngamePromoButton(button, installed, isLast);
 
 		return;
 	}
@@ -423,17 +423,17 @@ public class HomeCollectionManager : SingletonGameObject<HomeCollectionManager> 
 			Debug.Log("Error, Adroid app not installed " + e.Message);
 		}
 
-		bool value = false;
+		bool installed = false;
 		if (objIntent != null)  
 		{
-			value = true;
+			installed = true;
 			objIntent.Dispose();
 		}
 		packageManager.Dispose();
 		jo.Dispose();
 		jc.Dispose();
 		
-		AssignSpecialPromoPopUpButton(popUp, value);
+		AssignSpecialPromoPopUpButton(popUp, installed);
 		
 		return;
 	}
@@ -447,14 +447,14 @@ public class HomeCollectionManager : SingletonGameObject<HomeCollectionManager> 
 		// Prefers a prefab whose name equals the template and stops when it reaches one. Otherwise
 		// it returns the last prefab that is either MULTI or for this platform, or null if there
 		// is none.
-		foreach(GameObject configButton in prefabList)
+		foreach(GameObject prefab in prefabList)
 		{
-			if (configButton.name.Contains("MULTI"))
-				result = configButton;
-			else if (configButton.name.Contains(_devicePlatformId.ToUpper()))
-				result = configButton;
+			if (prefab.name.Contains("MULTI"))
+				result = prefab;
+			else if (prefab.name.Contains(_devicePlatformId.ToUpper()))
+				result = prefab;
 
-			if (configButton.name == templateToCompare)
+			if (prefab.name == templateToCompare)
 				break;
 		}
 		
