@@ -301,10 +301,10 @@ public class NotificationManager : MonoBehaviour
 
     private List<SceneNotificationConfig> GetPopUpNotificationsSceneConfig(string sceneName)
     {
-        List<SceneNotificationConfig> convertGameConfig;
-        _activesScenesNotifConfigBySceneDict.TryGetValue(sceneName, out convertGameConfig);
+        List<SceneNotificationConfig> sceneConfigs;
+        _activesScenesNotifConfigBySceneDict.TryGetValue(sceneName, out sceneConfigs);
 
-        return convertGameConfig;
+        return sceneConfigs;
     }
 
     private NotificationController GetNotificationController(string notificationId)
