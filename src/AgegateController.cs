@@ -49,18 +49,18 @@ public class AgegateController : CustomMono
         }
     }
 
-    protected virtual string GenerateStringFromNumberArray(int[] numbersText, char separator = targetSeparator)
+    protected virtual string GenerateStringFromNumberArray(int[] numbers, char separator = targetSeparator)
     {
         string generatedString = string.Empty;
 
         // This joins every item but the last with the separator and a space. For example, {3,1,7}
         // becomes the words for 3, 1 and 7 as "a, b, c". An empty array would throw on the final
         // index.
-        for (int i = 0; i < numbersText.Length - 1; i++)
+        for (int i = 0; i < numbers.Length - 1; i++)
         {
-            generatedString += LocalizationManager.getMessage(numbersText[i].ToString()) + separator + " ";
+            generatedString += LocalizationManager.getMessage(numbers[i].ToString()) + separator + " ";
         }
-        generatedString += LocalizationManager.getMessage(numbersText[numbersText.Length - 1].ToString());
+        generatedString += LocalizationManager.getMessage(numbers[numbers.Length - 1].ToString());
 
         return generatedString;
     }
