@@ -24,34 +24,34 @@ public class TaskItemGUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns true when the configuration is usable despite the variable name; n items need n
+    /// Returns true when the configuration is usable; n items need n
     /// images and n-1 plus symbols.
     /// </summary>
     protected bool CheckEditorConfig( TaskItem _t )
     {
-        bool _error = true;
+        bool _valid = true;
 
         if( checkImage == null )
         {
             Debug.LogWarning( string.Format( "" + 
                 "[TaskItemGUI] {0} checkImage == NULL", gameObject.name ) );
-            _error = false;
+            _valid = false;
         }
 
         if ( ( taskItems == null) || (taskItems.Length < _t.data.items.Count) )
         {
             Debug.LogWarning( string.Format( "" +
                 "[TaskItemGUI] {0} taskItems wrong configured ", gameObject.name ) );
-            _error = false;
+            _valid = false;
         }
         if ( ( plusSymbols == null) || ( plusSymbols.Length < _t.data.items.Count-1 ) )
         {
             Debug.LogWarning( string.Format( "" +
                 "[TaskItemGUI] {0} pluSymbols wrong configured" , gameObject.name) );
-            _error = false;
+            _valid = false;
         }
 
-        return _error;
+        return _valid;
     }
 
     public void ReDraw()
