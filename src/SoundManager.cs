@@ -49,12 +49,12 @@ public class SoundManager: SingletonGameObject<SoundManager>
 	}
 	public void DestroyAll(GameObject audioSourcesParent)
 	{
-		Sound[] srams = audioSourcesParent.GetComponents<Sound>();
-		if (srams.Length > 0) {
+		Sound[] parentSounds = audioSourcesParent.GetComponents<Sound>();
+		if (parentSounds.Length > 0) {
 			// Destroy is deferred, so the Destroyed callback prunes the list at end of frame.
-			foreach (Sound sram in srams) {
+			foreach (Sound sound in parentSounds) {
 				
-				Destroy (sram);
+				Destroy (sound);
 			}
 		}
 	}
