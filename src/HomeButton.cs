@@ -152,8 +152,7 @@ public class HomeButton : MonoBehaviour
 		Animator anim = GetAnimator();
 		// Without an Animator the flag still flips, just with no animation.
 		if (anim != null) {
-			string isHome = ANIMATION_MENU_DO_IN_DEFAULT;  
-			StartCoroutine( _Animate(isHome));
+			StartCoroutine( _Animate(ANIMATION_MENU_DO_IN_DEFAULT));
 		}
 		opened = true;
 	}
@@ -165,8 +164,7 @@ public class HomeButton : MonoBehaviour
 
 		Animator anim = GetAnimator();
 		if (anim != null) {
-			string isHome = ANIMATION_MENU_DO_OUT_DEFAULT;  
-			StartCoroutine( _Animate(isHome));
+			StartCoroutine( _Animate(ANIMATION_MENU_DO_OUT_DEFAULT));
 		}
 		opened = false;
 	}
