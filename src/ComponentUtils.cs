@@ -44,7 +44,7 @@ public static class ComponentUtils
         }
 #endregion
         // Returns the destination for chaining.
-        return (T) destination;
+        return destination;
     }
 
     /**
