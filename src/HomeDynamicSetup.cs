@@ -33,9 +33,7 @@ public class HomeDynamicSetup : MonoBehaviour
 
 	private MKBScene GetScene()
 	{
-		MKBScene result = GetComponent<MKBScene>();
-		
-		return result;
+		return GetComponent<MKBScene>();
 	}
 
 	public ScrollPositionConfig GetScrollPositionConfig(string sceneName)
