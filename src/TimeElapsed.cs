@@ -23,8 +23,7 @@ public class TimeElapsed {
 	public static float Get (string timerId)
 	{
 		if (timeDict.ContainsKey (timerId)) {
-			float elapsedTime = Time.time - timeDict[timerId];
-			return elapsedTime;
+			return Time.time - timeDict[timerId];
 		} else {
 			// -1 marks an unknown timer; a real elapsed time is never negative.
 			return -1;
