@@ -84,7 +84,7 @@ namespace com.CYNORIX.GameManagerFramework.Base {
 		/// </summary>
 		public static List<string> GetMethodNames(this MonoBehaviour m, BindingFlags bindingFlags, int parameters)
 		{
-			List<string> methodInfosList = new List<string>();
+			List<string> methodNames = new List<string>();
 			string classTypeCurrent = string.Empty;
 			string classTypeEnd = string.Empty;
 			System.Type classType = m.GetType();
@@ -98,19 +98,19 @@ namespace com.CYNORIX.GameManagerFramework.Base {
 						ParameterInfo[] parametersInfo = info.GetParameters();
 						if (parametersInfo.Length == parameters)
 						{
-							methodInfosList.Add(info.Name);	
+							methodNames.Add(info.Name);	
 						}	
 					}
 					else
 					{
-						methodInfosList.Add(info.Name);	
+						methodNames.Add(info.Name);	
 					}	
 				}
 				classTypeCurrent = classType.BaseType.ToString();
 				classTypeEnd = typeof(MonoBehaviour).ToString();
 				classType = classType.BaseType;
 			} while (classTypeCurrent != classTypeEnd); 
-			return methodInfosList;
+			return methodNames;
 		}
 	}
 }
