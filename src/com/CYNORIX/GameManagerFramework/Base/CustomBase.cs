@@ -38,7 +38,7 @@ namespace com.CYNORIX.GameManagerFramework.Base {
 			return GetMethods(m, bindingFlags,-1);
 		}
 		
-		public static List<MethodInfo> GetMethods(this MonoBehaviour m, BindingFlags bindingFlags, int parameters)
+		public static List<MethodInfo> GetMethods(this MonoBehaviour m, BindingFlags bindingFlags, int parameterCount)
 		{
 			List<MethodInfo> methodInfosList = new List<MethodInfo>();
 			string classTypeCurrent = string.Empty;
@@ -52,10 +52,10 @@ namespace com.CYNORIX.GameManagerFramework.Base {
 				MethodInfo[] infos = classType.GetMethods(bindingFlags);
 				foreach (MethodInfo info in infos)
 				{
-					if (parameters != -1)
+					if (parameterCount != -1)
 					{
 						ParameterInfo[] parametersInfo = info.GetParameters();
-						if (parametersInfo.Length == parameters)
+						if (parametersInfo.Length == parameterCount)
 						{
 							methodInfosList.Add(info);	
 						}	
@@ -82,7 +82,7 @@ namespace com.CYNORIX.GameManagerFramework.Base {
 		/// Same walk as GetMethods but names only, so overloads and inherited methods give repeated
 		/// names.
 		/// </summary>
-		public static List<string> GetMethodNames(this MonoBehaviour m, BindingFlags bindingFlags, int parameters)
+		public static List<string> GetMethodNames(this MonoBehaviour m, BindingFlags bindingFlags, int parameterCount)
 		{
 			List<string> methodNames = new List<string>();
 			string classTypeCurrent = string.Empty;
@@ -93,10 +93,10 @@ namespace com.CYNORIX.GameManagerFramework.Base {
 				MethodInfo[] infos = classType.GetMethods(bindingFlags);
 				foreach (MethodInfo info in infos)
 				{
-					if (parameters != -1)
+					if (parameterCount != -1)
 					{
 						ParameterInfo[] parametersInfo = info.GetParameters();
-						if (parametersInfo.Length == parameters)
+						if (parametersInfo.Length == parameterCount)
 						{
 							methodNames.Add(info.Name);	
 						}	
