@@ -38,7 +38,7 @@ namespace com.CYNORIX.GameManagerFramework.Base {
 			return GetMethods(m, bindingFlags,-1);
 		}
 		
-		public static List<MethodInfo> GetMethods(this MonoBehaviour m, BindingFlags bindingFlags, int parameters)
+		public static List<MethodInfo> GetMethods(this MonoBehaviour m, BindingFlags bindingFlags, int parameterCount)
 		{
 			List<MethodInfo> methodInfosList = new List<MethodInfo>();
 			string classTypeCurrent = string.Empty;
@@ -52,10 +52,10 @@ namespace com.CYNORIX.GameManagerFramework.Base {
 				MethodInfo[] infos = classType.GetMethods(bindingFlags);
 				foreach (MethodInfo info in infos)
 				{
-					if (parameters != -1)
+					if (parameterCount != -1)
 					{
 						ParameterInfo[] parametersInfo = info.GetParameters();
-						if (parametersInfo.Length == parameters)
+						if (parametersInfo.Length == parameterCount)
 						{
 							methodInfosList.Add(info);	
 						}	
@@ -82,9 +82,9 @@ namespace com.CYNORIX.GameManagerFramework.Base {
 		/// Same walk as GetMethods but names only, so overloads and inherited methods give repeated
 		/// names.
 		/// </summary>
-		public static List<string> GetMethodNames(this MonoBehaviour m, BindingFlags bindingFlags, int parameters)
+		public static List<string> GetMethodNames(this MonoBehaviour m, BindingFlags bindingFlags, int parameterCount)
 		{
-			List<string> methodInfosList = new List<string>();
+			List<string> methodNames = new List<string>();
 			string classTypeCurrent = string.Empty;
 			string classTypeEnd = string.Empty;
 			System.Type classType = m.GetType();
@@ -93,24 +93,24 @@ namespace com.CYNORIX.GameManagerFramework.Base {
 				MethodInfo[] infos = classType.GetMethods(bindingFlags);
 				foreach (MethodInfo info in infos)
 				{
-					if (parameters != -1)
+					if (parameterCount != -1)
 					{
 						ParameterInfo[] parametersInfo = info.GetParameters();
-						if (parametersInfo.Length == parameters)
+						if (parametersInfo.Length == parameterCount)
 						{
-							methodInfosList.Add(info.Name);	
+							methodNames.Add(info.Name);	
 						}	
 					}
 					else
 					{
-						methodInfosList.Add(info.Name);	
+						methodNames.Add(info.Name);	
 					}	
 				}
 				classTypeCurrent = classType.BaseType.ToString();
 				classTypeEnd = typeof(MonoBehaviour).ToString();
 				classType = classType.BaseType;
 			} while (classTypeCurrent != classTypeEnd); 
-			return methodInfosList;
+			return methodNames;
 		}
 	}
 }
