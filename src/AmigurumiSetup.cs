@@ -18,7 +18,7 @@ public class AmigurumiSetup : KnitSetup
 
     public override void InitializeActionZone()
     {
-        base.InitializeActionZone(); // mantem código original
+        base.InitializeActionZone();
         AOPageSetup _visibleToolData = horizontalScroll.GetVisibleAOPageSetup();
         ActionObject _patternAO = GetPatternAOOnInit();
         GameObject _commonData = (object)_visibleToolData.commonToolData as GameObject;
