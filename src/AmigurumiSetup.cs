@@ -21,13 +21,13 @@ public class AmigurumiSetup : KnitSetup
         base.InitializeActionZone();
         AOPageSetup _visibleToolData = horizontalScroll.GetVisibleAOPageSetup();
         ActionObject _patternAO = GetPatternAOOnInit();
-        GameObject _commonData = (object)_visibleToolData.commonToolData as GameObject;
+        GameObject _commonData = _visibleToolData.commonToolData as GameObject;
         ActionObject _fabricAO = GetFabricAOOnInit();
         // Fabric, pattern and the visible page's needle are all set before actionZone.Initialize
         // is called.
         actionZone.fabricOnInit = _fabricAO;
         actionZone.patternOnInit = _patternAO;
-        ((object)actionZone as AmigurumiActionZone).prefabAmigurumiNeedle = _commonData; // coloca o tipo de agulha inicial
+        (actionZone as AmigurumiActionZone).prefabAmigurumiNeedle = _commonData; // coloca o tipo de agulha inicial
         actionZone.Initialize();
     }
 
@@ -40,7 +40,7 @@ public class AmigurumiSetup : KnitSetup
         if (page != null)
         {
             /* updates the knitting tool */
-            ((object)actionZone as AmigurumiActionZone).prefabAmigurumiNeedle = (object)page.commonToolData as GameObject;
+            (actionZone as AmigurumiActionZone).prefabAmigurumiNeedle = page.commonToolData as GameObject;
         }
     }
 
