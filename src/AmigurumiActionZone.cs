@@ -84,7 +84,7 @@ public class AmigurumiActionZone : GenericKnitActionZone
 		// base.Reset.
 		StartCoroutine(_ResetAmigurumiNeedle());
 		
-		var moveToScript = centralClothe.GetComponent<MoveTo>() as MoveTo;
+		var moveToScript = centralClothe.GetComponent<MoveTo>();
 
 		moveToScript.move = false;
 		
@@ -268,7 +268,7 @@ public class AmigurumiActionZone : GenericKnitActionZone
 
 	private void MoveClothe()
 	{
-		var moveToScript = centralClothe.GetComponent<MoveTo>() as MoveTo;
+		var moveToScript = centralClothe.GetComponent<MoveTo>();
 
 		moveToScript.Play();
 	}
