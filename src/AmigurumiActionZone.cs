@@ -240,9 +240,7 @@ public class AmigurumiActionZone : GenericKnitActionZone
 		
 		anim.Play(ANIMATION_AMIGURUMI_DOOUT,0);
 		
-		IEnumerator _coroutine = anim.WhilePlaying(ANIMATION_AMIGURUMI_DOOUT, 0, 1.0f);
-		
-		yield return StartCoroutine(_coroutine);
+		yield return StartCoroutine(anim.WhilePlaying(ANIMATION_AMIGURUMI_DOOUT, 0, 1.0f));
 		
 		Destroy(amigurumiNeedleInstance);
 		
@@ -259,9 +257,7 @@ public class AmigurumiActionZone : GenericKnitActionZone
 		
 		anim.Play(ANIMATION_AMIGURUMI_DOIN, 0);
 		
-		IEnumerator _coroutine = anim.WhilePlaying(ANIMATION_AMIGURUMI_DOIN, 0, 1.0f);
-
-		yield return StartCoroutine(_coroutine);
+		yield return StartCoroutine(anim.WhilePlaying(ANIMATION_AMIGURUMI_DOIN, 0, 1.0f));
 
 		_scene.ActivateButtons();
 	}
