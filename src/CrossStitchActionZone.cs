@@ -302,9 +302,7 @@ public class CrossStitchActionZone : GenericKnitActionZone {
 			float relativePosX = (posObject.x - minKnit.x) / ((maxKnit.x - minKnit.x));
 			float relativePosY = (posObject.y - minKnit.y) / ((maxKnit.y - minKnit.y));
 
-			Vector2 posRelative = new Vector2(relativePosX, relativePosY);
-			
-			return posRelative;
+			return new Vector2(relativePosX, relativePosY);
 		}
 
 		/// <summary>
