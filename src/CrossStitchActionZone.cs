@@ -172,10 +172,10 @@ public class CrossStitchActionZone : GenericKnitActionZone {
 			threadIndexInObjectsAffected = objectsToColorize.Count;
 			objectsToColorize.Add(currentThreadToColorize);
 			
-			ActionObject currentThreadActiobObject = currentNeedleInstance.GetComponent<ActionObject>();
+			ActionObject needleActionObject = currentNeedleInstance.GetComponent<ActionObject>();
 			
-			currentThreadActiobObject.parent = this.needlePlaceholder;
-			currentThreadActiobObject.parentWhenScrolling = this.needleParentWhenScrolling;
+			needleActionObject.parent = this.needlePlaceholder;
+			needleActionObject.parentWhenScrolling = this.needleParentWhenScrolling;
 
 			this.currentPrefabNeedle = this.prefabNeedle;
 		}
