@@ -187,8 +187,7 @@ public abstract class KnitTextureBase : MonoBehaviour {
 			if (sourcePixels[midPixelIndex].a > alphaThreshold) {
 				filledBlock = true;
 				for (int i = 0; i < sourcePixels.Length; i++) {
-					Color c = sourcePixels[i];
-					destinationPixels[i] = c;
+					destinationPixels[i] = sourcePixels[i];
 				}
 			}
 		}
@@ -213,8 +212,7 @@ public abstract class KnitTextureBase : MonoBehaviour {
 			if (sourcePixels[midPixelIndex].a > alphaThreshold) {
 				filledBlock = true;
 				for (int i = 0; i < sourcePixels.Length; i++) {
-					Color c = sourcePixels[i];
-					destinationPixels[i] = (Color)ColorUtils.ApplyColor((Color32)c, colorConf.backColor, hslColorConf, colorConf.contrast);
+					destinationPixels[i] = (Color)ColorUtils.ApplyColor((Color32)sourcePixels[i], colorConf.backColor, hslColorConf, colorConf.contrast);
 				}
 			}
 		}
