@@ -32,10 +32,8 @@ public class KnittingNeedlesSetup : KnitSetup
 		base.InitializeActionZone();
 
 		// ActionObject in memory.
-		ActionObject color = this.GetPatternAOOnInit();
-		// Pattern values go into "color" and fabric values into "pattern"; the action zone gets
-		// them swapped back.
-		ActionObject pattern = this.GetFabricAOOnInit();
+		ActionObject pattern = this.GetPatternAOOnInit();
+		ActionObject fabric = this.GetFabricAOOnInit();
 		
 		// Get the ActionObject in the current page which is shown.
 		AOPageSetup visibleAOPage = horizontalScroll.GetVisibleAOPageSetup();
@@ -44,9 +42,9 @@ public class KnittingNeedlesSetup : KnitSetup
 		GameObject currentTool = visibleAOPage.commonToolData as GameObject;
 
 		// ActionObject in memory will be sent to every component to make sure they all initialized.
-		this.actionZone.fabricOnInit = pattern;
+		this.actionZone.fabricOnInit = fabric;
 		// The tool prefab must be set before Initialize, which builds the needle from it.
-		this.actionZone.patternOnInit = color;
+		this.actionZone.patternOnInit = pattern;
 
 		(this.actionZone as KnittingNeedlesActionZone).prefabKnittingNeedle = currentTool;
 		

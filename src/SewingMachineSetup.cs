@@ -33,7 +33,6 @@ public class SewingMachineSetup : KnitSetup
 
 		// ActionObject in memory.
 		ActionObject pattern = this.GetPatternAOOnInit();
-		// Unlike the needle setup, the local names match the values they hold.
 		ActionObject fabric = this.GetFabricAOOnInit();
 		
 		// Get the ActionObject in the current page which is shown.
