@@ -138,21 +138,21 @@ public class InfiniteScroll : MonoBehaviour {
     /// </summary>
     private void ObtainChilds() {
         ChildDistances current = null;
-        ChildDistances item1 = null;
-        ChildDistances item3 = null;
-        Transform child1 = content.GetChild(0);
-        Transform child3 = content.GetChild(content.childCount - 1);
+        ChildDistances previous = null;
+        ChildDistances next = null;
+        Transform firstContentChild = content.GetChild(0);
+        Transform lastContentChild = content.GetChild(content.childCount - 1);
         bool change = false;
 
         switch (scrollOrientation) {
             case ScrollOrientation.HORIZONTAL:
-                if (child1.position.x > child3.position.x) {
+                if (firstContentChild.position.x > lastContentChild.position.x) {
                     change = true;
                 }
                 break;
 
             case ScrollOrientation.VERTICAL:
-                if (child1.position.y > child3.position.y) {
+                if (firstContentChild.position.y > lastContentChild.position.y) {
                     change = true;
                 }
                 break;
@@ -176,21 +176,21 @@ public class InfiniteScroll : MonoBehaviour {
             // at x 0, 100 and 250 give distances of 100 on both sides of the first, and 150 on
             // both sides of the last.
             if (i == 0) {
-                item3 = itemList[i + 1];
+                next = itemList[i + 1];
 
-                current.negativeDist = Vector3.Distance(current.childTransform.position, item3.childTransform.position);
-                current.positiveDist = Vector3.Distance(current.childTransform.position, item3.childTransform.position);
+                current.negativeDist = Vector3.Distance(current.childTransform.position, next.childTransform.position);
+                current.positiveDist = Vector3.Distance(current.childTransform.position, next.childTransform.position);
             } else if (i == itemList.Count - 1) {
-                item1 = itemList[i - 1];
+                previous = itemList[i - 1];
 
-                current.negativeDist = Vector3.Distance(current.childTransform.position, item1.childTransform.position);
-                current.positiveDist = Vector3.Distance(current.childTransform.position, item1.childTransform.position);
+                current.negativeDist = Vector3.Distance(current.childTransform.position, previous.childTransform.position);
+                current.positiveDist = Vector3.Distance(current.childTransform.position, previous.childTransform.position);
             } else {
-                item1 = itemList[i - 1];
-                item3 = itemList[i + 1];
+                previous = itemList[i - 1];
+                next = itemList[i + 1];
 
-                current.negativeDist = Vector3.Distance(current.childTransform.position, item1.childTransform.position);
-                current.positiveDist = Vector3.Distance(current.childTransform.position, item3.childTransform.position);
+                current.negativeDist = Vector3.Distance(current.childTransform.position, previous.childTransform.position);
+                current.positiveDist = Vector3.Distance(current.childTransform.position, next.childTransform.position);
             }
         }
 
