@@ -182,9 +182,9 @@ public class KnitSetup : MonoBehaviour {
 	private void SetAllActionObjectMode(InfiniteScrollToolSwap scroll, ActionObjectDragAndTap.ActionObjectBehaviour mode){
 		if((scroll != null) && (scroll._actionObjectList != null) && (scroll._actionObjectList.Count > 0)){
 			for (int i=0; i<scroll._actionObjectList.Count; i++){
-				ActionObjectDragAndTap aoToColour = scroll._actionObjectList[i] as ActionObjectDragAndTap;
-				if(aoToColour != null){
-					aoToColour.mode = mode;
+				ActionObjectDragAndTap dragAndTapAO = scroll._actionObjectList[i] as ActionObjectDragAndTap;
+				if(dragAndTapAO != null){
+					dragAndTapAO.mode = mode;
 				}
 			}
 		}
