@@ -71,14 +71,14 @@ public class AmigurumiScene : MKBScene
     public override void GoHome()
     {
         // -1 is reported when this object has no TaskManager.
-        int _totalTasks = -1;
+        int _taskItemsDone = -1;
         TaskManager _taskManager = GetComponent<TaskManager>();
         if (_taskManager != null)
         {
-            _totalTasks = _taskManager.GetCurrentTaskItemsDone();
+            _taskItemsDone = _taskManager.GetCurrentTaskItemsDone();
         }
         // The analytics call runs before the base GoHome handling.
-        AnalyticsManager.GetInstance().TrackFinishPlayInScene(AnalyticsEndSceneResultType.NONE, _totalTasks);
+        AnalyticsManager.GetInstance().TrackFinishPlayInScene(AnalyticsEndSceneResultType.NONE, _taskItemsDone);
         base.GoHome();
     }
 }
