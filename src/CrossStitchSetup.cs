@@ -23,10 +23,10 @@ public class CrossStitchSetup : KnitSetup {
 
 		base.InitializeActionZone();
 
-		AOPageSetup currentFabricAOpage = horizontalScroll.GetVisibleAOPageSetup();
+		AOPageSetup visibleAOPage = horizontalScroll.GetVisibleAOPageSetup();
 		ActionObject patternOnInit = GetPatternAOOnInit ();
 		// The visible page's commonToolData is used as the needle prefab.
-		GameObject needleOnInit = currentFabricAOpage.commonToolData as GameObject;
+		GameObject needleOnInit = visibleAOPage.commonToolData as GameObject;
 		ActionObject fabricAOOnInit = GetFabricAOOnInit();
 
 		actionZone.fabricOnInit = fabricAOOnInit;
