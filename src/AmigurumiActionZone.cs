@@ -84,7 +84,7 @@ public class AmigurumiActionZone : GenericKnitActionZone
 		// base.Reset.
 		StartCoroutine(_ResetAmigurumiNeedle());
 		
-		var moveToScript = centralClothe.GetComponent<MoveTo>() as MoveTo;
+		var moveToScript = centralClothe.GetComponent<MoveTo>();
 
 		moveToScript.move = false;
 		
@@ -240,9 +240,7 @@ public class AmigurumiActionZone : GenericKnitActionZone
 		
 		anim.Play(ANIMATION_AMIGURUMI_DOOUT,0);
 		
-		IEnumerator _coroutine = anim.WhilePlaying(ANIMATION_AMIGURUMI_DOOUT, 0, 1.0f);
-		
-		yield return StartCoroutine(_coroutine);
+		yield return StartCoroutine(anim.WhilePlaying(ANIMATION_AMIGURUMI_DOOUT, 0, 1.0f));
 		
 		Destroy(amigurumiNeedleInstance);
 		
@@ -259,16 +257,14 @@ public class AmigurumiActionZone : GenericKnitActionZone
 		
 		anim.Play(ANIMATION_AMIGURUMI_DOIN, 0);
 		
-		IEnumerator _coroutine = anim.WhilePlaying(ANIMATION_AMIGURUMI_DOIN, 0, 1.0f);
-
-		yield return StartCoroutine(_coroutine);
+		yield return StartCoroutine(anim.WhilePlaying(ANIMATION_AMIGURUMI_DOIN, 0, 1.0f));
 
 		_scene.ActivateButtons();
 	}
 
 	private void MoveClothe()
 	{
-		var moveToScript = centralClothe.GetComponent<MoveTo>() as MoveTo;
+		var moveToScript = centralClothe.GetComponent<MoveTo>();
 
 		moveToScript.Play();
 	}

@@ -172,10 +172,10 @@ public class CrossStitchActionZone : GenericKnitActionZone {
 			threadIndexInObjectsAffected = objectsToColorize.Count;
 			objectsToColorize.Add(currentThreadToColorize);
 			
-			ActionObject currentThreadActiobObject = currentNeedleInstance.GetComponent<ActionObject>();
+			ActionObject needleActionObject = currentNeedleInstance.GetComponent<ActionObject>();
 			
-			currentThreadActiobObject.parent = this.needlePlaceholder;
-			currentThreadActiobObject.parentWhenScrolling = this.needleParentWhenScrolling;
+			needleActionObject.parent = this.needlePlaceholder;
+			needleActionObject.parentWhenScrolling = this.needleParentWhenScrolling;
 
 			this.currentPrefabNeedle = this.prefabNeedle;
 		}
@@ -302,9 +302,7 @@ public class CrossStitchActionZone : GenericKnitActionZone {
 			float relativePosX = (posObject.x - minKnit.x) / ((maxKnit.x - minKnit.x));
 			float relativePosY = (posObject.y - minKnit.y) / ((maxKnit.y - minKnit.y));
 
-			Vector2 posRelative = new Vector2(relativePosX, relativePosY);
-			
-			return posRelative;
+			return new Vector2(relativePosX, relativePosY);
 		}
 
 		/// <summary>
