@@ -57,7 +57,7 @@ public class ParticlesController : CustomMono
 	protected virtual void InstantiateParticlesPrefab()
 	{
 		// Offset is applied after parenting, so it is local to the placeholder or this transform.
-		GameObject temp = Instantiate( particlesPrefab, Vector3.zero, Quaternion.identity ) as GameObject;
+		GameObject temp = Instantiate( particlesPrefab, Vector3.zero, Quaternion.identity );
 		if( temp != null )
 		{
 			particles = temp.GetComponentInChildren<ParticleSystem>();

@@ -28,7 +28,7 @@ public class ScreenShotLayer : MonoBehaviour {
         if (content != null) {
             Destroy(content);
         }
-        contentInstance = Instantiate(gameObject) as GameObject;
+        contentInstance = Instantiate(gameObject);
         // With SetParent(worldPositionStays false), this position is kept as the local position,
         // so the clone sits at the layer's origin.
         contentInstance.transform.position = Vector3.zero;

@@ -57,7 +57,7 @@ public class ScreenShotLocatorManager : MonoBehaviour {
             Destroy(clonedContent);
         }
         if (clone) {
-            clonedContent = Instantiate(content) as GameObject;
+            clonedContent = Instantiate(content);
             return clonedContent;
         }
         return content;

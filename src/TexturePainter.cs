@@ -25,8 +25,8 @@ public class TexturePainter : MonoBehaviour {
 	void Start () {
 		// Copies are made so that per-frame SetFloat calls do not change the shared material
 		// assets.
-		mat1 = Instantiate(mat1) as Material;
-		mat2 = Instantiate(mat2) as Material;
+		mat1 = Instantiate(mat1);
+		mat2 = Instantiate(mat2);
 	}
 	
 	// Update is called once per frame

@@ -15,7 +15,7 @@ public class TextureUtils {
 	/// without changing the shared original.
 	/// </summary>
 	static TextureUtils() {
-		whiteTexture = Object.Instantiate(Texture2D.whiteTexture) as Texture2D;
+		whiteTexture = Object.Instantiate(Texture2D.whiteTexture);
 
 		for (int x = 0; x < whiteTexture.width; x++) {
 			for (int y = 0; y < whiteTexture.height; y++) {

@@ -38,7 +38,7 @@ public class WardrobeController : MonoBehaviour {
 		if(currentItem != null){
 			DestroyImmediate(this.currentItem);
 		}
-		currentItem = GameObject.Instantiate(prefab) as GameObject;
+		currentItem = GameObject.Instantiate(prefab);
 		
 		RectTransform transform = this.currentItem.transform as RectTransform;
 		// Parented without keeping its world position and scale, so the item sits in placeHolder
