@@ -55,9 +55,9 @@ public class Pupil2DLookAt : MonoBehaviour
         // Only the first touch is followed; with no touch the pupil returns to its rest position.
         if (Input.touchCount > 0)
         {
-            var ray = Input.GetTouch(0);
-            v.x = ray.position.x;
-            v.y = ray.position.y;
+            var touch = Input.GetTouch(0);
+            v.x = touch.position.x;
+            v.y = touch.position.y;
             result = true;
         }
 
