@@ -23,10 +23,10 @@ public class ColorUtils {
 	/// </summary>
 	public static Color applyOverlay(Color color1, Color color2) {
 		Color color = Color.black;
-		float luminance2 = color1.r*0.3f+color1.g*0.59f+color1.b*0.11f;
+		float luminance1 = color1.r*0.3f+color1.g*0.59f+color1.b*0.11f;
 		// One branch is picked for all three channels, using the weighted luminance of color1
 		// rather than each channel on its own.
-		if (luminance2 >= 0.5f ) {
+		if (luminance1 >= 0.5f ) {
 			color.r = 1 - 2*(1- color1.r)*(1 - color2.r);
 			color.g = 1 - 2*(1- color1.g)*(1 - color2.g);
 			color.b = 1 - 2*(1- color1.b)*(1 - color2.b);
