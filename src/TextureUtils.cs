@@ -43,10 +43,10 @@ public class TextureUtils {
 	#region Public Mix
     /// <summary> Mix 2 Effects in 1 new Texture2D
     /// </summary>
-	public static Texture2D MixTexturesIn2DTexture(Material Material1,Material Material2,Shader FinalOperationMat,Vector2 offset,Vector2 scale) {
+	public static Texture2D MixTexturesIn2DTexture(Material Material1,Material Material2,Shader FinalOperationShader,Vector2 offset,Vector2 scale) {
 		
 		//Get Render Texture
-		RenderTexture renderTexture = MixTexturesInRenderTexture(Material1,Material2,FinalOperationMat,offset,scale);
+		RenderTexture renderTexture = MixTexturesInRenderTexture(Material1,Material2,FinalOperationShader,offset,scale);
 		
 		//Transform in Texture2D
 		Texture2D oTexture2D = new Texture2D(renderTexture.width,renderTexture.height,TextureFormat.ARGB32,false);
@@ -99,7 +99,7 @@ public class TextureUtils {
 
 	/// <summary> Mix 2 Effects
 	/// </summary>
-	public static RenderTexture MixTexturesInRenderTexture(Material Material1,Material Material2,Shader FinalOperationMat,Vector2 offset,Vector2 scale) {
+	public static RenderTexture MixTexturesInRenderTexture(Material Material1,Material Material2,Shader FinalOperationShader,Vector2 offset,Vector2 scale) {
 	
 		// Both intermediates and the result take the size of Material1's main texture, which must
 		// not be null. Material2's output is scaled to that size.
@@ -115,7 +115,7 @@ public class TextureUtils {
 		Graphics.Blit(Material2.mainTexture, Texture2, Material2);
 		
 		//Material
-		Material finalMat = new Material(FinalOperationMat);
+		Material finalMat = new Material(FinalOperationShader);
 		// The shader is expected to read _MainTex, _SecTex, _Offset and _Scale.
 		finalMat.SetTexture("_MainTex",Texture1);
 		finalMat.SetTexture("_SecTex", Texture2);
