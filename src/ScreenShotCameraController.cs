@@ -104,8 +104,7 @@ public class ScreenShotCameraController : MonoBehaviour {
 
     void ResetSize() {
         GetCamera();
-        var rect = new Rect(0, 0, 1, 1);
-        cam.rect = rect;
+        cam.rect = new Rect(0, 0, 1, 1);
     }
 
     void AdjustSize() {
