@@ -8,7 +8,7 @@ public class CameraFarFromTarget : MonoBehaviour {
 	public float offset = 10f;
 	
 	private Transform _transform;
-	private float _d;
+	private float _lastDistance;
 	
 	void Start () {
 		_transform = transform;
@@ -25,9 +25,9 @@ public class CameraFarFromTarget : MonoBehaviour {
 		// 10 gives 35. The plane is only written when the distance changes.
 		float currentDist = Vector3.Magnitude( target.position - _transform.position );
 		
-		if(_d != currentDist) {
+		if(_lastDistance != currentDist) {
 			camera.farClipPlane = currentDist + offset;
-			_d = currentDist;
+			_lastDistance = currentDist;
 		}
 	}
 }
