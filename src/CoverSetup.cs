@@ -53,28 +53,28 @@ public class CoverSetup : ScenePlug {
 
     private void setPlaces(List<Transform> tList, CleanActionZone ob, List<CleanActionZone> _tList)
     {
-        CleanActionZone newCar;
+        CleanActionZone newStain;
         for (int i = 0; i < tList.Count; i++)
         {
             // Each stain is parented under its marker, and it reports that marker as done, so the
             // marker must be what the progress list holds.
-            newCar = Instantiate(ob, new Vector3(tList[i].position.x, tList[i].position.y, tList[i].position.z), Quaternion.identity) as CleanActionZone;
-            newCar.transform.SetParent(tList[i]);
-            newCar.transform.rotation = Quaternion.identity;
-            newCar.transform.localScale = new Vector3(1, 1, 1);
-            _tList.Add(newCar);
+            newStain = Instantiate(ob, new Vector3(tList[i].position.x, tList[i].position.y, tList[i].position.z), Quaternion.identity) as CleanActionZone;
+            newStain.transform.SetParent(tList[i]);
+            newStain.transform.rotation = Quaternion.identity;
+            newStain.transform.localScale = new Vector3(1, 1, 1);
+            _tList.Add(newStain);
         }
     }
 
     private void setPlaces(List<Transform> tList, GameObject ob)
     {
-        GameObject newCar;
+        GameObject newObject;
         for (int i = 0; i < tList.Count; i++)
         {
-            newCar = Instantiate(ob, new Vector3(tList[i].position.x, tList[i].position.y, tList[i].position.z), Quaternion.identity) as GameObject;
-            newCar.transform.SetParent(tList[i]);
-            newCar.transform.rotation = Quaternion.identity;
-            newCar.transform.localScale = new Vector3(1, 1, 1);
+            newObject = Instantiate(ob, new Vector3(tList[i].position.x, tList[i].position.y, tList[i].position.z), Quaternion.identity) as GameObject;
+            newObject.transform.SetParent(tList[i]);
+            newObject.transform.rotation = Quaternion.identity;
+            newObject.transform.localScale = new Vector3(1, 1, 1);
         }
     }
 
