@@ -8,7 +8,7 @@ using UnityEngine;
 public class RandomCash : MonoBehaviour
 {
 
-    GameObject o;
+    GameObject cashCopy;
 
     public List<GameObject> CashTypes = new List<GameObject>();
     public List<GameObject> Coins = new List<GameObject>();
@@ -80,15 +80,15 @@ public class RandomCash : MonoBehaviour
 
     public void SetObject(GameObject cashprefab,GameObject placeholder, int index)
     {
-        o = Instantiate(cashprefab) as GameObject;
-        o.transform.SetParent(placeholder.transform);
-        o.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
+        cashCopy = Instantiate(cashprefab) as GameObject;
+        cashCopy.transform.SetParent(placeholder.transform);
+        cashCopy.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
         // The slot now holds the prefab, not the placeholder, so later neighbour checks compare
         // prefabs.
         placeHolders[index] = cashprefab;
         // The copy returns to, and is dragged under, the placeholder it was put under.
-        o.GetComponent<ActionObject>().parent = placeholder.transform;
-        o.GetComponent<ActionObject>().parentWhenScrolling = placeholder.transform;
+        cashCopy.GetComponent<ActionObject>().parent = placeholder.transform;
+        cashCopy.GetComponent<ActionObject>().parentWhenScrolling = placeholder.transform;
 
     }
     /// <summary>
@@ -107,9 +107,9 @@ public class RandomCash : MonoBehaviour
     }
     public bool lastIsBill(GameObject previousItem)
     {
-        foreach (GameObject j in Bills)
+        foreach (GameObject bill in Bills)
         {
-            if (previousItem == j)
+            if (previousItem == bill)
             {
                 return true;
             }
