@@ -214,10 +214,10 @@ public class CustomersSetup : MonoBehaviour
         StartCoroutine(_cardMachineAnimator.Play("Do_Out", () => _isScrollChanging = false));
     }
 
-    public IEnumerator HideAnimation(Animator o)
+    public IEnumerator HideAnimation(Animator animator)
     {
-        o.Play("Do_Out", 0);
-        IEnumerator _coroutine = AnimatorExtensions.WhilePlaying(o, "Do_Out", 0);
+        animator.Play("Do_Out", 0);
+        IEnumerator _coroutine = AnimatorExtensions.WhilePlaying(animator, "Do_Out", 0);
         yield return this.StartCoroutine(_coroutine);
 
         sceneRef.ActivateButtons();
