@@ -63,9 +63,9 @@ public class GiftPaperState : CustomersBaseState
         DeactivateImages(box);
     }
 
-    public void DeactivateImages(GameObject j)
+    public void DeactivateImages(GameObject root)
     {
-        Image[] img = j.GetComponentsInChildren<Image>();
+        Image[] img = root.GetComponentsInChildren<Image>();
         for (int i = 0; i < img.Length; i++)
         {
             img[i].enabled = false;

@@ -54,12 +54,12 @@ public class TissuePaperState : CustomersBaseState
         DeactivateImages(product);
     }
 
-    public void DeactivateImages(GameObject j)
+    public void DeactivateImages(GameObject root)
     {
-       Image[] JImages = j.GetComponentsInChildren<Image>();
-       for(int i=0; i < JImages.Length; i++)
+       Image[] images = root.GetComponentsInChildren<Image>();
+       for(int i=0; i < images.Length; i++)
        {
-            Image image = JImages[i];
+            Image image = images[i];
             image.enabled = false;
        }
     }
