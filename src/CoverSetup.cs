@@ -58,7 +58,7 @@ public class CoverSetup : ScenePlug {
         {
             // Each stain is parented under its marker, and it reports that marker as done, so the
             // marker must be what the progress list holds.
-            newStain = Instantiate(ob, new Vector3(tList[i].position.x, tList[i].position.y, tList[i].position.z), Quaternion.identity) as CleanActionZone;
+            newStain = Instantiate(ob, new Vector3(tList[i].position.x, tList[i].position.y, tList[i].position.z), Quaternion.identity);
             newStain.transform.SetParent(tList[i]);
             newStain.transform.rotation = Quaternion.identity;
             newStain.transform.localScale = new Vector3(1, 1, 1);
@@ -71,7 +71,7 @@ public class CoverSetup : ScenePlug {
         GameObject newObject;
         for (int i = 0; i < tList.Count; i++)
         {
-            newObject = Instantiate(ob, new Vector3(tList[i].position.x, tList[i].position.y, tList[i].position.z), Quaternion.identity) as GameObject;
+            newObject = Instantiate(ob, new Vector3(tList[i].position.x, tList[i].position.y, tList[i].position.z), Quaternion.identity);
             newObject.transform.SetParent(tList[i]);
             newObject.transform.rotation = Quaternion.identity;
             newObject.transform.localScale = new Vector3(1, 1, 1);

@@ -212,7 +212,7 @@ public class CustomersScene : MKBScene
             sceneHelpManager.Deactivate();
         }
 
-        GameObject newGameObject = Instantiate(winPrefab) as GameObject;
+        GameObject newGameObject = Instantiate(winPrefab);
         newGameObject.transform.SetParent(canvasEndScenePlaceholder, false);
 
         yield return new WaitForSeconds(endSceneTime);

@@ -148,7 +148,7 @@ public class EscaparateScene : MKBScene
             sceneHelpManager.Deactivate();
         }
 
-        GameObject newGameObject = Instantiate(winPrefab) as GameObject;
+        GameObject newGameObject = Instantiate(winPrefab);
         newGameObject.transform.SetParent(canvasEndScenePlaceholder, false);
         // The win prefab stays on screen for endSceneTime before loading the home menu.
         yield return new WaitForSeconds(endSceneTime);

@@ -297,7 +297,7 @@ public class EscaparateSetup : MonoBehaviour
     {
         // Random.Range with int arguments excludes the upper bound, so any index in Rooms can be
         // picked; an empty Rooms list throws here.
-        _instantiateRoom = Instantiate(Rooms[Random.Range(0, Rooms.Count)]) as GameObject;
+        _instantiateRoom = Instantiate(Rooms[Random.Range(0, Rooms.Count)]);
         // worldPositionStays false keeps the prefab's local layout under roomParent.
         _instantiateRoom.transform.SetParent(roomParent, false);
     }

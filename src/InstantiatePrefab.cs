@@ -16,7 +16,7 @@ public class InstantiatePrefab : MonoBehaviour
 			Debug.LogWarning("[InstantiatePrefab] prefab == NULL", gameObject);
 			return;
 		}
-		GameObject go = Instantiate(prefab, transform.position, Quaternion.identity) as GameObject;
+		GameObject go = Instantiate(prefab, transform.position, Quaternion.identity);
 		go.transform.SetParent(parent != null ? parent : transform, true);
 	}
 }

@@ -80,7 +80,7 @@ public class RandomCash : MonoBehaviour
 
     public void SetObject(GameObject cashprefab,GameObject placeholder, int index)
     {
-        cashCopy = Instantiate(cashprefab) as GameObject;
+        cashCopy = Instantiate(cashprefab);
         cashCopy.transform.SetParent(placeholder.transform);
         cashCopy.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
         // The slot now holds the prefab, not the placeholder, so later neighbour checks compare
