@@ -131,7 +131,7 @@ public class CreditCardPadController : com.CYNORIX.GameManagerFramework.Base.Sce
 
 
 		// Moves on only after the swipe animation ends.
-		_scene.ChangeSceneState(( (_scene.currentState as CustomersBaseState).nextStateCustomers as SceneStateBase));
+		_scene.ChangeSceneState((_scene.currentState as CustomersBaseState).nextStateCustomers);
 
 		//change scene state
 	}
