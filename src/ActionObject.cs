@@ -249,7 +249,7 @@ public class ActionObject : MonoBehaviour, UnityEngine.EventSystems.IDragHandler
         // The scene is looked up on first use and cached until OnDestroy clears it.
         if (scene == null)
         {
-            scene = (object)SingletonGameObject<GameManager>.Instance.currentScene as MKBScene;
+            scene = SingletonGameObject<GameManager>.Instance.currentScene as MKBScene;
         }
         return scene;
     }
