@@ -60,8 +60,7 @@ public class CashState : CustomersBaseState
         Animator fullScrollAnimator = null;
         fullScrollAnimator = fullScroll.gameObject.GetComponent<Animator>();
         fullScrollAnimator.Play("Do_Out", 0);
-        IEnumerator _coroutine = AnimatorExtensions.WhilePlaying(fullScrollAnimator, "Do_Out", 0);
-        yield return this.StartCoroutine(_coroutine);
+        yield return this.StartCoroutine(AnimatorExtensions.WhilePlaying(fullScrollAnimator, "Do_Out", 0));
 
     }
     void OnDestroy()

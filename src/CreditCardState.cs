@@ -58,8 +58,7 @@ public class CreditCardState : CustomersBaseState
         Animator fullScrollAnimator = null;
         fullScrollAnimator = fullScroll.gameObject.GetComponent<Animator>();
         fullScrollAnimator.Play("Do_Out", 0);
-        IEnumerator _coroutine = AnimatorExtensions.WhilePlaying(fullScrollAnimator, "Do_Out", 0);
-        yield return this.StartCoroutine(_coroutine);
+        yield return this.StartCoroutine(AnimatorExtensions.WhilePlaying(fullScrollAnimator, "Do_Out", 0));
     }
 
     public IEnumerator _CardDoIn()
@@ -67,8 +66,7 @@ public class CreditCardState : CustomersBaseState
         Animator animator = card.GetComponent<Animator>();
         animator.Play("entry", 0);
 
-        IEnumerator _coroutine = AnimatorExtensions.WhilePlaying(animator, "entry", 0);
-        yield return this.StartCoroutine(_coroutine);
+        yield return this.StartCoroutine(AnimatorExtensions.WhilePlaying(animator, "entry", 0));
 
         // Turning the animator off after the entry stops it from resetting the card's transform
         // later.

@@ -26,8 +26,7 @@ public class FinishCustomersState : CustomersBaseState
         Animator bagAnimator = null;
         bagAnimator = bolsa.GetComponent<Animator>();
         bagAnimator.Play("entry", 0);
-        IEnumerator _coroutine = AnimatorExtensions.WhilePlaying(bagAnimator, "entry", 0);
-        yield return this.StartCoroutine(_coroutine);
+        yield return this.StartCoroutine(AnimatorExtensions.WhilePlaying(bagAnimator, "entry", 0));
 
         // Wait is counted from the end of the bag entry, not from the start of the state.
         yield return new WaitForSeconds(timeToWinGame);

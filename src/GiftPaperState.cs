@@ -54,8 +54,7 @@ public class GiftPaperState : CustomersBaseState
         BoxAnimator = boxcover.GetComponent<Animator>();
         BoxAnimator.Play("entry", 0);
 
-        IEnumerator _coroutine = AnimatorExtensions.WhilePlaying(BoxAnimator, "entry", 0);
-        yield return this.StartCoroutine(_coroutine);
+        yield return this.StartCoroutine(AnimatorExtensions.WhilePlaying(BoxAnimator, "entry", 0));
         
         // Only the Image components are turned off, so the objects and their scripts stay active.
         DeactivateImages(tissuePaperOpen);
