@@ -174,8 +174,7 @@ public class CustomersSetup : MonoBehaviour
         yield return null;
 
         _toolScrollAnimator.Play("Do_In", 0);
-        IEnumerator _coroutine = AnimatorExtensions.WhilePlaying(_toolScrollAnimator, "Do_In", 0);
-        yield return this.StartCoroutine(_coroutine);
+        yield return this.StartCoroutine(AnimatorExtensions.WhilePlaying(_toolScrollAnimator, "Do_In", 0));
 
         _isScrollChanging = false;
     }
@@ -217,8 +216,7 @@ public class CustomersSetup : MonoBehaviour
     public IEnumerator HideAnimation(Animator animator)
     {
         animator.Play("Do_Out", 0);
-        IEnumerator _coroutine = AnimatorExtensions.WhilePlaying(animator, "Do_Out", 0);
-        yield return this.StartCoroutine(_coroutine);
+        yield return this.StartCoroutine(AnimatorExtensions.WhilePlaying(animator, "Do_Out", 0));
 
         sceneRef.ActivateButtons();
         _isScrollChanging = false;
