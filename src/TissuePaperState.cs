@@ -59,8 +59,7 @@ public class TissuePaperState : CustomersBaseState
        Image[] images = root.GetComponentsInChildren<Image>();
        for(int i=0; i < images.Length; i++)
        {
-            Image image = images[i];
-            image.enabled = false;
+            images[i].enabled = false;
        }
     }
 }
