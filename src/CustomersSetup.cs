@@ -174,8 +174,7 @@ public class CustomersSetup : MonoBehaviour
         yield return null;
 
         _toolScrollAnimator.Play("Do_In", 0);
-        IEnumerator _coroutine = AnimatorExtensions.WhilePlaying(_toolScrollAnimator, "Do_In", 0);
-        yield return this.StartCoroutine(_coroutine);
+        yield return this.StartCoroutine(AnimatorExtensions.WhilePlaying(_toolScrollAnimator, "Do_In", 0));
 
         _isScrollChanging = false;
     }
@@ -214,11 +213,10 @@ public class CustomersSetup : MonoBehaviour
         StartCoroutine(_cardMachineAnimator.Play("Do_Out", () => _isScrollChanging = false));
     }
 
-    public IEnumerator HideAnimation(Animator o)
+    public IEnumerator HideAnimation(Animator animator)
     {
-        o.Play("Do_Out", 0);
-        IEnumerator _coroutine = AnimatorExtensions.WhilePlaying(o, "Do_Out", 0);
-        yield return this.StartCoroutine(_coroutine);
+        animator.Play("Do_Out", 0);
+        yield return this.StartCoroutine(AnimatorExtensions.WhilePlaying(animator, "Do_Out", 0));
 
         sceneRef.ActivateButtons();
         _isScrollChanging = false;

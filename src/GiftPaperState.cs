@@ -54,8 +54,7 @@ public class GiftPaperState : CustomersBaseState
         BoxAnimator = boxcover.GetComponent<Animator>();
         BoxAnimator.Play("entry", 0);
 
-        IEnumerator _coroutine = AnimatorExtensions.WhilePlaying(BoxAnimator, "entry", 0);
-        yield return this.StartCoroutine(_coroutine);
+        yield return this.StartCoroutine(AnimatorExtensions.WhilePlaying(BoxAnimator, "entry", 0));
         
         // Only the Image components are turned off, so the objects and their scripts stay active.
         DeactivateImages(tissuePaperOpen);
@@ -63,9 +62,9 @@ public class GiftPaperState : CustomersBaseState
         DeactivateImages(box);
     }
 
-    public void DeactivateImages(GameObject j)
+    public void DeactivateImages(GameObject root)
     {
-        Image[] img = j.GetComponentsInChildren<Image>();
+        Image[] img = root.GetComponentsInChildren<Image>();
         for (int i = 0; i < img.Length; i++)
         {
             img[i].enabled = false;
