@@ -388,7 +388,7 @@ public class ActionObjectDrag : ActionObject
 		// Degrees from the allowed axis, e.g. a horizontal drag with delta (10, 3) gives
 		// atan(3/10) about 16.7, inside the default 30. A zero _y gives a division result of
 		// infinity and 90 degrees, which is rejected.
-		float angle = 57.29578f * Mathf.Atan(_x / _y);
+		float angle = Mathf.Rad2Deg * Mathf.Atan(_x / _y);
 
 		if (angle >= -1 * angleRange && angle <= angleRange)
 		{
