@@ -227,7 +227,7 @@ public class GenericKnitActionZone : ActionZone, IDragHandler, IEndDragHandler
 		{
 			return null;
 		}
-		GameObject instance = Instantiate(prefab) as GameObject;
+		GameObject instance = Instantiate(prefab);
 		instance.transform.SetParent(parent, false);
 		ActionObjectDrag dragTool = instance.GetComponent<ActionObjectDrag>();
 		if (dragTool != null)
