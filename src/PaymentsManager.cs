@@ -1206,8 +1206,7 @@ public class PaymentsManager : SingletonGameObject<PaymentsManager>
             return null;
         }
 
-        string price = iapProduct.price;
-        return price;
+        return iapProduct.price;
     }
 
     private string[] GetPaymentsForPopUp(string popUpConfigString)
