@@ -121,7 +121,7 @@ public class PopUpsManager : ScenePlug
 
 	public Transform placeholder;
 
-	protected PopUpsManager[] total;
+	protected PopUpsManager[] allManagers;
 
 	public List<PopUpGroupAsset> popUps = new List<PopUpGroupAsset>();
 
@@ -250,9 +250,9 @@ public class PopUpsManager : ScenePlug
 
 		othersInactive = currentGroup != null && currentGroup.exclusive;
 
-		total =  FindObjectsOfType<PopUpsManager>();
+		allManagers =  FindObjectsOfType<PopUpsManager>();
 
-		foreach(PopUpsManager pum in total)
+		foreach(PopUpsManager pum in allManagers)
 		{
 			if(pum != this)
 			{
